@@ -142,7 +142,7 @@ public class FollowCamera : MonoBehaviour {
 	/// Only AutoPilot places the camera immediately, in front of the ship; other modes start from
 	/// wherever it was. _shake is ignored.
 	/// </summary>
-	public void SetMode(WarpCameraMode _mode, bool _shake){
+	public void SetMode(WarpCameraMode _mode, bool _shake = false){
 		switch(_mode){
 			case WarpCameraMode.AutoPilot:
 				transform.position = player.position + player.forward * distanceFromPlayer;

@@ -4,7 +4,9 @@ public enum ShakeMode{
 	None,
 	Game,
 	Engine,
-	CrewShook
+	CrewShook,
+	PositionOnly,
+	LookAtObject
 }
 /// <summary>
 /// Map camera 3D.

@@ -294,7 +294,7 @@ public class ShipMoveSpace : MonoBehaviour {
         if (!isNoFuel && afterBurnerEffect != null)
         {
             
-            loadScene.PlaySfx((int)sfxs.fastMove);
+            loadScene.PlaySfx((int)SFX.fastMove);
             SendMessage("SetEngineFireToMax");
             afterBurnerEffect.SetActiveRecursively(true);
             // Doubles thrust in FixedUpdate while on; reset to 1 when turned off.

@@ -51,7 +51,7 @@ public class UIDialogController : MonoBehaviour {
 	/// Unused parameter so the method fits button messages that pass an int.
 	/// </summary>
 	public void OnOK(int _dummy = 0){
-		loadScene.PlaySfx(LoadScene.SFX.SEL);
+		loadScene.PlaySfx(SFX.SEL);
 		OnOKHelper();
 	}
 	
@@ -63,7 +63,7 @@ public class UIDialogController : MonoBehaviour {
 	}
 	
 	private void OnCancel(int _dummy = 0){
-		loadScene.PlaySfx(LoadScene.SFX.MALE_AH);
+		loadScene.PlaySfx(SFX.MALE_AH);
 		OnOKHelper();
 	}
 	
@@ -73,7 +73,7 @@ public class UIDialogController : MonoBehaviour {
 	                                 string _cancelCommand = "OnCancel"){
 
 		// Plays the sound before building the box; needs loadScene set by Start.
-		loadScene.PlaySfx(LoadScene.SFX.SEL);
+		loadScene.PlaySfx(SFX.SEL);
 		if(messageBox != null){
 			Destroy(messageBox);
 		}

@@ -1,15 +1,5 @@
 using UnityEngine;
 
-public enum ButtonMode
-{
-	None,
-	Hiding,
-	HidingLeft,
-	HidingRight,
-	Showing,
-	Showed
-}
-
 /// <summary>
 /// Menu button drawn as a GUITexture; slides between its start inset and targetPosition, blinks,
 /// and sends commandToSend to commandParent via SendMessage when tapped or clicked.

@@ -66,7 +66,7 @@ public class UIMessageBoxNew : MonoBehaviour
 		}
 	}
 	
-	public void Destroy(float _animationTime)
+	public void Destroy(float _animationTime = 0)
 	{
 		// Hide only deactivates guiDialog, so OnDisable fires later, when the object itself is
 		// destroyed.

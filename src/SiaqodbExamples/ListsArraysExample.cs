@@ -64,6 +64,7 @@ namespace SiaqodbExamples
             Log("Following objects contains in myList prop element = 2:");
             foreach (MyClassWithLists myList in query)
             {
+                Log("ID=" + myList.ID);
             }
 
 

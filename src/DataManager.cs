@@ -1,0 +1,5 @@
+public class DataManager
+{
+	static DataManager instance;
+	public static DataManager Instance { get { return instance ?? (instance = new DataManager()); } }
+}

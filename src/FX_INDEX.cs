@@ -1,0 +1,4 @@
+public enum FX_INDEX
+{
+	BUTTON_1
+}

@@ -1,0 +1,24 @@
+public enum FacilityType
+{
+	Missile,
+	MissileSlot,
+	ItemMissile,
+	ItemMissileSlot,
+	ItemHybrid,
+	ItemHybridSlot,
+	JammerCss,
+	JammerEws,
+	ItemExplode,
+	ItemHack,
+	ItemInterfere,
+	ItemKill,
+	ItemPull,
+	ItemPush,
+	DefendMatrix,
+	ExtraArmor,
+	ExtendedCapacitor,
+	ExtendedCargo,
+	Scanner,
+	AfterBurner,
+	Amplifier
+}

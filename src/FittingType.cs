@@ -1,0 +1,10 @@
+public enum FittingType
+{
+	Weapon,
+	Laser,
+	Missile,
+	Special,
+	Part,
+	Equipment,
+	Crew
+}

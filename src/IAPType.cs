@@ -1,0 +1,7 @@
+public enum IAPType
+{
+	Package,
+	Credit,
+	Money,
+	Blueprints
+}

@@ -1,0 +1,15 @@
+public enum ItemType
+{
+	MISSILE,
+	LASER,
+	DEFENSE_MATRIX,
+	EXTRA_ARMOR,
+	EXTENDED_CAPACITOR,
+	EXTENDED_CARGO,
+	SCANNER,
+	AFTER_BURNER,
+	AMPLIFIER,
+	Weapon,
+	Equipment,
+	Crew
+}

@@ -1,0 +1,5 @@
+public enum MapType
+{
+	MapNormal,
+	Lobby
+}

@@ -1,0 +1,11 @@
+public enum MoveMode
+{
+	TargetDirect,
+	SplitS,
+	Orbit,
+	LeaveStraight,
+	LeaveSpiral,
+	TargetSplitHori,
+	TargetSplitVert,
+	LeaveBySceneManager
+}

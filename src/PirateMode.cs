@@ -1,0 +1,7 @@
+public enum PirateMode
+{
+	Normal,
+	Chasing,
+	Fighting,
+	Looting
+}

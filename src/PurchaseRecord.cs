@@ -1,0 +1,8 @@
+public class PurchaseRecord
+{
+	public enum PurchaseState
+	{
+		invalid,
+		assigned
+	}
+}

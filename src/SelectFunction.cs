@@ -1,0 +1,12 @@
+public enum SelectFunction
+{
+	BuyMissile,
+	BuyLaser,
+	BuyWeapon,
+	SellWeapon,
+	BuySpecial,
+	SellSpecial,
+	BuyPart,
+	SellPart,
+	Recruit
+}

@@ -1,0 +1,13 @@
+namespace SiaqodbExamples
+{
+    /// <summary>
+    /// The language a Developer works in.
+    /// </summary>
+    public enum ProgrammingLanguage
+    {
+        CSharp,
+        VBNet,
+        Java,
+        Cpp
+    }
+}

@@ -1,0 +1,7 @@
+public enum StepType
+{
+	Smuggling,
+	Searching,
+	Following,
+	Robbing
+}

@@ -1,0 +1,7 @@
+public enum UILandingStatus
+{
+	None,
+	Starport,
+	Stargate,
+	Invalid
+}

@@ -1,0 +1,5 @@
+public enum UIPlayerMode
+{
+	Normal,
+	Pirate
+}

@@ -1,0 +1,6 @@
+public enum WarehouseType
+{
+	Weapon,
+	Equipment,
+	Crew
+}

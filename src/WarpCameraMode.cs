@@ -1,0 +1,8 @@
+public enum WarpCameraMode
+{
+	Free,
+	AutoPilot,
+	CutScene,
+	TurningToTarget,
+	MoveToTarget
+}

@@ -1,0 +1,108 @@
+// Stand-in for UnityEngine.Component, Behaviour and MonoBehaviour: the owner object, the old
+// shortcut properties, enabling, coroutines and Invoke, all run by the stand-in's frame loop.
+using System;
+using System.Collections;
+
+namespace UnityEngine
+{
+	public class Component : Object
+	{
+		internal GameObject gameObjectValue;
+		internal bool awoken, onEnabled, started;
+		public GameObject gameObject { get { return gameObjectValue; } }
+		public Transform transform { get { return gameObjectValue.transform; } }
+		public override string name { get { return gameObjectValue.name; } set { gameObjectValue.name = value; } }
+		public string tag { get { return gameObjectValue.tag; } set { gameObjectValue.tag = value; } }
+		public bool active { get { return gameObjectValue.active; } set { gameObjectValue.active = value; } }
+		public bool CompareTag(string t) { return gameObjectValue.tag == t; }
+
+		public Renderer renderer { get { return GetComponent<Renderer>(); } }
+		public Collider collider { get { return GetComponent<Collider>(); } }
+		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
+		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
+		public Camera camera { get { return GetComponent<Camera>(); } }
+		public Animation animation { get { return GetComponent<Animation>(); } }
+		public Light light { get { return GetComponent<Light>(); } }
+		public GUITexture guiTexture { get { return GetComponent<GUITexture>(); } }
+		public GUIText guiText { get { return GetComponent<GUIText>(); } }
+		public ParticleEmitter particleEmitter { get { return GetComponent<ParticleEmitter>(); } }
+
+		public Component GetComponent(Type t) { return gameObjectValue.GetComponent(t); }
+		public T GetComponent<T>() { return gameObjectValue.GetComponent<T>(); }
+		public Component GetComponent(string t) { return gameObjectValue.GetComponent(t); }
+		public Component[] GetComponents(Type t) { return gameObjectValue.GetComponents(t); }
+		public T[] GetComponents<T>() { return gameObjectValue.GetComponents<T>(); }
+		public Component GetComponentInChildren(Type t) { return gameObjectValue.GetComponentInChildren(t); }
+		public T GetComponentInChildren<T>() { return gameObjectValue.GetComponentInChildren<T>(); }
+		public Component[] GetComponentsInChildren(Type t) { return gameObjectValue.GetComponentsInChildren(t); }
+		public Component[] GetComponentsInChildren(Type t, bool includeInactive) { return gameObjectValue.GetComponentsInChildren(t, includeInactive); }
+		public T[] GetComponentsInChildren<T>() { return gameObjectValue.GetComponentsInChildren<T>(); }
+		public T[] GetComponentsInChildren<T>(bool includeInactive) { return gameObjectValue.GetComponentsInChildren<T>(includeInactive); }
+
+		public void SendMessage(string m) { gameObjectValue.SendMessage(m); }
+		public void SendMessage(string m, object v) { gameObjectValue.SendMessage(m, v); }
+		public void SendMessage(string m, SendMessageOptions o) { gameObjectValue.SendMessage(m, o); }
+		public void SendMessage(string m, object v, SendMessageOptions o) { gameObjectValue.SendMessage(m, v, o); }
+		public void BroadcastMessage(string m) { gameObjectValue.BroadcastMessage(m); }
+		public void BroadcastMessage(string m, object v) { gameObjectValue.BroadcastMessage(m, v); }
+		public void BroadcastMessage(string m, SendMessageOptions o) { gameObjectValue.BroadcastMessage(m, o); }
+		public void BroadcastMessage(string m, object v, SendMessageOptions o) { gameObjectValue.BroadcastMessage(m, v, o); }
+		public void SendMessageUpwards(string m) { gameObjectValue.SendMessageUpwards(m); }
+		public void SendMessageUpwards(string m, object v) { gameObjectValue.SendMessageUpwards(m, v); }
+		public void SendMessageUpwards(string m, SendMessageOptions o) { gameObjectValue.SendMessageUpwards(m, o); }
+		public void SendMessageUpwards(string m, object v, SendMessageOptions o) { gameObjectValue.SendMessageUpwards(m, v, o); }
+	}
+
+	public class Behaviour : Component
+	{
+		internal bool enabledValue = true;
+		public bool enabled
+		{
+			get { return enabledValue; }
+			set
+			{
+				if (enabledValue == value) return;
+				enabledValue = value;
+				Engine.EnabledChanged(this);
+			}
+		}
+	}
+
+	public class MonoBehaviour : Behaviour
+	{
+		public bool useGUILayout = true;
+		public static void print(object message) { Debug.Log(message); }
+
+		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine, null); }
+		public Coroutine StartCoroutine(string method) { return StartCoroutine(method, null); }
+		public Coroutine StartCoroutine(string method, object value)
+		{
+			IEnumerator routine = Engine.Call(this, method, value, true) as IEnumerator;
+			return routine == null ? null : Engine.StartCoroutine(this, routine, method);
+		}
+		public void StopCoroutine(string method) { Engine.StopCoroutines(this, method); }
+		public void StopAllCoroutines() { Engine.StopCoroutines(this, null); }
+
+		public void Invoke(string method, float time) { Engine.AddInvoke(this, method, time, -1); }
+		public void InvokeRepeating(string method, float time, float repeatRate) { Engine.AddInvoke(this, method, time, repeatRate); }
+		public void CancelInvoke() { Engine.CancelInvoke(this, null); }
+		public void CancelInvoke(string method) { Engine.CancelInvoke(this, method); }
+		public bool IsInvoking(string method) { return Engine.IsInvoking(this, method); }
+	}
+
+	public class Coroutine
+	{
+		internal bool done;
+	}
+
+	public class YieldInstruction { }
+
+	public class WaitForSeconds : YieldInstruction
+	{
+		internal float seconds;
+		public WaitForSeconds(float seconds) { this.seconds = seconds; }
+	}
+
+	public class WaitForFixedUpdate : YieldInstruction { }
+	public class WaitForEndOfFrame : YieldInstruction { }
+}

@@ -1,0 +1,55 @@
+// Stand-in for UnityEngine.Resources: loads data (TextAsset) and views from the Resources folder
+// beside the program. A view is a text file "<path>.view" turned into a prefab (see ViewReader);
+// a path with no asset gives a blank placeholder of the asked type.
+using System;
+using System.Collections.Generic;
+using System.IO;
+
+namespace UnityEngine
+{
+	public static class Resources
+	{
+		static readonly string[] textExtensions = { ".txt", ".json", ".xml", ".csv", ".bytes" };
+		static Dictionary<string, Object> cache = new Dictionary<string, Object>();
+
+		/// <summary>The folder the assets are read from: Resources beside the program.</summary>
+		public static string Root = Path.Combine(AppContext.BaseDirectory, "Resources");
+
+		public static Object Load(string path) { return Load(path, typeof(Object)); }
+		public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
+		public static Object Load(string path, Type type)
+		{
+			string key = path + "|" + type.Name;
+			Object found;
+			if (cache.TryGetValue(key, out found) && found) return found;
+			string file = Path.Combine(Root, path);
+			Object asset = null;
+			if ((type == typeof(Object) || type == typeof(GameObject)) && File.Exists(file + ".view"))
+				asset = ViewReader.Read(file + ".view", Path.GetFileName(path));
+			else if (type == typeof(Object) || type == typeof(TextAsset))
+			{
+				foreach (string ext in textExtensions)
+					if (File.Exists(file + ext)) { asset = new TextAsset(File.ReadAllText(file + ext)); break; }
+			}
+			if (asset == null)
+			{
+				if (type == typeof(Object) || type == typeof(GameObject)) asset = new GameObject(Path.GetFileName(path), false);
+				else if (type == typeof(TextAsset)) return null;
+				else asset = (Object)Activator.CreateInstance(type, true);
+			}
+			asset.name = Path.GetFileName(path);
+			return cache[key] = asset;
+		}
+		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { isDone = true, progress = 1 }; }
+		public static void UnloadAsset(Object asset) { }
+	}
+
+	public class TextAsset : Object
+	{
+		string content;
+		public TextAsset() : this("") { }
+		public TextAsset(string text) { content = text; }
+		public string text { get { return content; } }
+		public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(content); } }
+	}
+}

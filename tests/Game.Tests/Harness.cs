@@ -1,0 +1,42 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+// The Unity stand-in is one process-wide engine, so tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Game.Tests
+{
+	/// <summary>A fresh engine and an empty player's data folder for each test, as the host starts.</summary>
+	public abstract class EngineTest : IDisposable
+	{
+		protected readonly string dataFolder = Directory.CreateTempSubdirectory("game-data-").FullName;
+
+		protected EngineTest()
+		{
+			Engine.Reset();
+			Application.persistentDataPath = dataFolder;
+			Scenes.Register();
+		}
+
+		public virtual void Dispose()
+		{
+			Engine.Reset();
+			Directory.Delete(dataFolder, true);
+		}
+
+		/// <summary>Loads a scene as the host does and runs its first seconds.</summary>
+		protected static void LoadScene(string scene, float seconds = 2.5f)
+		{
+			Application.LoadLevel(scene);
+			Engine.Run(seconds);
+		}
+
+		protected static void Tap(string tap, float seconds = 2.5f)
+		{
+			Scenes.Tap(tap);
+			Engine.Run(seconds);
+		}
+	}
+}
