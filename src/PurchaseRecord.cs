@@ -5,4 +5,8 @@ public class PurchaseRecord
 		invalid,
 		assigned
 	}
+
+	public string uniqueId;
+	public string originalJson;
+	public string signature;
 }

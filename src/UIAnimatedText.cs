@@ -23,7 +23,7 @@ public class UIAnimatedText : MonoBehaviour
     /// Either way lastValue and the timer reset, so a new animation starts from the value currently
     /// shown.
     /// </summary>
-    public void SetValue(int _targetValue, string _format, float _animationTime, Animated isAnimated = Animated.True)
+    public void SetValue(int _targetValue, string _format, float _animationTime = 2f, Animated isAnimated = Animated.True)
     {
         targetValue = _targetValue;
         valueFormat = _format;

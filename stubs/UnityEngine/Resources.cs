@@ -15,7 +15,19 @@ namespace UnityEngine
 		/// <summary>The folder the assets are read from: Resources beside the program.</summary>
 		public static string Root = Path.Combine(AppContext.BaseDirectory, "Resources");
 
-		public static Object Load(string path) { return Load(path, typeof(Object)); }
+		/// <summary>What the game's asset folders hold, for a load that names no type.</summary>
+		static readonly string[,] folderTypes = {
+			{ "BGM/", "AudioClip" }, { "Voice/", "AudioClip" }, { "Sfx/", "AudioClip" },
+			{ "Physics/", "PhysicMaterial" }, { "Ships/Materials/", "Material" },
+			{ "Main Game UI/Icon/", "Texture2D" }, { "Main Game UI/u04 Fitting/", "Texture2D" },
+		};
+
+		public static Object Load(string path)
+		{
+			for (int i = 0; i < folderTypes.GetLength(0); i++)
+				if (path.StartsWith(folderTypes[i, 0])) return Load(path, Engine.FindType(folderTypes[i, 1]));
+			return Load(path, typeof(Object));
+		}
 		public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
 		public static Object Load(string path, Type type)
 		{

@@ -1,0 +1,17 @@
+/// <summary>
+/// The stored form of an ItemBought (a piece of equipment, a crew member or a trade good) inside
+/// SavedGame.
+/// </summary>
+public class SavedItem
+{
+	public int id;
+	public int type;
+	public int amount = 1;
+	public bool fitted;
+	public bool isMissionItem;
+	public int size;
+	public float boughtPrice;
+	public int shipInstanceId = -1;
+	public int shipSlot = -1;
+	public int uniqueId = 1;
+}
