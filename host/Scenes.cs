@@ -10,16 +10,159 @@ using UnityEngine;
 
 public static class Scenes
 {
-	/// <summary>One line an object: "path [#Tag] [| Component ...]"; parents come first.</summary>
+	/// <summary>A port loaded additively into StarportOutScene: its buildings and the interior's controller.</summary>
+	static readonly string[] port = {
+		"SceneParent/Starport #Starport",
+		"SceneParent/Starport/Entrance #Entrance4",
+		"SceneParent/IA #Building0",
+		"SceneParent/IA/Entrance #Entrance0",
+		"SceneParent/IA/Dock | BoxCollider CommandOnCollision",
+		"SceneParent/Factory #Building1",
+		"SceneParent/Factory/Entrance #Entrance1",
+		"SceneParent/Factory/Dock | BoxCollider CommandOnCollision",
+		"SceneParent/MinePlant #Building2",
+		"SceneParent/MinePlant/Entrance #Entrance2",
+		"SceneParent/MinePlant/Dock | BoxCollider CommandOnCollision",
+		"SceneParent/Market #Building3",
+		"SceneParent/Market/Entrance #Entrance3",
+		"SceneParent/Market/Dock | BoxCollider CommandOnCollision",
+		"GameController | StarportSceneManagerNew",
+	};
+
+	/// <summary>
+	/// One line an object: "path [#Tag] [| Component ...] [> Controller.field ...]"; parents come first.
+	/// "> Controller.field" sets that inspector field of the scene's controller (the one above this
+	/// object, else the first listed) to this object (or its component of the field's type); an array
+	/// field gets it in its first empty element, else added. "- Controller.field ..." leaves those fields empty: the controller opens
+	/// them itself.
+	/// </summary>
 	static readonly Dictionary<string, string[]> table = new Dictionary<string, string[]>
 	{
 		{ "NewTitleScene", new[] {
 			"GameController #GameController | TitleSceneManager LoadScene",
 			"UI Root Title/Camera/AnchorCenter/UI AdjustPosition #Center",
+			"UI Root Title/Camera/AnchorBottom/UI AdjustPosition/Panel Bottom > TitleSceneManager.panelBottom",
+			"UI Root Title/Camera/AnchorBottom/UI AdjustPosition/Panel Bottom/Button Continue | UIButton",
+			"UI Root Title/Camera/Panel Loading | UIFullScreen > LoadScene.panelLoading",
+			"UI Root Title/Camera/Panel Loading/Cover | UISprite > UIFullScreen.children",
+			"UI Root Title/Camera/Panel Saving | UIFullScreen > LoadScene.panelSaving",
+			"UI Root Title/Camera/Panel Saving/Cover | UISprite > UIFullScreen.children",
+			"UI Root Title/Camera/Panel Black | UIFullScreen > LoadScene.panelBlack",
+			"UI Root Title/Camera/Panel Black/Cover | UISprite > UIFullScreen.children",
+		} },
+		{ "Freeport", port },
+		{ "Newport", port },
+		{ "MapScene", new[] {
+			"GameController #GameController | GMManager LoadScene StoryController FuelCalculator UIDateCalculator > FuelCalculator.autoUpdate=true > StoryController.currentScene=MapScene",
+			"Main Camera #FreeCamera | Camera MapSceneCamera",
+			"Player #Player | GMControl Rigidbody > GMMap.player > MapSceneCamera.player",
+			"Galaxy Map #GM_position | GMMap > GMMap.names=Freeport,Gate Alpha,Newport,Ironhold",
+			"Galaxy Map/Freeport > GMMap.locations > Transform.localPosition=0,0,0",
+			"Galaxy Map/Gate Alpha > GMMap.locations > Transform.localPosition=0,0,1500",
+			"Galaxy Map/Newport > GMMap.locations > Transform.localPosition=1500,0,0",
+			"Galaxy Map/Ironhold > GMMap.locations > Transform.localPosition=3000,0,3000",
+			"UI Root Map/Camera/AnchorCenter #AnchorCenter",
+			"UI Root Map/Camera/AnchorCenter/UI AdjustPosition #Center",
+			"UI Root Map/Camera/AnchorBottomLeft #AnchorBottomLeft",
+			"UI Root Map/Camera/AnchorTopLeft/Panel Player | UIPlayerInMap > UIPlayerInMap.modeSprites=u14_mode_normal,u14_mode_pirate",
+			"UI Root Map/Camera/AnchorBottomRight/Panel Landing | UILanding > GMMap.uiLanding",
+			"UI Root Map/Camera/AnchorBottomRight/Panel Landing/Button Dock | UIButton > UILanding.btnDock",
+			"UI Root Map/Camera/AnchorBottomRight/Panel Landing/Button Wander | UIButton > UILanding.btnWander",
+			"UI Root Map/Camera/AnchorBottomRight/Panel Escape | UIEscape",
+			"UI Root Map/Camera/AnchorBottomRight/Panel Escape/Button Escape > UIEscape.guiButtonEscape",
+			"UI Root Map/Camera/AnchorBottomRight/Panel Escape/Panel Cancel | UIPanel > UIEscape.guiPanelCancel",
+		} },
+		{ "BattleScene", new[] {
+			"GameController #GameController | BattleSceneManager LoadScene StoryController > StoryController.currentScene=MapScene",
+			"- StoryController.uiSubTitle StoryController.uiMissionObjective UIButtonSelf.uiCamera",
+			"- ComputerControlNew.enemyComputer ComputerControlNew.battleControl ComputerControlNew.playerControl ComputerControlNew.uiTargetShip ComputerControlNew.uiTargetShipStatic",
+			"- ShipMoveCircleNew.enemy ShipMoveCircleNew.leader ShipMoveCircleNew.enemyShipMove",
+			"FreeCamera #FreeCamera | FreeCameraNew",
+			"FreeCamera/Main Camera #MainCamera | Camera",
+			"FreeCamera/Speed Effect > BattleControlNew.comeraSpeedEffect",
+			"UI Root Battle/Camera/AnchorCenter/UI AdjustPosition #Center",
+			"UI Root Battle/Camera/AnchorCenter/Grey Circle | MeshRenderer > BattleControlNew.greyCircle",
+			"UI Root Battle/Camera/AnchorCenter/Low Hp > BattleControlNew.lowHpEffect",
+			"UI Root Battle/Camera/AnchorCenter/Stun > BattleControlNew.guiStun",
+			"UI Root Battle/Camera/AnchorCenter/Slow > BattleControlNew.guiSlow",
+			"UI Root Battle/Camera/AnchorCenter/Injury Top > BattleControlNew.injuries",
+			"UI Root Battle/Camera/AnchorCenter/Injury Right > BattleControlNew.injuries",
+			"UI Root Battle/Camera/AnchorCenter/Injury Bottom > BattleControlNew.injuries",
+			"UI Root Battle/Camera/AnchorCenter/Injury Left > BattleControlNew.injuries",
+			"UI Root Battle/Camera/AnchorCenter/Target Count | Animation > BattleControlNew.targetCountObject",
+			"UI Root Battle/Camera/AnchorTop/UI AdjustPosition/Panel Caution | GuiCaution > BattleControlNew.guiCaution",
+			"UI Root Battle/Camera/AnchorTopLeft/UI AdjustPosition/Button Pause > BattleControlNew.guiPauseBtn",
+			"UI Root Battle/Camera/AnchorBottomLeft #AnchorBottomLeft",
+			"UI Root Battle/Camera/AnchorBottomLeft/UI AdjustPosition/Panel/Panel JoystickBtn > BattleControlNew.joystickPanel",
+			"UI Root Battle/Camera/AnchorBottomLeft/UI AdjustPosition/Button Defense | UIButtonMessageProp UIButtonSelf > BattleControlNew.defenseBtn > BattleControlNew.guiDefenseBtn",
+			"UI Root Battle/Camera/AnchorBottom/UI AdjustPosition/Panel #UIPlayer | UIPlayer",
+			"UI Root Battle/Camera/AnchorBottom/UI AdjustPosition/Panel/Panel Charge1 > UIPlayer.chargeBars",
+			"UI Root Battle/Camera/AnchorBottom/UI AdjustPosition/Panel/Panel Charge2 > UIPlayer.chargeBars",
+			"UI Root Battle/Camera/AnchorBottom/UI AdjustPosition/Panel/Panel Reloading1 > UIPlayer.reLoading > UIPlayer.reloadingBars > BattleControlNew.weaponButtonMisc",
+			"UI Root Battle/Camera/AnchorBottom/UI AdjustPosition/Panel/Panel Reloading2 > UIPlayer.reLoading > UIPlayer.reloadingBars > BattleControlNew.weaponButtonMisc",
+			"UI Root Battle/Camera/AnchorBottomRight/UI AdjustPosition/Panel/Button Magnify > BattleControlNew.guiTurnBtn",
+			"UI Root Battle/Camera/AnchorBottomRight/UI AdjustPosition/Panel/Button Weapon1 #WeaponBtn1 | UIButtonWeaponNew",
+			"UI Root Battle/Camera/AnchorBottomRight/UI AdjustPosition/Panel/Button Weapon1/Background | UISlicedSprite",
+			"UI Root Battle/Camera/AnchorBottomRight/UI AdjustPosition/Panel/Button Weapon1/Grey > BattleControlNew.weaponGreyBG",
+			"UI Root Battle/Camera/AnchorBottomRight/UI AdjustPosition/Panel/Weapon1 Position > BattleControlNew.weaponButtonMisc",
+			"UI Root Battle/Camera/AnchorBottomRight/UI AdjustPosition/Panel/Button Weapon2 #WeaponBtn2 | UIButtonWeaponNew",
+			"UI Root Battle/Camera/AnchorBottomRight/UI AdjustPosition/Panel/Button Weapon2/Background | UISlicedSprite",
+			"UI Root Battle/Camera/AnchorBottomRight/UI AdjustPosition/Panel/Button Weapon2/Grey > BattleControlNew.weaponGreyBG",
+			"UI Root Battle/Camera/AnchorBottomRight/UI AdjustPosition/Panel/Weapon2 Position > BattleControlNew.weaponButtonMisc",
+			"UI Root Battle/Camera/AnchorBottomRight/UI AdjustPosition/Panel/Button Weapon3 #WeaponBtn3 | UIButtonWeaponNew",
+			"UI Root Battle/Camera/AnchorBottomRight/UI AdjustPosition/Panel/Button Weapon3/Background | UISlicedSprite",
+			"UI Root Battle/Camera/AnchorBottomRight/UI AdjustPosition/Panel/Button Weapon3/Grey > BattleControlNew.weaponGreyBG",
+			"UI Root Battle/Camera/AnchorBottomRight/UI AdjustPosition/Panel/Weapon3 Position > BattleControlNew.weaponButtonMisc",
+			"UI Root Battle/Camera/AnchorBottomRight/UI AdjustPosition/Panel/Button Weapon4 #WeaponBtn4 | UIButtonWeaponNew",
+			"UI Root Battle/Camera/AnchorBottomRight/UI AdjustPosition/Panel/Button Weapon4/Background | UISlicedSprite",
+			"UI Root Battle/Camera/AnchorBottomRight/UI AdjustPosition/Panel/Button Weapon4/Grey > BattleControlNew.weaponGreyBG",
+			"UI Root Battle/Camera/AnchorBottomRight/UI AdjustPosition/Panel/Weapon4 Position > BattleControlNew.weaponButtonMisc",
+			"UI Root Battle/Camera/AnchorBottomRight/UI AdjustPosition/Panel/Button Weapon5 #WeaponBtn5 | UIButtonWeaponNew",
+			"UI Root Battle/Camera/AnchorBottomRight/UI AdjustPosition/Panel/Button Weapon5/Background | UISlicedSprite",
+			"UI Root Battle/Camera/AnchorBottomRight/UI AdjustPosition/Panel/Button Weapon5/Grey > BattleControlNew.weaponGreyBG",
+			"UI Root Battle/Camera/AnchorBottomRight/UI AdjustPosition/Panel/Weapon5 Position > BattleControlNew.weaponButtonMisc",
+			"UI Root Battle/Camera/AnchorBottomRight/UI AdjustPosition/Panel/Hit Count > BattleControlNew.weaponButtonMisc",
+			"UI Root Battle/Camera/AnchorBottomRight/UI AdjustPosition/Panel/Target Count > BattleControlNew.weaponButtonMisc",
+			"Me #Player | Rigidbody BattleControlNew EngineFireControl > BattleSceneManager.battleControl",
+			"Me/Player Dummy",
+			"Enemy | Rigidbody ComputerControlNew ShipMoveCircleNew EngineFireControl > BattleSceneManager.enemyControls > Transform.localPosition=0,0,1540 > Transform.localEulerAngles=0,180,0",
+			"Enemy/EnemyDummy > ShipMoveCircleNew.dummy",
+			"Enemy/Low Hp > ComputerControlNew.lowHpEffect",
+			"Effects/Explosion > BattleControlNew.explosionEffect > BattleControlNew.explosionEffectSimple > ComputerControlNew.explosionEffect > ComputerControlNew.explosionEffectSimple",
+		} },
+		{ "StarportOutScene", new[] {
+			"Main Camera #MainCamera | Camera > StarportOutManager.spaceCamera",
+			"FreeCamera #FreeCamera | FollowCamera",
+			"Fleet/Player | Rigidbody ShipMoveSpace EngineFireControl > StarportOutManager.player > FollowCamera.player > UIAimCenter.target",
+			"Fleet/Ally1 | Rigidbody ShipMoveSpace > StarportOutManager.player",
+			"Fleet/Ally2 | Rigidbody ShipMoveSpace > StarportOutManager.player",
+			"UI Root StarportOut/Camera | UICamera > StarportOutManager.uiCamera",
+			"UI Root StarportOut/Camera/AnchorBottomLeft",
+			"UI Root StarportOut/Camera/AnchorBottomLeft Labels #AnchorBottomLeft",
+			"UI Root StarportOut/Camera/AnchorCenter/UI AdjustPosition #Center > StarportOutManager.uiParent > StoryController.dialogParent",
+			"UI Root StarportOut/Camera/AnchorTop/UI AdjustPosition/TopBar #TopBar > StarportOutManager.topBar",
+			"UI Root StarportOut/Camera/AnchorTop/UI AdjustPosition/TopBar/ButtonBar #TopButtonBar > StarportOutManager.topButtonBar",
+			"UI Root StarportOut/Camera/AnchorTop/UI AdjustPosition/TopBar/ButtonBar/Button Hide > StarportOutManager.btnHideSprite",
+			"UI Root StarportOut/Camera/AnchorTop/UI AdjustPosition/TopBar/ButtonBar/Button Fleet",
+			"UI Root StarportOut/Camera/AnchorTop/UI AdjustPosition/TopBar/ButtonBar/Button Xmas > StarportOutManager.christmasBtn",
+			"UI Root StarportOut/Camera/AnchorTop/UI AdjustPosition/TopBar/ButtonBar/Button Xmas/Background | UISlicedSprite",
+			"UI Root StarportOut/Camera/AnchorTop/UI AdjustPosition/TopBar/Button GameMoney/Label | UILabel UIAnimatedText > StarportOutManager.money",
+			"UI Root StarportOut/Camera/AnchorTop/UI AdjustPosition/TopBar/Button GameCredit/Label | UILabel UIAnimatedText > StarportOutManager.credit",
+			"UI Root StarportOut/Camera/AnchorTop/UI AdjustPosition/TopBar/Level | UILabel > StarportOutManager.level",
+			"UI Root StarportOut/Camera/AnchorTop/UI AdjustPosition/TopBar/CargoHold | UILabel > StarportOutManager.cargoHold",
+			"UI Root StarportOut/Camera/AnchorTop/UI AdjustPosition/TopBar/Starport | UILabel > StarportOutManager.starport",
+			"UI Root StarportOut/Camera/AnchorTopLeft/UI AdjustPosition/Button MainMenu > StarportOutManager.btnMainMenu",
+			"UI Root StarportOut/Camera/AnchorBottomRight/UI AdjustPosition/Panel/Button Dock",
+			"UI Root StarportOut/Camera/AnchorBottomRight/UI AdjustPosition/Panel/Button Leave",
+			"UI Root StarportOut/Camera/AnchorBottomRight/UI AdjustPosition/Panel/Dock Panel | UILanding > StarportOutManager.dockDialog",
+			"UI Root StarportOut/Camera/AnchorCenter/Aim Center | UIAimCenter > StarportOutManager.aimCenter > FollowCamera.aimCenter",
+			"- StoryController.uiSubTitle StoryController.uiMissionObjective",
+			"GameController #GameController | StarportOutManager LoadScene StoryController FittingController GalaxyMapController UIDialogController",
+			"- StarportOutManager.testMessage StarportOutManager.btnAddSpeed StarportOutManager.btnMinusSpeed StarportOutManager.btnAddTurn StarportOutManager.btnMinusTurn StarportOutManager.btnAddDrag StarportOutManager.btnMinusDrag StarportOutManager.btnAddMass StarportOutManager.btnMinusMass",
 		} },
 	};
 
-	public static readonly string[] BuildOrder = { "PreloadScene", "NewTitleScene" };
+	public static readonly string[] BuildOrder = { "PreloadScene", "NewTitleScene", "StarportOutScene", "Freeport", "Newport", "MapScene", "BattleScene" };
 
 	/// <summary>Hands the scene loader to the Unity stand-in.</summary>
 	public static void Register()
@@ -35,29 +178,117 @@ public static class Scenes
 			return false;
 		var roots = new List<GameObject>();
 		var controllers = new List<Component>();
+		var binds = new List<KeyValuePair<GameObject, string>>();
+		var empty = new List<string>();
 		foreach (string line in lines)
 		{
-			string[] parts = line.Split('|');
+			if (line.StartsWith("- "))
+			{
+				empty.AddRange(line.Substring(2).Split(' ', StringSplitOptions.RemoveEmptyEntries));
+				continue;
+			}
+			string[] bind = line.Split('>');
+			string[] parts = bind[0].Split('|');
 			string[] head = parts[0].Trim().Split('#');
-			GameObject go = Node(head[0].Trim(), roots);
+			GameObject go = Node(head[0].Trim(), roots, additive);
 			if (head.Length > 1)
 				go.tag = head[1].Trim();
 			if (parts.Length > 1)
 				foreach (string type in parts[1].Split(' ', StringSplitOptions.RemoveEmptyEntries))
-					controllers.Add(go.AddComponent(Type.GetType(type + ", Game", true)));
+					controllers.Add(go.AddComponent(FindType(type)));
+			for (int b = 1; b < bind.Length; b++)
+				binds.Add(new KeyValuePair<GameObject, string>(go, bind[b].Trim()));
 		}
+		foreach (var b in binds)
+			Bind(b.Key, b.Value, controllers);
 		foreach (Component c in controllers)
-			FillInspectorFields(c);
+			FillInspectorFields(c, empty);
 		foreach (GameObject root in roots)
 			root.SetActive(true);
 		return true;
 	}
 
-	static GameObject Node(string path, List<GameObject> roots)
+	static Type FindType(string name)
+	{
+		return Type.GetType(name + ", Game") ?? Type.GetType(name + ", Stubs") ?? Type.GetType("UnityEngine." + name + ", Stubs", true);
+	}
+
+	static void Bind(GameObject go, string target, List<Component> controllers)
+	{
+		if (target.Contains("="))
+		{
+			SetValue(go, target);
+			return;
+		}
+		string[] names = target.Split('.');
+		Component controller = controllers.Find(c => c.GetType().Name == names[0] && go.transform.IsChildOf(c.transform))
+			?? controllers.Find(c => c.GetType().Name == names[0]);
+		FieldInfo f = controller.GetType().GetField(names[1], BindingFlags.Instance | BindingFlags.Public);
+		Type type = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType;
+		object value = go;
+		if (type != typeof(GameObject))
+			value = go.GetComponent(type) ?? go.AddComponent(type);
+		if (f.FieldType.IsArray)
+		{
+			Array old = (Array)f.GetValue(controller) ?? Array.CreateInstance(type, 0);
+			int free = Array.IndexOf(old, null);
+			if (free >= 0)
+			{
+				old.SetValue(value, free);
+				f.SetValue(controller, old);
+				return;
+			}
+			Array list = Array.CreateInstance(type, old.Length + 1);
+			old.CopyTo(list, 0);
+			list.SetValue(value, old.Length);
+			value = list;
+		}
+		f.SetValue(controller, value);
+	}
+
+	/// <summary>
+	/// "> Component.field=value" sets an inspector value of this object's component (or Transform):
+	/// text, a number, true/false, x,y,z for a vector, a list written a,b,c.
+	/// </summary>
+	static void SetValue(GameObject go, string target)
+	{
+		int eq = target.IndexOf('=');
+		string[] names = target.Substring(0, eq).Trim().Split('.');
+		string text = target.Substring(eq + 1).Trim();
+		object component = names[0] == "Transform" ? go.transform : (object)go.GetComponent(FindType(names[0]));
+		FieldInfo f = component.GetType().GetField(names[1], BindingFlags.Instance | BindingFlags.Public);
+		PropertyInfo p = f == null ? component.GetType().GetProperty(names[1]) : null;
+		Type type = f != null ? f.FieldType : p.PropertyType;
+		object value;
+		if (type == typeof(Vector3))
+		{
+			float[] n = Array.ConvertAll(text.Split(','), x => float.Parse(x, CultureInfo.InvariantCulture));
+			value = new Vector3(n[0], n[1], n[2]);
+		}
+		else if (type.IsArray)
+		{
+			string[] items = text.Split(',');
+			Array list = Array.CreateInstance(type.GetElementType(), items.Length);
+			for (int i = 0; i < items.Length; i++)
+				list.SetValue(Convert.ChangeType(items[i].Trim(), type.GetElementType(), CultureInfo.InvariantCulture), i);
+			value = list;
+		}
+		else
+			value = Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
+		if (f != null)
+			f.SetValue(component, value);
+		else
+			p.SetValue(component, value);
+	}
+
+	static GameObject Node(string path, List<GameObject> roots, bool additive)
 	{
 		string[] names = path.Split('/');
-		GameObject go = GameObject.Find(names[0]);
-		if (go == null || roots.IndexOf(go) < 0)
+		GameObject go = roots.Find(r => r.name == names[0]);
+		// A scene loaded additively adds to a root of the same name that is already there.
+		if (go == null && additive)
+			go = GameObject.Find("/" + names[0]);
+		if (go == null)
 		{
 			go = new GameObject(names[0]);
 			go.SetActive(false);
@@ -77,11 +308,14 @@ public static class Scenes
 		return t.gameObject;
 	}
 
-	static void FillInspectorFields(Component controller)
+	static void FillInspectorFields(Component controller, List<string> empty)
 	{
 		foreach (FieldInfo f in controller.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
 		{
-			if (!typeof(Component).IsAssignableFrom(f.FieldType) || (Component)f.GetValue(controller) != null)
+			if (f.FieldType.IsArray && f.GetValue(controller) == null)
+				f.SetValue(controller, Array.CreateInstance(f.FieldType.GetElementType(), 0));
+			if (!typeof(Component).IsAssignableFrom(f.FieldType) || (Component)f.GetValue(controller) != null
+				|| empty.Contains(controller.GetType().Name + "." + f.Name))
 				continue;
 			Component found = controller.GetComponent(f.FieldType);
 			if (found == null)
@@ -89,6 +323,9 @@ public static class Scenes
 				GameObject blank = new GameObject(f.Name);
 				blank.transform.parent = controller.transform;
 				found = blank.AddComponent(f.FieldType);
+				foreach (FieldInfo a in f.FieldType.GetFields(BindingFlags.Instance | BindingFlags.Public))
+					if (a.FieldType.IsArray && a.GetValue(found) == null)
+						a.SetValue(found, Array.CreateInstance(a.FieldType.GetElementType(), 0));
 			}
 			f.SetValue(controller, found);
 		}
@@ -97,10 +334,29 @@ public static class Scenes
 	/// <summary>
 	/// Sends a tap as an NGUI button does: "Message", "Message:arg" or "Object/Path:Message[:arg]"
 	/// (a root object is written "/Name:Message"); without a path it goes to the GameController.
+	/// "Input:Axis:value" is the player's stick instead.
 	/// </summary>
 	public static void Tap(string tap)
 	{
+		if (tap.StartsWith("Input:"))
+		{
+			// "Input:Axis:value" holds a stick axis (Horizontal, Vertical) at a value until changed.
+			string[] input = tap.Split(':');
+			Input.axes[input[1]] = float.Parse(input[2], CultureInfo.InvariantCulture);
+			Debug.Log("> input " + input[1] + " = " + input[2]);
+			return;
+		}
 		string[] parts = tap.Split(':');
+		// An immediate-mode GUI control: "GUI:Text" presses the button with that text, "GUI:Slider:n" moves a slider to n.
+		if (parts[0] == "GUI" && parts.Length > 1)
+		{
+			Debug.Log("> tap " + tap);
+			if (parts.Length == 3 && parts[1] == "Slider")
+				Input.guiSlider = float.Parse(parts[2], CultureInfo.InvariantCulture);
+			else
+				Input.guiButton = parts[1];
+			return;
+		}
 		string target = null;
 		if (parts.Length == 3 || (parts.Length == 2 && parts[0].Contains("/")))
 		{
@@ -128,6 +384,9 @@ public static class Scenes
 			return i;
 		if (float.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out f))
 			return f;
+		bool b;
+		if (bool.TryParse(text, out b))
+			return b;
 		return text;
 	}
 }

@@ -22,8 +22,6 @@ public class Bgm : MonoBehaviour
 		AudioSource source = GetComponent<AudioSource>();
 		if (source == null)
 			yield break;
-		if (_fade == Fade.In && !source.isPlaying)
-			source.Play();
 		float from = source.volume, to = _fade == Fade.In ? maxVolume : 0f;
 		for (float t = 0; t < _time; t += Time.deltaTime)
 		{

@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// A cut scene camera that attaches itself to the object with parentTag.
+/// A cut scene camera that attaches itself to the object with parentTag and plays its
+/// AnimatedCamera, which tells the GameController when it has finished.
 /// </summary>
 public class CutSceneAssign : MonoBehaviour
 {
@@ -12,5 +13,11 @@ public class CutSceneAssign : MonoBehaviour
 		GameObject parent = GameObject.FindGameObjectWithTag(parentTag);
 		if (parent != null)
 			transform.parent = parent.transform;
+		AnimatedCamera animatedCamera = GetComponent<AnimatedCamera>();
+		if (animatedCamera != null && parent != null)
+		{
+			animatedCamera.AttachObjects(parent.transform);
+			animatedCamera.Play();
+		}
 	}
 }

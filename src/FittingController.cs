@@ -125,7 +125,7 @@ public class FittingController : SceneController
         }
         else if (isFittingInWarehouse)
         {
-            comp.btnBack.functionName = "OnWarehouseShipDetail";
+            comp.btnBack.functionName = "OnShipDetailClose";
         }
 
         // Notifies the tutorial system.
@@ -1923,6 +1923,79 @@ public class FittingController : SceneController
 
         UIFittingEquipmentNew ctrl = currentControl.GetComponent<UIFittingEquipmentNew>();
         ctrl.Refresh(); // Refresh to remove the recycled parts from the list.
+    }
+
+    /*
+     * The shop: what the starport sells of a kind. Opened from a fitting list it buys and fits to
+     * the current slot; opened from the inventory it only buys. Its back button returns there.
+     */
+    SelectFunction shopFunction;
+    bool shopBuyNEquip;
+    string shopBack;
+
+    void OpenShop(SelectFunction _function, bool _buyNEquip, string _back)
+    {
+        if (!asyncLoading)
+        {
+            asyncLoading = true;
+            shopFunction = _function;
+            shopBuyNEquip = _buyNEquip;
+            shopBack = _back;
+            StartCoroutine(LoadAsync("UI/Widgets/Panel SelectEquipment", true, "OnShopLoaded", true));
+            loadScene.PlaySfx(0);
+        }
+    }
+
+    void OnShopLoaded()
+    {
+        UISelectEquipment ctrl = currentControl.GetComponent<UISelectEquipment>();
+        ctrl.buyNEquip = shopBuyNEquip;
+        ctrl.Load(shopFunction, !shopBuyNEquip);
+        ctrl.backBtn.functionName = shopBack;
+        ctrl.backBtn.commandParam = currentFittingSlot;
+    }
+
+    void OnFittingBuyMissile() { OpenShop(SelectFunction.BuyMissile, true, "OnFittingMissile"); }
+    void OnFittingBuyLaser() { OpenShop(SelectFunction.BuyLaser, true, "OnFittingLaser"); }
+    void OnFittingBuySpecial() { OpenShop(SelectFunction.BuySpecial, true, "OnFittingSpecial"); }
+    void OnFittingBuyPart() { OpenShop(SelectFunction.BuyPart, true, "OnFittingEquipment"); }
+    void OnFittingRecruit() { OpenShop(SelectFunction.Recruit, true, "OnFittingCrew"); }
+    void OnShopWeapons() { OpenShop(SelectFunction.BuyWeapon, false, "OnWarehouseWeapons"); }
+    void OnShopSupports() { OpenShop(SelectFunction.BuySpecial, false, "OnWarehouseSupports"); }
+    void OnShopParts() { OpenShop(SelectFunction.BuyPart, false, "OnWarehouseParts"); }
+
+    // The older shop screen sends the bare weapon id.
+    void OnConfirmMissileBuyNEquip(int itemId) { OnConfirmEquipmentBuyNEquip((int)GameDefines.EquipmentType.Missile * 1000 + itemId); }
+    void OnConfirmLaserBuyNEquip(int itemId) { OnConfirmEquipmentBuyNEquip((int)GameDefines.EquipmentType.Laser * 1000 + itemId); }
+
+    /// <summary>
+    /// Hires a crew member for the referral fee; the crew joins the inventory unfitted.
+    /// </summary>
+    bool RecruitCrew(int crewId)
+    {
+        Crew crew = DataManager.Instance.GetCrew(crewId);
+        if (SavedDataManager.Instance.myData.money < crew.referralFee)
+        {
+            MessageDialog(Language.Get("Info"), Language.Get("NOT_ENOUGH_MONEY"), "OnOK");
+            return false;
+        }
+        SavedDataManager.Instance.myData.money -= crew.referralFee;
+        SavedDataManager.Instance.crew[crewId] = new ItemBought(crewId, (int)GameDefines.EquipmentType.Crew, 1, false, false, 0, 0, null, -1, -1, 1);
+        MessageDialog(Language.Get("Info"), string.Format(Language.Get("YOU_BOUGHT"), crew.name), "OnOK");
+        return true;
+    }
+
+    void OnRecruitCrew(int crewId)
+    {
+        if (RecruitCrew(crewId))
+            currentControl.GetComponent<UISelectEquipment>().Load(SelectFunction.Recruit, false);
+    }
+
+    void OnRecruitCrewNEquip(int crewId)
+    {
+        // Back to the slot's crew list, where the new crew member waits to be put in.
+        if (RecruitCrew(crewId))
+            OnFittingCrew(currentFittingSlot);
     }
 
     void OnGoldenRoutes()

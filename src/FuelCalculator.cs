@@ -17,6 +17,7 @@ public class FuelCalculator : MonoBehaviour {
 	float fuelCurrent;
 
 	int fleetCount;
+	bool noFuel;
 	// Use this for initialization
 	void Start () {
 		fleetCount = SavedDataManager.Instance.GetFleetCount();
@@ -39,6 +40,14 @@ public class FuelCalculator : MonoBehaviour {
 			SavedDataManager.Instance.myData.food = (int)fuelCurrent;							
 						
 			float width = Mathf.Max(0, fuelPixelInset.width * fuelCurrent / fuelMax);
+			if (ControlFuel.fuelUpdateEvent != null)
+				ControlFuel.fuelUpdateEvent(fuelCurrent / fuelMax);
+			if (fuelCurrent <= 0 && !noFuel)
+			{
+				noFuel = true;
+				if (ControlFuel.noFuelEvent != null)
+					ControlFuel.noFuelEvent();
+			}
 		}
 	}
 

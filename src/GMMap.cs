@@ -702,6 +702,8 @@ public class NpcSave
     public PirateMode mode;
     public int nextI;
 
+    public int OID { get; set; }
+
     public NpcSave() {}
     public NpcSave(int _npcid, int _system, int[] _route, float _speed, float _speedMultiple, float _angularSpeed, float _totalDist, V3 _lastPosition, V3 _eulerAngles, int _currentSystem, int _roundId,
         bool _round1Created, bool _round2Created, bool _forLooting, float _accumulatedTimeOverall, PirateMode _mode, int _nextI) {

@@ -1,15 +1,19 @@
+/// <summary>
+/// Item kinds of the older fitting and shop screens; the parts, missile and laser carry their
+/// record codes (GameDefines.EquipmentType).
+/// </summary>
 public enum ItemType
 {
-	MISSILE,
-	LASER,
-	DEFENSE_MATRIX,
-	EXTRA_ARMOR,
-	EXTENDED_CAPACITOR,
-	EXTENDED_CARGO,
-	SCANNER,
-	AFTER_BURNER,
-	AMPLIFIER,
-	Weapon,
-	Equipment,
-	Crew
+	MISSILE = 10,
+	LASER = 11,
+	DEFENSE_MATRIX = 3,
+	EXTRA_ARMOR = 4,
+	EXTENDED_CAPACITOR = 5,
+	EXTENDED_CARGO = 6,
+	SCANNER = 7,
+	AFTER_BURNER = 8,
+	AMPLIFIER = 9,
+	Weapon = 13,
+	Equipment = 14,
+	Crew = 12
 }

@@ -187,7 +187,8 @@ public class SavedDataManager
 
 	/// <summary>
 	/// Forgets the galaxy map's state: where the player and the last battle and mission npcs were,
-	/// and the npcs stored in the save folder (NpcSave, GMNpcCount).
+	/// and the npcs stored in the save folder (NpcSave, GMNpcCount); the state is saved at once, so a
+	/// new game's name, set before this call, is kept too.
 	/// </summary>
 	public void ClearGMMap()
 	{
@@ -203,6 +204,7 @@ public class SavedDataManager
 			db.DropType<GMNpcCount>();
 			db.Close();
 		}
+		Save(SaveOption.ToRepo);
 	}
 
 	SavedGame ToSavedGame()
@@ -483,13 +485,22 @@ public class SavedDataManager
 
 	static SavedItem ToSavedItem(ItemBought _item)
 	{
-		return new SavedItem { id = _item.id, type = _item.type, amount = _item.amount, fitted = _item.fitted, isMissionItem = _item.isMissionItem,
+		SavedItem saved = new SavedItem { id = _item.id, type = _item.type, amount = _item.amount, fitted = _item.fitted, isMissionItem = _item.isMissionItem,
 			size = _item.size, boughtPrice = _item.boughtPrice, shipInstanceId = _item.shipInstanceId, shipSlot = _item.shipSlot, uniqueId = _item.uniqueId };
+		foreach (DictionaryEntry entry in _item.boughtLocations)
+			saved.boughtLocations[entry.Key.ToString()] = System.Convert.ToSingle(entry.Value);
+		return saved;
 	}
 
 	static ItemBought ToItemBought(SavedItem _saved)
 	{
-		return new ItemBought(_saved.id, _saved.type, _saved.amount, _saved.fitted, _saved.isMissionItem, _saved.size, _saved.boughtPrice, null,
+		Hashtable boughtLocations = new Hashtable();
+		if (_saved.boughtLocations != null)
+		{
+			foreach (KeyValuePair<string, float> pair in _saved.boughtLocations)
+				boughtLocations[pair.Key] = pair.Value;
+		}
+		return new ItemBought(_saved.id, _saved.type, _saved.amount, _saved.fitted, _saved.isMissionItem, _saved.size, _saved.boughtPrice, boughtLocations,
 			_saved.shipInstanceId, _saved.shipSlot, _saved.uniqueId);
 	}
 	#endregion

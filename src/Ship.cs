@@ -11,7 +11,7 @@ using UnityEngine;
 /// </summary>
 public class Ship
 {
-	public const int SlotCount = 16;
+	const int SlotCount = 16;
 
 	public int id;
 	public int instanceId;
@@ -76,7 +76,7 @@ public class Ship
 	/// power. The free cargo room keeps the cargo already loaded; hp and mp are cut to the new
 	/// maxima.
 	/// </summary>
-	public void RecalculateForLevel(int _levelId)
+	internal void RecalculateForLevel(int _levelId)
 	{
 		ShipProperty property = DataManager.Instance.GetShipProperty(id);
 		if (string.IsNullOrEmpty(name))

@@ -1050,6 +1050,10 @@ public class StarportOutManager : SceneController {
         if (isHideAllExceptJoystickAndLeave) {
             OnUIHideExceptLeaveNJoystick();
         }
+
+        if (testMessage != null) {
+            UpdateModelSpeed();
+        }
     }
     /// <summary>
     /// Lets the quit fade run (0.8 s) before the async load starts.

@@ -379,7 +379,7 @@ public class UIMissionNew : MonoBehaviour
     {
         loadScene.PlaySfx(0);
         if (missionDialog.buttons.Length > 0)
-            missionDialog.buttons[1].functionName = "OnGiveUpMission";
+            missionDialog.buttons[1].functionName = "OnAbandonMission";
 
 		if(prevBtn!=null)
 			prevBtn.SetActiveRecursively(false);

@@ -54,13 +54,36 @@ public class UIButton : MonoBehaviour
 	}
 }
 
+/// <summary>
+/// A slider: its value (0 to 1, snapped to numberOfSteps) tells the receiver when it changes, as
+/// the NGUI one does; the arrow keys move it a step (host tap "Path/To/Slider:OnKey:LeftArrow").
+/// </summary>
 public class UISlider : MonoBehaviour
 {
-	public float sliderValue = 1f;
+	float mValue = 1f;
 	public int numberOfSteps;
 	public GameObject eventReceiver;
 	public string functionName = "OnSliderChange";
 	public Transform foreground, thumb;
+	public float sliderValue
+	{
+		get { return mValue; }
+		set
+		{
+			float v = Mathf.Clamp01(value);
+			if (numberOfSteps > 1) v = Mathf.Round(v * (numberOfSteps - 1)) / (numberOfSteps - 1);
+			if (v == mValue) return;
+			mValue = v;
+			if (eventReceiver != null && !string.IsNullOrEmpty(functionName))
+				eventReceiver.SendMessage(functionName, mValue, SendMessageOptions.DontRequireReceiver);
+		}
+	}
+	void OnKey(KeyCode key)
+	{
+		float step = numberOfSteps > 1 ? 1f / (numberOfSteps - 1) : 0.125f;
+		if (key == KeyCode.LeftArrow || key == KeyCode.DownArrow) sliderValue = mValue - step;
+		else if (key == KeyCode.RightArrow || key == KeyCode.UpArrow) sliderValue = mValue + step;
+	}
 }
 
 /// <summary>A checkbox: Set(bool) keeps the state and tells the receiver, as the NGUI one does.</summary>

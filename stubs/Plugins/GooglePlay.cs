@@ -21,13 +21,16 @@ public class GooglePlayServicesManager
 	public void loadFromCloud() { if (onLoadFromCloudResult != null) onLoadFromCloudResult(false); }
 }
 
-/// <summary>Achievements and leaderboards: nothing is sent, as the player is never signed in.</summary>
+/// <summary>
+/// Achievements and leaderboards: nothing is sent, as the player is never signed in, and no
+/// achievement changes. The game's 41 achievements (UIBattleResult reads that many).
+/// </summary>
 public class GameCenterScript
 {
 	public class Achievement { public string title = "", desc = ""; }
 	public static GameCenterScript Instance = new GameCenterScript();
-	public int[] achievementsChange = new int[0];
-	public Achievement[] achievementsList = new Achievement[0];
+	public int[] achievementsChange = new int[41];
+	public Achievement[] achievementsList = new Achievement[41];
 	public void Submit() { }
 	public void ShowAchievements() { }
 	public void ShowLeaderBoard() { }

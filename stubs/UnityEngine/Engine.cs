@@ -36,9 +36,13 @@ namespace UnityEngine
 		/// <summary>The scenes of the build, in order, for loads by index.</summary>
 		public static string[] BuildScenes = new string[0];
 
-		/// <summary>Forgets every object, invoke, coroutine and pending load, and restarts the clock.</summary>
+		/// <summary>
+		/// Destroys every object as quitting does (OnDisable, OnDestroy: static events lose their
+		/// handlers), forgets every invoke, coroutine and pending load, and restarts the clock.
+		/// </summary>
 		public static void Reset()
 		{
+			foreach (GameObject go in objects.FindAll(o => o.transform.parent == null)) DestroyNow(go);
 			foreach (GameObject go in objects.ToArray()) go.destroyed = true;
 			objects.Clear(); runs.Clear(); invokes.Clear(); doomed.Clear(); loads.Clear(); loadOps.Clear();
 			Time.Reset();

@@ -1,4 +1,5 @@
-// Stand-in for Unity's immediate-mode GUI: draws nothing, and no button is ever pressed.
+// Stand-in for Unity's immediate-mode GUI: draws nothing; a button is pressed, or a slider moved,
+// only as the host feeds it (Input.guiButton, Input.guiSlider), once.
 namespace UnityEngine
 {
 	public enum ScaleMode { StretchToFill, ScaleAndCrop, ScaleToFit }
@@ -12,12 +13,12 @@ namespace UnityEngine
 		public static Matrix4x4 matrix = Matrix4x4.identity;
 		public static Color color = Color.white, backgroundColor = Color.white, contentColor = Color.white;
 		public static bool enabled = true;
-		public static bool Button(Rect r, string text) { return false; }
+		public static bool Button(Rect r, string text) { return Pressed(text); }
 		public static bool Button(Rect r, Texture image) { return false; }
-		public static bool Button(Rect r, string text, GUIStyle s) { return false; }
+		public static bool Button(Rect r, string text, GUIStyle s) { return Pressed(text); }
 		public static bool Button(Rect r, Texture image, GUIStyle s) { return false; }
-		public static bool Button(Rect r, GUIContent c) { return false; }
-		public static bool Button(Rect r, GUIContent c, GUIStyle s) { return false; }
+		public static bool Button(Rect r, GUIContent c) { return Pressed(c.text); }
+		public static bool Button(Rect r, GUIContent c, GUIStyle s) { return Pressed(c.text); }
 		public static void Label(Rect r, string text) { }
 		public static void Label(Rect r, string text, GUIStyle s) { }
 		public static void Label(Rect r, Texture image) { }
@@ -29,12 +30,25 @@ namespace UnityEngine
 		public static void DrawTexture(Rect r, Texture t, ScaleMode m) { }
 		public static void DrawTexture(Rect r, Texture t, ScaleMode m, bool alphaBlend) { }
 		public static void DrawTexture(Rect r, Texture t, ScaleMode m, bool alphaBlend, float aspect) { }
-		public static float HorizontalSlider(Rect r, float value, float min, float max) { return value; }
-		public static float VerticalSlider(Rect r, float value, float min, float max) { return value; }
+		public static float HorizontalSlider(Rect r, float value, float min, float max) { return Slid(value, min, max); }
+		public static float VerticalSlider(Rect r, float value, float min, float max) { return Slid(value, min, max); }
 		public static string TextField(Rect r, string text) { return text; }
 		public static bool Toggle(Rect r, bool value, string text) { return value; }
 		public static void BeginGroup(Rect r) { }
 		public static void EndGroup() { }
+		static bool Pressed(string text)
+		{
+			if (text == null || text != Input.guiButton) return false;
+			Input.guiButton = null;
+			return true;
+		}
+		static float Slid(float value, float a, float b)
+		{
+			if (Input.guiSlider == null) return value;
+			value = Mathf.Clamp(Input.guiSlider.Value, Mathf.Min(a, b), Mathf.Max(a, b));
+			Input.guiSlider = null;
+			return value;
+		}
 	}
 	public static class GUILayout
 	{

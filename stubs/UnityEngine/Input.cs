@@ -27,12 +27,16 @@ namespace UnityEngine
 		public static Vector3 acceleration = new Vector3(0, 0, -1);
 		public static bool multiTouchEnabled = true;
 		public static Dictionary<string, float> axes = new Dictionary<string, float>();
+		/// <summary>The immediate-mode GUI button (by its text) pressed at the next OnGUI, and the value the next GUI slider is moved to.</summary>
+		public static string guiButton;
+		public static float? guiSlider;
 
 		internal static void Reset()
 		{
 			touches.Clear(); keys.Clear(); keysDown.Clear(); keysUp.Clear(); axes.Clear();
 			mouseButtons = new bool[3]; mouseDown = new bool[3]; mouseUp = new bool[3];
 			acceleration = new Vector3(0, 0, -1);
+			guiButton = null; guiSlider = null;
 		}
 		public static int touchCount { get { return touches.Count; } }
 		public static Touch GetTouch(int i) { return touches[i]; }

@@ -120,11 +120,14 @@ namespace UnityEngine
 		public AudioClip clip;
 		public bool loop, playOnAwake, mute;
 		public float volume = 1, pitch = 1, time;
-		public bool isPlaying;
-		public void Play() { isPlaying = clip != null; }
+		bool playing;
+		float started;
+		/// <summary>Plays nothing: a clip that doesn't loop ends after its length (a blank one at once).</summary>
+		public bool isPlaying { get { return playing && clip != null && (loop || Time.time - started < clip.length); } }
+		public void Play() { playing = clip != null; started = Time.time; }
 		public void Play(ulong delay) { Play(); }
-		public void Stop() { isPlaying = false; }
-		public void Pause() { isPlaying = false; }
+		public void Stop() { playing = false; }
+		public void Pause() { playing = false; }
 		public void PlayOneShot(AudioClip c) { }
 		public void PlayOneShot(AudioClip c, float volume) { }
 		public static void PlayClipAtPoint(AudioClip c, Vector3 p) { }

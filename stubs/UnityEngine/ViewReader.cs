@@ -6,7 +6,8 @@
 // Values: text (quoted "..." when it holds spaces), numbers, true/false, enum names, r,g,b[,a]
 // for a Color, x,y[,z] for a vector, and @path for a reference to an object of the view (the
 // field's type decides: the GameObject, its Transform, or its component of that type; a list of
-// references is written @a,@b). Lines starting with # are comments.
+// references is written @a,@b; a list of colours or vectors is written 1,0,0;0,1,0); an asset field (Material, Texture2D, ...) takes a Resources path,
+// which loads as a blank placeholder. Lines starting with # are comments.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -120,7 +121,7 @@ namespace UnityEngine
 			CultureInfo inv = CultureInfo.InvariantCulture;
 			if (type.IsArray)
 			{
-				string[] items = value.Length == 0 ? new string[0] : value.Split(',');
+				string[] items = value.Length == 0 ? new string[0] : value.Split(value.Contains(";") ? ';' : ',');
 				Array a = Array.CreateInstance(type.GetElementType(), items.Length);
 				for (int i = 0; i < items.Length; i++) a.SetValue(Parse(root, type.GetElementType(), items[i]), i);
 				return a;
@@ -133,6 +134,7 @@ namespace UnityEngine
 				return go.GetComponent(type) ?? go.AddComponentRaw(type);
 			}
 			if (type == typeof(string)) return value;
+			if (typeof(Object).IsAssignableFrom(type)) return Resources.Load(value, type);
 			if (type.IsEnum) return Enum.Parse(type, value);
 			if (type == typeof(bool)) return bool.Parse(value);
 			if (type == typeof(Vector3) || type == typeof(Vector2) || type == typeof(Color))

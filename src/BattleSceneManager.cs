@@ -1,0 +1,115 @@
+using UnityEngine;
+
+/// <summary>
+/// Runs the battle scene: loads the player's flagship (the ship in slot 1) on BattleControlNew and
+/// the ship of the npc met (SavedDataManager.lastBattleNpcId) on each ComputerControlNew, and
+/// starts the battle (with a battle tutorial open, when the help dialog sends StartBattle). When the
+/// player's ship or every enemy is destroyed, a won battle shows UIBattleResult with the npc's
+/// experience (its totalHp) and money, which are added to the save, and raises the story's
+/// OnStoryBattleWin for a story npc; a lost one leaves the ship with 1 hp. Then it saves and
+/// returns to the map.
+/// </summary>
+public class BattleSceneManager : SceneController
+{
+	public BattleControlNew battleControl;
+	public ComputerControlNew[] enemyControls;
+	public float timeToLeave = 5f;
+
+	LoadScene loadScene;
+	Npc npc;
+	bool battleEnded;
+
+	void Start()
+	{
+		loadScene = GetComponent<LoadScene>();
+		uiParent = GameObject.FindWithTag("Center").transform;
+		npc = DataManager.Instance.GetNpc(SavedDataManager.Instance.lastBattleNpcId);
+		Debug.Log(string.Format("Battle against {0}", npc.name));
+
+		foreach (System.Collections.DictionaryEntry entry in SavedDataManager.Instance.ships)
+		{
+			Ship ship = (Ship)entry.Value;
+			if (ship.slot == 1)
+				battleControl.LoadModel(ship.instanceId);
+		}
+		GameObject[] enemies = new GameObject[enemyControls.Length];
+		for (int i = 0; i < enemyControls.Length; i++)
+		{
+			enemyControls[i].LoadModel(npc.npcId, Vector2.zero, 1, "EnemyShip", true, i, battleControl.targetAngle);
+			enemyControls[i].SetEnemies(new GameObject[] { battleControl.gameObject });
+			enemies[i] = enemyControls[i].gameObject;
+		}
+		battleControl.SetEnemies(enemies);
+		battleControl.FindEnemy();
+
+		HelpDialog help = (HelpDialog)FindObjectOfType(typeof(HelpDialog));
+		if (help != null)
+			help.CreateBattleTutorial(0);
+		else
+			StartBattle();
+	}
+
+	public void StartBattle()
+	{
+		for (int i = 0; i < enemyControls.Length; i++)
+			enemyControls[i].StartBattle(battleControl.gameObject.tag);
+	}
+
+	void Update()
+	{
+		if (battleEnded)
+			return;
+		bool allKilled = true;
+		for (int i = 0; i < enemyControls.Length; i++)
+			allKilled = allKilled && enemyControls[i].killed;
+		if (battleControl.currentHp > 0 && !allKilled)
+			return;
+
+		battleEnded = true;
+		battleControl.BattleFinished();
+		if (battleControl.currentHp > 0)
+		{
+			Debug.Log(string.Format("Battle won: exp {0}, money {1}", npc.totalHp, npc.money));
+			GameObject result = InstantiateObject("UI/Widgets/Panel BattleResult", uiParent, Vector3.zero, Vector3.zero, Vector3.one);
+			UIBattleResult uiResult = result.GetComponent<UIBattleResult>();
+			uiResult.intExpCurrent = SavedDataManager.Instance.myData.exp;
+			uiResult.intExpAcquired = npc.totalHp;
+			uiResult.intMoney = npc.money;
+			SavedDataManager.Instance.myData.exp += npc.totalHp;
+			SavedDataManager.Instance.myData.money += npc.money;
+			if (npc.type == NpcType.IdleBoss || npc.type == NpcType.ActiveBoss)
+				BroadcastMessage("OnEvent", "OnStoryBattleWin");
+		}
+		else
+		{
+			Debug.Log("Battle lost");
+			battleControl.SetMinHp();
+		}
+		SavedDataManager.Instance.Save(SaveOption.ToRepo);
+		Invoke("ReturnToMap", timeToLeave);
+	}
+
+	void ReturnToMap()
+	{
+		BroadcastMessage("FadeOutOnQuit", true);
+		BroadcastMessage("AsyncLoad", "MapScene");
+	}
+
+	/// <summary>While a battle tutorial is open, an empty missile rack holds the enemies' attacks and
+	/// shows the reloading tutorial, whose end sends ResumeBattle.</summary>
+	void OnMissileEmpty()
+	{
+		HelpDialog help = (HelpDialog)FindObjectOfType(typeof(HelpDialog));
+		if (help == null)
+			return;
+		for (int i = 0; i < enemyControls.Length; i++)
+			enemyControls[i].FreezeAttack(true);
+		help.CreateBattleTutorial(2);
+	}
+
+	public void ResumeBattle()
+	{
+		for (int i = 0; i < enemyControls.Length; i++)
+			enemyControls[i].FreezeAttack(false);
+	}
+}

@@ -1,0 +1,115 @@
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>The galaxy map: travel, docking, fuel and weeks, encounters and loot.</summary>
+	public class MapTests : EngineTest
+	{
+		static void StartMap()
+		{
+			SavedDataManager.Instance.Init("Data/Android/SavedData01", true);
+			SavedDataManager.Instance.ClearGMMap();
+			LoadScene("MapScene");
+		}
+
+		static Transform Player { get { return GameObject.FindWithTag("Player").transform; } }
+		static GMManager Manager { get { return GameObject.FindWithTag("GameController").GetComponent<GMManager>(); } }
+
+		[Fact]
+		public void FlyingEastDocksAtNewportSpendingFuelAndTime()
+		{
+			StartMap();
+			Assert.Equal(2, Manager.gmNpcs.Count);
+			Input.axes["Horizontal"] = 1;
+			Engine.Run(5f);
+			Input.axes["Horizontal"] = 0;
+			Tap("OnDock");
+			Assert.Equal("Newport", PlayerPrefs.GetString("CurrentLocation"));
+			Assert.Equal("Space_Newport", PlayerPrefs.GetString("StarportOutScene"));
+			Assert.Equal("StarportOutScene", Application.loadedLevelName);
+			// About 8 s on the map (until the port loads) with one ship: 1 fuel a second, a week every 8 s.
+			float week = SavedDataManager.Instance.myData.week;
+			Assert.InRange(week, 7.5f / 8, 9f / 8);
+			Assert.InRange(SavedDataManager.Instance.myData.food, (int)(500 - week * 8) - 1, (int)(500 - week * 8) + 1);
+		}
+
+		[Fact]
+		public void NearestLocationGivesItsLandingStatus()
+		{
+			StartMap();
+			GMMap map = (GMMap)Object.FindObjectOfType(typeof(GMMap));
+			Assert.Equal(UILandingStatus.Starport, map.uiLanding.status);
+			Player.position = new Vector3(1400, 0, 0);
+			Engine.Run(0.1f);
+			Assert.Equal("Newport", map.GetNearestLocation(Player.position).name);
+			Assert.Equal(UILandingStatus.Starport, map.uiLanding.status);
+			Player.position = new Vector3(30, 0, 1450);
+			Engine.Run(0.1f);
+			Assert.Equal(UILandingStatus.Stargate, map.uiLanding.status);
+			Player.position = new Vector3(700, 0, 700);
+			Engine.Run(0.1f);
+			Assert.Equal(UILandingStatus.None, map.uiLanding.status);
+			Tap("OnDock");
+			Assert.Equal("MapScene", Application.loadedLevelName);
+		}
+
+		[Fact]
+		public void FuelDrainsByFleetSizeAndNoFuelStopsTheShip()
+		{
+			SavedDataManager.Instance.Init("Data/Android/SavedData01", true);
+			Ship second = DataManager.Instance.GetNpcShip(2);
+			second.instanceId = 7;
+			second.slot = 2;
+			second.inFleet = true;
+			SavedDataManager.Instance.ships[7] = second;
+			SavedDataManager.Instance.myData.food = 10;
+			SavedDataManager.Instance.ClearGMMap();
+			LoadScene("MapScene", 2f);
+			Assert.Equal(6, SavedDataManager.Instance.myData.food);
+			Engine.Run(3.5f);
+			Assert.Equal(0, SavedDataManager.Instance.myData.food);
+			Input.axes["Horizontal"] = 1;
+			Engine.Run(1f);
+			Assert.Equal(Vector3.zero, Player.position);
+		}
+
+		[Fact]
+		public void PirateReachingThePlayerAsksForTheBattleAndLeavesItsLoot()
+		{
+			StartMap();
+			GMNpc pirate = (GMNpc)Manager.gmNpcs[1001];
+			pirate.willAttackPlayer = true;
+			pirate.accumulatedTimeOverall = 9f;
+			Player.position = pirate.transform.position + new Vector3(20, 0, 0);
+			Engine.Run(0.5f);
+			Assert.True(Manager.loadingBattleScene);
+			Assert.Equal(1, SavedDataManager.Instance.lastBattleNpcId);
+			Assert.Equal(1, SavedDataManager.Instance.lastBattleNpcRound);
+			Engine.Run(2f);
+
+			// Back on the map after the battle, the pirate is a crate: reaching it loots it.
+			Npc npc = DataManager.Instance.GetNpc(1);
+			float[] rates = npc.lootDropRate;
+			npc.lootDropRate = new float[] { 1f, 0f };
+			try
+			{
+				int money = SavedDataManager.Instance.myData.money;
+				int missiles = SavedDataManager.Instance.missiles.Count;
+				LoadScene("MapScene", 1f);
+				GMNpc crate = (GMNpc)Manager.gmNpcs[1001];
+				Assert.True(crate.forLooting);
+				Player.position = crate.transform.position;
+				Engine.Run(7.5f);
+				Assert.Equal(money + 800, SavedDataManager.Instance.myData.money);
+				Assert.Equal(missiles + 1, SavedDataManager.Instance.missiles.Count);
+				Assert.False(SavedDataManager.Instance.items.ContainsKey(3));
+				Assert.False(Manager.gmNpcs.ContainsKey(1001));
+			}
+			finally
+			{
+				npc.lootDropRate = rates;
+			}
+		}
+	}
+}
