@@ -50,6 +50,9 @@ public static class Scenes
 			"UI Root Title/Camera/Panel Black | UIFullScreen > LoadScene.panelBlack",
 			"UI Root Title/Camera/Panel Black/Cover | UISprite > UIFullScreen.children",
 		} },
+		{ "PreloadScene", new[] {
+			"Preload | PreloadSceneTestManager",
+		} },
 		{ "Freeport", port },
 		{ "Newport", port },
 		{ "MapScene", new[] {

@@ -43,7 +43,7 @@ namespace UnityEngine
 		public static void Reset()
 		{
 			foreach (GameObject go in objects.FindAll(o => o.transform.parent == null)) DestroyNow(go);
-			foreach (GameObject go in objects.ToArray()) go.destroyed = true;
+			foreach (GameObject go in objects.ToArray()) { go.destroyed = true; foreach (Component c in go.components) c.destroyed = true; }
 			objects.Clear(); runs.Clear(); invokes.Clear(); doomed.Clear(); loads.Clear(); loadOps.Clear();
 			Time.Reset();
 			Application.loadedLevelName = "";

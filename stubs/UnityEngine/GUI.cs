@@ -1,5 +1,6 @@
 // Stand-in for Unity's immediate-mode GUI: draws nothing; a button is pressed, or a slider moved,
-// only as the host feeds it (Input.guiButton, Input.guiSlider), once.
+// only as the host feeds it (Input.guiButton, Input.guiSlider), once. A label's text is kept
+// (labels: those of the latest frame) and logged when it appears.
 namespace UnityEngine
 {
 	public enum ScaleMode { StretchToFill, ScaleAndCrop, ScaleToFit }
@@ -19,8 +20,8 @@ namespace UnityEngine
 		public static bool Button(Rect r, Texture image, GUIStyle s) { return false; }
 		public static bool Button(Rect r, GUIContent c) { return Pressed(c.text); }
 		public static bool Button(Rect r, GUIContent c, GUIStyle s) { return Pressed(c.text); }
-		public static void Label(Rect r, string text) { }
-		public static void Label(Rect r, string text, GUIStyle s) { }
+		public static void Label(Rect r, string text) { Shown(text); }
+		public static void Label(Rect r, string text, GUIStyle s) { Shown(text); }
 		public static void Label(Rect r, Texture image) { }
 		public static void Label(Rect r, GUIContent c) { }
 		public static void Label(Rect r, GUIContent c, GUIStyle s) { }
@@ -36,6 +37,20 @@ namespace UnityEngine
 		public static bool Toggle(Rect r, bool value, string text) { return value; }
 		public static void BeginGroup(Rect r) { }
 		public static void EndGroup() { }
+		public static System.Collections.Generic.List<string> labels = new System.Collections.Generic.List<string>();
+		static System.Collections.Generic.List<string> labelsBefore = new System.Collections.Generic.List<string>();
+		static int labelFrame = -1;
+		static void Shown(string text)
+		{
+			if (Time.frameCount != labelFrame)
+			{
+				labelFrame = Time.frameCount;
+				labelsBefore = labels;
+				labels = new System.Collections.Generic.List<string>();
+			}
+			labels.Add(text);
+			if (!labelsBefore.Contains(text)) Debug.Log("[GUI] " + text);
+		}
 		static bool Pressed(string text)
 		{
 			if (text == null || text != Input.guiButton) return false;
