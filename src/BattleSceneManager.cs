@@ -5,9 +5,9 @@ using UnityEngine;
 /// the ship of the npc met (SavedDataManager.lastBattleNpcId) on each ComputerControlNew, and
 /// starts the battle (with a battle tutorial open, when the help dialog sends StartBattle). When the
 /// player's ship or every enemy is destroyed, a won battle shows UIBattleResult with the npc's
-/// experience (its totalHp) and money, which are added to the save, and raises the story's
-/// OnStoryBattleWin for a story npc; a lost one leaves the ship with 1 hp. Then it saves and
-/// returns to the map.
+/// experience (its totalHp, added to the save) and money (paid when its loot crate is taken on the
+/// map, GMNpc.ReceiveLoot), and raises the story's OnStoryBattleWin for a story npc; a lost one
+/// leaves the ship with 1 hp. Then it saves and returns to the map.
 /// </summary>
 public class BattleSceneManager : SceneController
 {
@@ -76,7 +76,6 @@ public class BattleSceneManager : SceneController
 			uiResult.intExpAcquired = npc.totalHp;
 			uiResult.intMoney = npc.money;
 			SavedDataManager.Instance.myData.exp += npc.totalHp;
-			SavedDataManager.Instance.myData.money += npc.money;
 			if (npc.type == NpcType.IdleBoss || npc.type == NpcType.ActiveBoss)
 				BroadcastMessage("OnEvent", "OnStoryBattleWin");
 		}

@@ -8,9 +8,10 @@ using UnityEngine;
 /// The galaxy map scene's manager, on the GameController object with LoadScene. It puts the player
 /// where he last was on the map (else at the location he is at), places the map's npcs (GMNpc,
 /// by npcId * 1000 + roundId in gmNpcs) from the saved map or, on a fresh map, from the npc data,
-/// and starts what the map's events lead to: docking at a starport reloads the port, a pirate
-/// reaching the player starts the battle scene. The map (the player's position and the npcs, as
-/// NpcSave) is saved in the save folder, beside the saved game.
+/// and starts what the map's events lead to: docking at a starport reloads the port, a stargate
+/// jumps the ship to the location it links to, the escape warps it back to the port it left, a
+/// pirate reaching the player starts the battle scene. The map (the player's position and the
+/// npcs, as NpcSave) is saved in the save folder, beside the saved game.
 /// </summary>
 public class GMManager : MonoBehaviour
 {
@@ -39,6 +40,9 @@ public class GMManager : MonoBehaviour
 		else
 			player.position = map.GetLocationByName(PlayerPrefs.GetString("CurrentLocation", SavedDataManager.Instance.myData.currentLocation));
 		Debug.Log(string.Format("Map started at ({0},{1})", player.position.x, player.position.z));
+		// A map that lets the player dock at one port only keeps him from wandering off there.
+		if (map.allowedPortForDocking != string.Empty && limitDockEvent != null)
+			limitDockEvent();
 
 		NpcSave[] saved = LoadMap();
 		if (saved.Length > 0)
@@ -59,6 +63,18 @@ public class GMManager : MonoBehaviour
 		{
 			PlaceNpcsFromData();
 		}
+		StartCoroutine(LogNpcPositions());
+	}
+
+	/// <summary>
+	/// Logs where the npcs are once they have taken their places (in their Start).
+	/// </summary>
+	IEnumerator LogNpcPositions()
+	{
+		yield return null;
+		foreach (GMNpc n in gmNpcs.Values)
+			if (n != null)
+				Debug.Log(string.Format("{0} round {1} at ({2:0},{3:0})", n.npc.name, n.roundId, n.transform.position.x, n.transform.position.z));
 	}
 
 	/// <summary>
@@ -246,11 +262,21 @@ public class GMManager : MonoBehaviour
 
 	/// <summary>
 	/// Docks at the starport the landing prompt shows: the location keys name it and the port
-	/// scene loads.
+	/// scene loads. At a stargate (JUMP) the ship jumps to the location the gate links to.
 	/// </summary>
 	void OnDock()
 	{
-		if (docking || loadingBattleScene || map.uiLanding.status != UILandingStatus.Starport)
+		if (docking || loadingBattleScene)
+			return;
+		if (map.uiLanding.status == UILandingStatus.Stargate)
+		{
+			Transform gate = map.GetNearestLocation(player.position);
+			int to = DataManager.Instance.mapLinks[Array.IndexOf(map.locations, gate)];
+			Debug.Log(string.Format("Jump from {0} to {1}", gate.name, map.names[to]));
+			WarpTo(map.locations[to].position);
+			return;
+		}
+		if (map.uiLanding.status != UILandingStatus.Starport)
 			return;
 		docking = true;
 		map.SaveLocationName();
@@ -260,6 +286,27 @@ public class GMManager : MonoBehaviour
 		SavedDataManager.Instance.Save(SaveOption.ToRepo);
 		BroadcastMessage("FadeOutOnQuit", false);
 		BroadcastMessage("AsyncLoad", "StarportOutScene");
+	}
+
+	/// <summary>
+	/// UIEscape's countdown has run out: the ship warps back to the location it last left.
+	/// </summary>
+	void OnEscape()
+	{
+		string location = PlayerPrefs.GetString("CurrentLocation", SavedDataManager.Instance.myData.currentLocation);
+		Debug.Log(string.Format("Escape to {0}", location));
+		WarpTo(map.GetLocationByName(location));
+	}
+
+	/// <summary>
+	/// Puts the ship at _position; the landing prompt is refreshed there even if its status stays
+	/// the same (gate to gate), and the map items around it are reloaded.
+	/// </summary>
+	void WarpTo(Vector3 _position)
+	{
+		player.position = new Vector3(_position.x, 0f, _position.z);
+		map.forceUpdateLandingStatus = true;
+		map.ReloadMapItems(player.position);
 	}
 
 	NpcSave[] LoadMap()

@@ -47,6 +47,7 @@ public class PurchaseVerifier : MonoBehaviour {
 			parameters.Add("receipt", p.originalJson);
 			parameters.Add("signature", p.signature); // signature = null for iOS
 			StartCoroutine(SDNet.Instance.sendRequest(serverVerificationURL, OnServerReplyVerificationResult, parameters));
+			StartCoroutine(WaitTimeout());
 		} else {
 			if(onVerifyPurchaseFail != null) {
 				onVerifyPurchaseFail("Server is not up or PurchaseRecord is null");

@@ -129,6 +129,7 @@ public class SceneController : MonoBehaviour
 		UILabel label = helpArrow.GetComponentInChildren<UILabel>();
 		if (label != null)
 			label.text = _text;
+		Debug.Log(string.Format("[Panel HelpArrow] on {0}/{1}: {2}", _target.parent != null ? _target.parent.name : "", _target.name, _text));
 		return helpArrow;
 	}
 

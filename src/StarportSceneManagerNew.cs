@@ -42,14 +42,33 @@ public class StarportSceneManagerNew : SceneController
 		StarportOutManager.onChristmasSetting -= OnChristmasSetting;
 	}
 
+	bool docked = false;
+
+	void Start()
+	{
+		if (!docked)
+			LogTopBar("Outside");
+	}
+
 	/// <summary>
-	/// Logs what the top bar shows: money, credit, level and cargo used/max.
+	/// The interior keeps the top bar (without the fleet button, as in space).
 	/// </summary>
 	void OnDocked()
 	{
+		docked = true;
+		SetWidgetActive("UI Root StarportOut/Camera/AnchorTop/UI AdjustPosition/TopBar", true);
+		SetWidgetActive("UI Root StarportOut/Camera/AnchorTop/UI AdjustPosition/TopBar/ButtonBar/Button Fleet", false);
+		LogTopBar("Docked at");
+	}
+
+	/// <summary>
+	/// Logs what the top bar shows: money, credit, level and cargo used/max.
+	/// </summary>
+	void LogTopBar(string _where)
+	{
 		SavedData data = SavedDataManager.Instance.myData;
 		StarportOutManager manager = GetComponent<StarportOutManager>();
-		Debug.Log(string.Format("Docked at {0}: money ${1:N0}, credit {2:N0}, level {3:00}, cargo {4}",
+		Debug.Log(string.Format("{0} {1}: money ${2:N0}, credit {3:N0}, level {4:00}, cargo {5}", _where,
 			StarPortDataManager.Instance.starPortName, data.money, data.credit,
 			DataManager.Instance.GetLevel(data.exp).name, manager != null ? manager.cargoHold.text : string.Empty));
 	}
@@ -65,6 +84,7 @@ public class StarportSceneManagerNew : SceneController
 	/// </summary>
 	void OnLeaveStarport()
 	{
+		docked = false;
 		if (onUndockStarport != null)
 			onUndockStarport();
 	}

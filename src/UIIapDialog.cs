@@ -487,6 +487,11 @@ public class UIIapDialog : SceneController {
   void Update () {
 	}
 	#endregion
+
+  // The tutorial message's close action reaches this dialog; the store is closed by its controller.
+  void OnIAPClose() {
+    GameObject.FindWithTag("GameController").SendMessage("OnIAPClose");
+  }
 	
   void OnPackageDetail() {
     showingDetail = true;

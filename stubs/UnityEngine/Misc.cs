@@ -41,7 +41,7 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
 	[AttributeUsage(AttributeTargets.Field)] public class HideInInspector : Attribute { }
 
-	/// <summary>Fetches a URL (plain HTTP, or a file:// path) in the background; the frame loop waits on isDone.</summary>
+	/// <summary>Fetches a URL (plain HTTP in the background; a file:// path at once); the frame loop waits on isDone.</summary>
 	public class WWW : IDisposable
 	{
 		static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
@@ -53,9 +53,15 @@ namespace UnityEngine
 		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
 		{
 			this.url = url;
+			// A local file is read at once (a missing one gives the error).
+			if (url.StartsWith("file://"))
+			{
+				try { task = Task.FromResult(File.ReadAllBytes(url.Substring(7))); }
+				catch (Exception e) { task = Task.FromException<byte[]>(e); }
+				return;
+			}
 			task = Task.Run(async () =>
 			{
-				if (url.StartsWith("file://")) return File.ReadAllBytes(url.Substring(7));
 				HttpResponseMessage r;
 				if (postData == null) r = await client.GetAsync(url);
 				else

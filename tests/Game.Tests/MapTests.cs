@@ -20,7 +20,7 @@ namespace Game.Tests
 		public void FlyingEastDocksAtNewportSpendingFuelAndTime()
 		{
 			StartMap();
-			Assert.Equal(2, Manager.gmNpcs.Count);
+			Assert.Equal(3, Manager.gmNpcs.Count);
 			Input.axes["Horizontal"] = 1;
 			Engine.Run(5f);
 			Input.axes["Horizontal"] = 0;
@@ -75,6 +75,42 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AStargateJumpsToItsLinkAndEscapeWarpsBackToThePort()
+		{
+			StartMap();
+			GMMap map = (GMMap)Object.FindObjectOfType(typeof(GMMap));
+			Player.position = new Vector3(0, 0, 1500);
+			Engine.Run(0.1f);
+			Assert.Equal("JUMP", map.uiLanding.textDock.text);
+			Tap("OnDock", 0.1f);
+			Assert.Equal(new Vector3(3000, 0, 3000), Player.position);
+			Assert.Equal("Ironhold", map.uiLanding.textStarport.text);
+			Assert.Equal("MapScene", Application.loadedLevelName);
+
+			Tap("UI Root Map/Camera/AnchorBottomRight/Panel Escape:OnEscape", 9.5f);
+			Assert.Equal(new Vector3(3000, 0, 3000), Player.position);
+			Engine.Run(1f);
+			Assert.Equal(Vector3.zero, Player.position);
+			Assert.Equal(UILandingStatus.Starport, map.uiLanding.status);
+		}
+
+		[Fact]
+		public void TheGalaxyOverlayOpensZoomsAndCloses()
+		{
+			SavedDataManager.Instance.Init("Data/Android/SavedData01", true);
+			LoadScene("StarportOutScene");
+			Tap("OnGalaxy", 0.5f);
+			GMMap map = GameObject.Find("GameController/GalaxyMap(Clone)").GetComponent<GMMap>();
+			Assert.Equal("Freeport ([FF0DEB]S[-][BEFF0D]I[-][FF9A0D]M[-])", map.mapItems2D[0].GetComponentInChildren<UILabel>().text);
+			Assert.Equal("Vega", map.mapItemSuns2D[1].GetComponentInChildren<UILabel>().text);
+			Tap("GameController/GalaxyMap(Clone):OnZoomOut", 0.1f);
+			Assert.Equal(string.Empty, map.mapItems2D[0].GetComponentInChildren<UILabel>().text);
+			Assert.Equal(Vector3.one * 0.017f, map.transform.localScale);
+			Tap("OnGalaxyCancel", 0.1f);
+			Assert.Null(GameObject.Find("GameController/GalaxyMap(Clone)"));
+		}
+
+		[Fact]
 		public void PirateReachingThePlayerAsksForTheBattleAndLeavesItsLoot()
 		{
 			StartMap();
@@ -86,7 +122,8 @@ namespace Game.Tests
 			Assert.True(Manager.loadingBattleScene);
 			Assert.Equal(1, SavedDataManager.Instance.lastBattleNpcId);
 			Assert.Equal(1, SavedDataManager.Instance.lastBattleNpcRound);
-			Engine.Run(2f);
+			Engine.Run(1f);
+			Assert.Equal("BattleScene", Application.loadedLevelName);
 
 			// Back on the map after the battle, the pirate is a crate: reaching it loots it.
 			Npc npc = DataManager.Instance.GetNpc(1);

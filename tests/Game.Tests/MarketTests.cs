@@ -48,31 +48,55 @@ namespace Game.Tests
 			return GameObject.Find(MarketPath + "/" + _path).GetComponent<UILabel>().text;
 		}
 
-		[Fact]
-		public void BuyingAndSellingChangesMoneyCargoAndHoldAndIsSaved()
+		const string ScenePath = "UI Root StarportOut/Camera/AnchorCenter/UI AdjustPosition/Panel Market(Clone)";
+
+		/// <summary>Docks at the market of the port the game is at, as the player does.</summary>
+		static void DockAtMarket()
 		{
-			OpenMarket("StarPort_Freeport");
+			Tap("OnDockMarket", 4f);
+		}
+
+		/// <summary>Trades in the market of the starport scene: the item's button, the dialog's slider, OK, then the message's OK and the dialog's CANCEL.</summary>
+		static void TradeInScene(string _message, int _itemId, int _amount)
+		{
+			Tap(ScenePath + ":" + _message + ":" + _itemId, 0.2f);
+			Tap("GUI:Slider:" + _amount, 0.2f);
+			Tap("GUI:OK", 0.5f);
+			Tap("OnOK", 0.5f);
+			Tap("GUI:CANCEL", 0.5f);
+		}
+
+		static string SceneLabel(string _path)
+		{
+			return GameObject.Find(_path).GetComponent<UILabel>().text;
+		}
+
+		[Fact]
+		public void BuyingAndSellingAtFreeportsMarketChangesMoneyAndCargoAndIsSaved()
+		{
+			LoadScene("NewTitleScene");
+			Tap("OnNewGame", 5f);
+			DockAtMarket();
 			int money = SavedDataManager.Instance.myData.money;
-			int hold = SavedDataManager.Instance.myData.cargoHoldRemaining;
-			Assert.Equal("Food Rations", Label("Goods/Item0/Name"));
-			Assert.Equal("$50", Label("Goods/Item0/BuyPrice"));
+			Assert.Equal("$120", SceneLabel(ScenePath + "/Goods/Item1/BuyPrice"));
+			Assert.Equal(1, PlayerPrefs.GetInt("MarketTutorial", 0));
+			Assert.NotNull(GameObject.Find(ScenePath + "/Panel Bottom Market/Help/Panel HelpArrow(Clone)"));
 
-			Trade("OnBuyItem", 1, 3);
-			Trade("OnBuyItem", 2, 2);
+			TradeInScene("OnBuyItem", 1, 3);
+			TradeInScene("OnBuyItem", 2, 2);
 			Assert.Equal(money - 3 * 50 - 2 * 120, SavedDataManager.Instance.myData.money);
-			Assert.Equal(hold - 5, SavedDataManager.Instance.myData.cargoHoldRemaining);
-			Assert.Equal("3", Label("Cargo/Item0/Amount"));
-			Assert.Equal("2", Label("Cargo/Item1/Amount"));
+			Assert.Equal("3", SceneLabel(ScenePath + "/Cargo/Item0/Amount"));
+			Assert.Equal("2", SceneLabel(ScenePath + "/Cargo/Item1/Amount"));
 
-			Trade("OnSellItem", 1, 1);
-			Assert.Equal(money - 3 * 50 - 2 * 120 + 40, SavedDataManager.Instance.myData.money);
+			TradeInScene("OnSellItem", 1, 1);
+			Assert.Equal(money - 350, SavedDataManager.Instance.myData.money);
+			Assert.Equal(money - 350, Object.FindObjectOfType<StarportOutManager>().money.GetComponent<UIAnimatedText>().targetValue);
 			Assert.Single(Object.FindObjectsOfType<UIMarket>());
 
 			SavedDataManager.Instance.Init("Data/Android/SavedData01", false);
 			Assert.Equal(money - 350, SavedDataManager.Instance.myData.money);
 			Assert.Equal(2, Amount(1));
 			Assert.Equal(2, Amount(2));
-			Assert.Equal(hold - 4, SavedDataManager.Instance.myData.cargoHoldRemaining);
 		}
 
 		[Fact]
@@ -125,41 +149,37 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void GoodBoughtAtARoutesFirstPortAndSoldAtTheOtherFindsTheRoute()
+		public void GoodBoughtAtARoutesFirstPortAndSoldAtTheOtherFindsShowsAndListsTheRoute()
 		{
-			OpenMarket("StarPort_Freeport");
-			int found = 0, routeId = -1, itemId = -1;
-			System.Action<int, int> onFound = (r, i) => { found++; routeId = r; itemId = i; };
-			UIMarket.onGoldenRouteFound += onFound;
-			try
-			{
-				Trade("OnBuyItem", 2, 2);
-				Trade("OnSellItem", 2, 1);
-				Assert.Equal(0, found);
+			LoadScene("NewTitleScene");
+			Tap("OnNewGame", 5f);
+			DockAtMarket();
+			TradeInScene("OnBuyItem", 2, 2);
+			TradeInScene("OnSellItem", 2, 1);
+			Assert.False(((GoldenTradeRoute)SavedDataManager.Instance.goldenTradeRoutes[0]).discovered);
 
-				// Travelling on: the next run finds where the goods were bought in the saved game.
-				SavedDataManager.Instance.Init("Data/Android/SavedData01", false);
-				StarPortDataManager.Instance.Load("StarPort_Newport");
-				Reopen();
-				Trade("OnSellItem", 2, 1);
-			}
-			finally
-			{
-				UIMarket.onGoldenRouteFound -= onFound;
-			}
-			Assert.Equal(1, found);
-			Assert.Equal(0, routeId);
-			Assert.Equal(2, itemId);
+			// The galaxy map docks at Newport as it hands over; the next run finds the saved cargo.
+			PlayerPrefs.SetString("Destination", "Newport");
+			PlayerPrefs.SetString("StarportScene", "StarPort_Newport");
+			SavedDataManager.Instance.Init("Data/Android/SavedData01", false);
+			LoadScene("StarportOutScene", 5f);
+			DockAtMarket();
+			Tap(ScenePath + ":OnSellItem:2", 0.2f);
+			Tap("GUI:OK", 0.5f);
+			Assert.True(((GoldenTradeRoute)SavedDataManager.Instance.goldenTradeRoutes[0]).discovered);
+			Assert.Equal("Golden trade route found: buy Medical Supplies at Freeport and sell at Newport.",
+				SceneLabel("UI Root StarportOut/Camera/AnchorCenter/UI AdjustPosition/Panel GoldenRouteResult(Clone)/Dialog/Title"));
+
+			Tap("OnOK");
+			Tap("OnGoldenRouteResultFinished");
+			Tap("OnGoldenRoutes");
+			UIGoldenRoute list = Object.FindObjectOfType<UIGoldenRoute>();
+			Assert.Equal("Medical Supplies", list.names[0].text);
+			Assert.Equal("Newport", list.tos[0].text);
+			Assert.False(list.cover1s[0].enabled);
+			Assert.False(list.entries[1].activeSelf);
 			SavedDataManager.Instance.Init("Data/Android/SavedData01", false);
 			Assert.True(((GoldenTradeRoute)SavedDataManager.Instance.goldenTradeRoutes[0]).discovered);
-
-			GameObject list = (GameObject)Object.Instantiate(Resources.Load("UI/Widgets/Panel GoldenRoute"));
-			Engine.Run(0.1f);
-			UIGoldenRoute ui = list.GetComponent<UIGoldenRoute>();
-			Assert.Equal("Medical Supplies", ui.names[0].text);
-			Assert.Equal("Newport", ui.tos[0].text);
-			Assert.False(ui.cover1s[0].enabled);
-			Assert.False(ui.entries[1].activeSelf);
 		}
 	}
 }

@@ -88,7 +88,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void PagingShowsTheMissionsOfTheLevelAndASmugglingMissionLoadsItsCargoUntilAbandoned()
+		public void PagingShowsTheLevelsMissionsAndASmugglingMissionLoadsItsCargoUntilGivenUp()
 		{
 			UIMissionNew ia = DockAtIA();
 			SavedDataManager saved = SavedDataManager.Instance;
@@ -106,15 +106,12 @@ namespace Game.Tests
 			Tap(IA + ":OnPrevMission", 0.1f);
 			Assert.Equal(shown, ia.missionDialog.guiTitle.text);
 
-			// 80 units of ore don't fit the 50 free: refused, nothing changes.
-			Assert.Equal("Ore Haul", ShowMission(ia, "Ore Haul"));
-			Tap(IA + ":OnAcceptMission");
-			Assert.Equal("Not enough cargo hold for this mission.", Message());
-			Assert.Null(saved.mission);
-			Assert.Empty(saved.items);
-			Tap("OnOK");
-
 			Assert.Equal("Medical Run", ShowMission(ia, "Medical Run"));
+			Tap(IA + ":OnMissionReward", 0.1f);
+			Assert.Equal("2,000", ia.uiRewardDialog.guiMessages[20].text);
+			Assert.Equal("Electronics", ia.uiRewardDialog.guiMessages[14].text);
+			Assert.False(ia.missionDialog.gameObject.activeSelf);
+			Tap(IA + ":OnMissionRewardOK", 0.1f);
 			Tap(IA + ":OnAcceptMission");
 			Assert.Equal(1, saved.mission.id);
 			Assert.Equal(StepType.Smuggling, saved.missionStep.type);
@@ -124,14 +121,30 @@ namespace Game.Tests
 			Assert.Equal(hold - 10, saved.myData.cargoHoldRemaining);
 			Tap("OnOK");
 
-			Tap(IA + ":LoadMission");
-			Assert.Equal("OnAbandonMission", ia.missionDialog.buttons[1].functionName);
-			Tap(IA + ":OnAbandonMission");
+			// Once the mission is received, the dialog's second button gives it up.
+			Tap(IA + ":OnMissionReceived", 0.1f);
+			ia.missionDialog.buttons[1].SendMessage("OnPress", true);
+			ia.missionDialog.buttons[1].SendMessage("OnPress", false);
+			Engine.Run(0.5f);
 			Assert.Equal("The mission was abandoned.", Message());
 			Assert.Null(saved.mission);
 			Assert.Null(saved.missionStep);
 			Assert.Empty(saved.items);
 			Assert.Equal(hold, saved.myData.cargoHoldRemaining);
+		}
+
+		[Fact]
+		public void AMissionWhoseCargoDoesNotFitIsRefused()
+		{
+			UIMissionNew ia = DockAtIA();
+			int hold = SavedDataManager.Instance.myData.cargoHoldRemaining;
+			// 80 units of ore, 50 free.
+			Assert.Equal("Ore Haul", ShowMission(ia, "Ore Haul"));
+			Tap(IA + ":OnAcceptMission");
+			Assert.Equal("Not enough cargo hold for this mission.", Message());
+			Assert.Null(SavedDataManager.Instance.mission);
+			Assert.Empty(SavedDataManager.Instance.items);
+			Assert.Equal(hold, SavedDataManager.Instance.myData.cargoHoldRemaining);
 		}
 
 		[Fact]

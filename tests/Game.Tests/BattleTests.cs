@@ -1,0 +1,123 @@
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>The battle scene: a fight started from the map, damage, debuffs, winning and losing.</summary>
+	public class BattleTests : EngineTest
+	{
+		const string Weapon1 = "UI Root Battle/Camera/AnchorBottomRight/UI AdjustPosition/Panel/Button Weapon1";
+
+		static BattleControlNew Player { get { return GameObject.FindWithTag("Player").GetComponent<BattleControlNew>(); } }
+		static ComputerControlNew Enemy { get { return (ComputerControlNew)Object.FindObjectOfType(typeof(ComputerControlNew)); } }
+		static GMManager Map { get { return GameObject.FindWithTag("GameController").GetComponent<GMManager>(); } }
+
+		static void StartBattle(int npcId)
+		{
+			SavedDataManager.Instance.Init("Data/Android/SavedData01", true);
+			SavedDataManager.Instance.lastBattleNpcId = npcId;
+			LoadScene("BattleScene");
+		}
+
+		[Fact]
+		public void FiringAtAWeakPirateWinsItsExperienceAndTheCrateItsMoney()
+		{
+			SavedDataManager.Instance.Init("Data/Android/SavedData01", true);
+			SavedDataManager.Instance.ClearGMMap();
+			LoadScene("MapScene");
+			GMNpc pirate = (GMNpc)Map.gmNpcs[1001];
+			pirate.willAttackPlayer = true;
+			pirate.accumulatedTimeOverall = 9f;
+			GameObject.FindWithTag("Player").transform.position = pirate.transform.position + new Vector3(20, 0, 0);
+			Engine.Run(3f);
+			Assert.Equal("BattleScene", Application.loadedLevelName);
+
+			ComputerControlNew enemy = Enemy;
+			enemy.currentHp = 150f;
+			Tap(Weapon1 + ":SetPress:true", 0f);
+			for (int i = 0; i < 60 && !enemy.killed; i++)
+				Engine.Run(1f);
+			Assert.True(Player.currentHp > 0);
+			Engine.Run(3f);
+			Transform result = GameObject.Find("Panel BattleResult(Clone)").transform;
+			Assert.Equal("1,000", result.Find("ExpAcquired").GetComponent<UILabel>().text);
+			Assert.Equal("800", result.Find("Money").GetComponent<UILabel>().text);
+			Engine.Run(8f);
+			Assert.Equal("MapScene", Application.loadedLevelName);
+
+			// The money is in the pirate's crate: taken once, on the map.
+			SavedDataManager.Instance.Init("Data/Android/SavedData01", false);
+			Assert.Equal(1000, SavedDataManager.Instance.myData.exp);
+			Assert.Equal(20000, SavedDataManager.Instance.myData.money);
+			GMNpc crate = (GMNpc)Map.gmNpcs[1001];
+			GameObject.FindWithTag("Player").transform.position = crate.transform.position;
+			Engine.Run(7.5f);
+			SavedDataManager.Instance.Save(SaveOption.ToRepo);
+			SavedDataManager.Instance.Init("Data/Android/SavedData01", false);
+			Assert.Equal(20800, SavedDataManager.Instance.myData.money);
+		}
+
+		[Fact]
+		public void ShieldTakesDamageFirstAndAMatrixHalvesItsKind()
+		{
+			StartBattle(1);
+			ComputerControlNew enemy = Enemy;
+			enemy.SendMessage("WeaponComing", Player.transform);
+			Engine.Run(0.1f);
+			Assert.True(enemy.defenseNow);
+			enemy.missileBlocking = 5f;
+			enemy.miReductionRate = 0.5f;
+			enemy.DeductHp(100f, 0);
+			Assert.Equal(280f, enemy.currentDm, 1);
+			Assert.Equal(1000f, enemy.currentHp, 1);
+			enemy.DeductHp(400f, 1);
+			Assert.Equal(0f, enemy.currentDm, 1);
+			Assert.Equal(880f, enemy.currentHp, 1);
+			Assert.False(enemy.defenseNow);
+
+			BattleControlNew player = Player;
+			Assert.True(player.defenseNow);
+			player.laserBlocking = 5f;
+			player.liReductionRate = 0.5f;
+			player.DeductHp(890f, 1, Vector3.zero);
+			Assert.Equal(885f, player.currentHp, 1);
+			Assert.False(player.defenseNow);
+			player.DeductHp(100f, 0, Vector3.zero);
+			Assert.Equal(785f, player.currentHp, 1);
+		}
+
+		[Fact]
+		public void AStunDropsTheShieldAndHoldsItDownUntilItEnds()
+		{
+			StartBattle(1);
+			BattleControlNew player = Player;
+			player.Stun(true);
+			player.ControlSpeed(0f, 0f, 2f);
+			player.ApplyDebuffEffect((int)EqType.Laser_Drain);
+			Assert.False(player.defenseNow);
+			Assert.True(player.guiStun.activeSelf);
+			Tap("/Me:OnToggleDefense", 1f);
+			Assert.False(player.defenseNow);
+			Engine.Run(1.5f);
+			Assert.False(player.isStunned);
+			Assert.False(player.guiStun.activeSelf);
+			Tap("/Me:OnToggleDefense", 0.1f);
+			Assert.True(player.defenseNow);
+		}
+
+		[Fact]
+		public void ThePlayerShipAtNoHpLosesTheBattleWithNoReward()
+		{
+			StartBattle(3);
+			Player.BreakShield();
+			Player.DeductHp(5000f, 0, Vector3.zero);
+			Engine.Run(1f);
+			Assert.Null(GameObject.Find("Panel BattleResult(Clone)"));
+			Engine.Run(6f);
+			Assert.Equal("MapScene", Application.loadedLevelName);
+			SavedDataManager.Instance.Init("Data/Android/SavedData01", false);
+			Assert.Equal(0, SavedDataManager.Instance.myData.exp);
+			Assert.Equal(1, SavedDataManager.Instance.GetShip(0).currentHp);
+		}
+	}
+}
