@@ -6,7 +6,7 @@
 // Values: text (quoted "..." when it holds spaces), numbers, true/false, enum names, r,g,b[,a]
 // for a Color, x,y[,z] for a vector, and @path for a reference to an object of the view (the
 // field's type decides: the GameObject, its Transform, or its component of that type; a list of
-// references is written @a,@b; a list of colours or vectors is written 1,0,0;0,1,0); an asset field (Material, Texture2D, ...) takes a Resources path,
+// references is written @a,@b; a list of colours or vectors, or of texts holding commas, is separated by ;); an asset field (Material, Texture2D, ...) takes a Resources path,
 // which loads as a blank placeholder. Lines starting with # are comments.
 using System;
 using System.Collections.Generic;
@@ -121,7 +121,9 @@ namespace UnityEngine
 			CultureInfo inv = CultureInfo.InvariantCulture;
 			if (type.IsArray)
 			{
-				string[] items = value.Length == 0 ? new string[0] : value.Split(value.Contains(";") ? ';' : ',');
+				Type e = type.GetElementType();
+				bool vectors = e == typeof(Vector3) || e == typeof(Vector2) || e == typeof(Color);
+				string[] items = value.Length == 0 ? new string[0] : value.Split(vectors || value.Contains(";") ? ';' : ',');
 				Array a = Array.CreateInstance(type.GetElementType(), items.Length);
 				for (int i = 0; i < items.Length; i++) a.SetValue(Parse(root, type.GetElementType(), items[i]), i);
 				return a;
