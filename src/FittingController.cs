@@ -1110,11 +1110,15 @@ public class FittingController : SceneController
             // assignment.
             SavedDataManager.Instance.UpdateEquipmentEquipped(type, s.facilityId[currentFittingSlot], 1);
             UIShipDetailNew detail = currentControl.GetComponent<UIShipDetailNew>();
-            detail.LoadShipDetailForNewEquipment(currentShipInstanceId, currentFittingSlot,
-                type, item.id);
             UIFittingEquipmentNew fitting = currentControl.GetComponent<UIFittingEquipmentNew>();
-            fitting.SetCurrentShip(currentShipInstanceId, currentFittingSlot);
-            fitting.Refresh();
+            // The older fitting screen (UIFittingEquipment) has neither; EquipAt refreshes it.
+            if (fitting != null)
+            {
+                detail.LoadShipDetailForNewEquipment(currentShipInstanceId, currentFittingSlot,
+                    type, item.id);
+                fitting.SetCurrentShip(currentShipInstanceId, currentFittingSlot);
+                fitting.Refresh();
+            }
 
             if (onEquipmentFitted != null)
                 onEquipmentFitted();
@@ -1921,8 +1925,13 @@ public class FittingController : SceneController
 
         MessageDialog(Language.Get("Notice"), string.Format(Language.Get("RECYCLED_RETURN"), SavedDataManager.Instance.itemNameToBeRecycled, SavedDataManager.Instance.recyclePrice), "OnOK");
 
-        UIFittingEquipmentNew ctrl = currentControl.GetComponent<UIFittingEquipmentNew>();
-        ctrl.Refresh(); // Refresh to remove the recycled parts from the list.
+        // Refresh to remove the recycled parts from the list: the fitting list, else an older
+        // sell screen's page.
+        UIFittingEquipmentNew ctrl = currentControl == null ? null : currentControl.GetComponent<UIFittingEquipmentNew>();
+        if (ctrl != null)
+            ctrl.Refresh();
+        else
+            RefreshOlderSellScreens(type);
     }
 
     /*
@@ -1996,6 +2005,161 @@ public class FittingController : SceneController
         // Back to the slot's crew list, where the new crew member waits to be put in.
         if (RecruitCrew(crewId))
             OnFittingCrew(currentFittingSlot);
+    }
+
+    /*
+     * The older screens' taps. The sell pages of UISelectEquipment, UIWarehouse and the older
+     * fitting screen (UIFittingEquipment) send an item's position in its owned list; recycling and
+     * fitting go on by the item's unique id packed with its type (uniqueId + type * 1000).
+     */
+    void OnRecycleDefenseMatrix(int _index) { RecycleAt((int)GameDefines.EquipmentType.DefendMatrix, _index); }
+    void OnRecycleExtraArmor(int _index) { RecycleAt((int)GameDefines.EquipmentType.ExtraArmor, _index); }
+    void OnRecycleExtendedCapacitor(int _index) { RecycleAt((int)GameDefines.EquipmentType.ExtendedCapacitor, _index); }
+    void OnRecycleExtendedCargo(int _index) { RecycleAt((int)GameDefines.EquipmentType.ExtendedCargo, _index); }
+    void OnRecycleScanner(int _index) { RecycleAt((int)GameDefines.EquipmentType.Scanner, _index); }
+    void OnRecycleAfterBurner(int _index) { RecycleAt((int)GameDefines.EquipmentType.ActiveAfterburner, _index); }
+    void OnRecycleAmplifier(int _index) { RecycleAt((int)GameDefines.EquipmentType.ActiveAmplifier, _index); }
+    void OnRecycleMissile(int _index) { RecycleAt((int)GameDefines.EquipmentType.Missile, _index); }
+    void OnRecycleLaser(int _index) { RecycleAt((int)GameDefines.EquipmentType.Laser, _index); }
+    // Types 21 to 32 come packed as position + type * 1000.
+    void OnRecycleEquipment(int _indexNType) { RecycleAt(_indexNType / 1000, _indexNType % 1000); }
+
+    /// <summary>
+    /// Asks to recycle the _index-th item of a type for its recycle price, as the fitting list's
+    /// Sell button does.
+    /// </summary>
+    void RecycleAt(int _type, int _index)
+    {
+        ItemBought item = SavedDataManager.Instance.GetEquipment(_type, _index);
+        SavedDataManager.Instance.recyclePrice = RecyclePrice(_type, item.id);
+        SavedDataManager.Instance.itemNameToBeRecycled = DataManager.Instance.GetFacilityName(item.id, _type);
+        OnRecyclePart(item.uniqueId + _type * 1000);
+    }
+
+    static int RecyclePrice(int _type, int _id)
+    {
+        switch (_type)
+        {
+            case 3: return DataManager.Instance.GetDefendMatrix(_id).recyclePrice;
+            case 4: return DataManager.Instance.GetExtraArmor(_id).recyclePrice;
+            case 5: return DataManager.Instance.GetExtendedCapacitor(_id).recyclePrice;
+            case 6: return DataManager.Instance.GetExtendedCargo(_id).recyclePrice;
+            case 7: return DataManager.Instance.GetScanner(_id).recyclePrice;
+            case 8: return DataManager.Instance.GetAfterBurner(_id).recyclePrice;
+            case 9: return DataManager.Instance.GetAmplifier(_id).recyclePrice;
+            case 10:
+            case 11: return DataManager.Instance.GetWeapon(_id).recyclePrice;
+            default: return DataManager.Instance.GetEquipment(_type, _id).recyclePrice;
+        }
+    }
+
+    /// <summary>
+    /// Redraws an older sell screen that is open, so its positions match the lists again.
+    /// </summary>
+    void RefreshOlderSellScreens(int _type)
+    {
+        UISelectEquipment shop = (UISelectEquipment)FindObjectOfType(typeof(UISelectEquipment));
+        if (shop != null)
+            shop.Load(shop.function);
+        UIWarehouse warehouse = (UIWarehouse)FindObjectOfType(typeof(UIWarehouse));
+        // The warehouse's categories count missile 0, laser 1, then the parts (types 3 to 9) from 2.
+        if (warehouse != null)
+        {
+            if (_type >= (int)GameDefines.EquipmentType.Missile)
+                warehouse.SendMessage("OnFilterWeapon", _type - (int)GameDefines.EquipmentType.Missile);
+            else
+                warehouse.SendMessage("OnFilterEquipment", _type - 1);
+        }
+    }
+
+    void OnEquipDefenseMatrix(int _index) { EquipAt((int)GameDefines.EquipmentType.DefendMatrix, _index); }
+    void OnEquipExtraArmor(int _index) { EquipAt((int)GameDefines.EquipmentType.ExtraArmor, _index); }
+    void OnEquipExtendedCapacitor(int _index) { EquipAt((int)GameDefines.EquipmentType.ExtendedCapacitor, _index); }
+    void OnEquipExtendedCargo(int _index) { EquipAt((int)GameDefines.EquipmentType.ExtendedCargo, _index); }
+    void OnEquipScanner(int _index) { EquipAt((int)GameDefines.EquipmentType.Scanner, _index); }
+    void OnEquipAfterBurner(int _index) { EquipAt((int)GameDefines.EquipmentType.ActiveAfterburner, _index); }
+    void OnEquipAmplifier(int _index) { EquipAt((int)GameDefines.EquipmentType.ActiveAmplifier, _index); }
+    void OnEquipMissile(int _index) { EquipAt((int)GameDefines.EquipmentType.Missile, _index); }
+    void OnEquipLaser(int _index) { EquipAt((int)GameDefines.EquipmentType.Laser, _index); }
+
+    /// <summary>
+    /// Fits the _index-th item of a type to the current slot; the older fitting screen then marks
+    /// it fitted and shows the slot anew.
+    /// </summary>
+    void EquipAt(int _type, int _index)
+    {
+        ItemBought item = SavedDataManager.Instance.GetEquipment(_type, _index);
+        OnEquipPart(item.uniqueId + _type * 1000);
+        UIFittingEquipment ctrl = currentControl.GetComponent<UIFittingEquipment>();
+        if (ctrl != null && item.fitted)
+        {
+            ctrl.RecomputeItemIndex(_index);
+            ctrl.SetShipSlot(currentShipInstanceId, currentFittingSlot);
+        }
+    }
+
+    /// <summary>
+    /// The older fitting screen's add button on a weapon slot lists the weapons in that screen.
+    /// </summary>
+    void OnFittingWeapon(int _slot)
+    {
+        currentFittingSlot = _slot;
+        UIFittingEquipment ctrl = currentControl.GetComponent<UIFittingEquipment>();
+        ctrl.SetFittingType(FittingType.Weapon);
+        ctrl.SetCurrentShip(currentShipInstanceId, currentFittingSlot);
+        ctrl.Load(FittingType.Weapon);
+        loadScene.PlaySfx(0);
+    }
+
+    /// <summary>
+    /// A ship button's DETAIL (UIMyShip, UIMyWarehouseShip): the ship's fitting, by instance id.
+    /// </summary>
+    void OnShipDetail(string _instanceId)
+    {
+        OnFittingWithInstanceId(int.Parse(_instanceId));
+    }
+
+    /// <summary>
+    /// DETAIL on a stored ship of the older swap screen (UISwapShip_old), which names the ship.
+    /// </summary>
+    void OnSwapShipDetail(string _name)
+    {
+        foreach (DictionaryEntry de in SavedDataManager.Instance.ships)
+        {
+            Ship ship = (Ship)de.Value;
+            if (!ship.inFleet && ship.name == _name)
+            {
+                OnFittingWithInstanceId(ship.instanceId);
+                return;
+            }
+        }
+    }
+
+    /// <summary>
+    /// SWAP? on a stored ship of the older swap screen, which gives the ship's slot: the starport
+    /// swaps that ship into the fleet (OnConfirmSwapShip).
+    /// </summary>
+    void OnConfirmSwap(string _slot)
+    {
+        int slot = int.Parse(_slot);
+        foreach (DictionaryEntry de in SavedDataManager.Instance.ships)
+        {
+            Ship ship = (Ship)de.Value;
+            if (!ship.inFleet && ship.slot == slot)
+            {
+                SendMessage("OnConfirmSwapShip", ship.instanceId);
+                return;
+            }
+        }
+    }
+
+    /// <summary>
+    /// The older market list (UIMarketBuy) sends this for a good the port has none of.
+    /// </summary>
+    void OnMarketBuyZeroItem(int _itemId)
+    {
+        loadScene.PlaySfx(0);
+        MessageDialog(Language.Get("Notice"), string.Format(Language.Get("OUT_OF_STOCK"), DataManager.Instance.GetItem(_itemId).name), "OnOK");
     }
 
     void OnGoldenRoutes()

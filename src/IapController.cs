@@ -129,7 +129,7 @@ public class IapController : SceneController
 		else if ((i = Array.IndexOf(store.packageIapId, _productId)) >= 0)
 		{
 			data.money += Amount(store.packageMoney[i]);
-			AddShip(((IapPackage)DataManager.Instance.packages[i]).shipId);
+			SavedDataManager.Instance.AddShip(((IapPackage)DataManager.Instance.packages[i]).shipId);
 			title = store.packageDesc[i];
 		}
 		else
@@ -149,21 +149,6 @@ public class IapController : SceneController
 	static int Amount(string _text)
 	{
 		return int.Parse(_text, NumberStyles.AllowThousands, CultureInfo.InvariantCulture);
-	}
-
-	static void AddShip(int _shipId)
-	{
-		int slot = 3;
-		foreach (DictionaryEntry de in SavedDataManager.Instance.ships)
-			slot = Mathf.Max(slot, ((Ship)de.Value).slot);
-		Ship ship = new Ship();
-		ship.id = _shipId;
-		ship.instanceId = SavedDataManager.Instance.ships.Count;
-		ship.slot = slot + 1;
-		ship.Recalculate();
-		ship.currentHp = ship.hpMax;
-		ship.currentMp = ship.mpMax;
-		SavedDataManager.Instance.ships[ship.instanceId] = ship;
 	}
 
 	/// <summary>A blueprint's button on the Blueprints tab: bought with credit.</summary>

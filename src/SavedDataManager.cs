@@ -506,6 +506,25 @@ public class SavedDataManager
 	#endregion
 
 	#region Ships
+	/// <summary>
+	/// A new ship of the model, repaired and charged, in the warehouse (the slot after the last).
+	/// </summary>
+	public Ship AddShip(int _shipId)
+	{
+		int slot = 3;
+		foreach (DictionaryEntry de in ships)
+			slot = Mathf.Max(slot, ((Ship)de.Value).slot);
+		Ship ship = new Ship();
+		ship.id = _shipId;
+		ship.instanceId = ships.Count;
+		ship.slot = slot + 1;
+		ship.Recalculate();
+		ship.currentHp = ship.hpMax;
+		ship.currentMp = ship.mpMax;
+		ships[ship.instanceId] = ship;
+		return ship;
+	}
+
 	public Ship GetShip(int _instanceId)
 	{
 		return (Ship)ships[_instanceId];

@@ -215,17 +215,7 @@ public class StarportSceneManagerNew : SceneController
 		for (int i = 0; i < materials.Length; i++)
 			UseMaterial(materialNames[i], materials[i]);
 
-		int slot = 3;
-		foreach (DictionaryEntry de in SavedDataManager.Instance.ships)
-			slot = Mathf.Max(slot, ((Ship)de.Value).slot);
-		Ship ship = new Ship();
-		ship.id = sale.id;
-		ship.instanceId = SavedDataManager.Instance.ships.Count;
-		ship.slot = slot + 1;
-		ship.Recalculate();
-		ship.currentHp = ship.hpMax;
-		ship.currentMp = ship.mpMax;
-		SavedDataManager.Instance.ships[ship.instanceId] = ship;
+		Ship ship = SavedDataManager.Instance.AddShip(sale.id);
 		Debug.Log(string.Format("Ship {0} ({1}) bought for ${2:N0}", ship.instanceId, ship.name, sale.price));
 
 		SavedDataManager.Instance.Save(SaveOption.ToRepo);
