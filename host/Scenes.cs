@@ -57,6 +57,7 @@ public static class Scenes
 		{ "Newport", port },
 		{ "MapScene", new[] {
 			"GameController #GameController | GMManager LoadScene StoryController FuelCalculator UIDateCalculator > FuelCalculator.autoUpdate=true > StoryController.currentScene=MapScene",
+			"- StoryController.uiSubTitle StoryController.uiMissionObjective",
 			"Main Camera #FreeCamera | Camera MapSceneCamera",
 			"Player #Player | GMControl Rigidbody > GMMap.player > MapSceneCamera.player",
 			"Galaxy Map #GM_position | GMMap > GMMap.names=Freeport,Gate Alpha,Newport,Ironhold",

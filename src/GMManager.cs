@@ -64,6 +64,8 @@ public class GMManager : MonoBehaviour
 			PlaceNpcsFromData();
 		}
 		StartCoroutine(LogNpcPositions());
+		// The story's event for the map's start, as the star map screen sends it.
+		BroadcastMessage("OnEvent", "OnMapStarted", SendMessageOptions.DontRequireReceiver);
 	}
 
 	/// <summary>

@@ -112,7 +112,7 @@ namespace Game.Tests
 		}
 
 		[Theory]
-		[InlineData(2, true)]
+		[InlineData(3, true)]
 		[InlineData(1, false)]
 		[InlineData(6, false)]
 		public void MainMenuSavesExceptInTheTutorialAndMissionSix(int _missionId, bool _saved)

@@ -18,8 +18,8 @@ namespace Game.Tests
 			Tap("OnNewGame", 5f);
 		}
 
-		/// <summary>Plays the port's tutorials and the pay mission up to mission 3.</summary>
-		static void PlayToMission3()
+		/// <summary>Plays the port's tutorials and the pay mission up to mission 4.</summary>
+		static void PlayToMission4()
 		{
 			NewCampaign();
 			Tap("OnEvent:OnFitting");
@@ -45,18 +45,18 @@ namespace Game.Tests
 		public void FirstMissionsStartAndEndOnTheirEventsAndTheSaveFollows()
 		{
 			NewCampaign();
-			Assert.Equal(0, Data.missionId);
+			Assert.Equal(1, Data.missionId);
 			Assert.Equal(MissionStatus.Started, Data.missionStatus);
 			Assert.Equal(2, Data.nextSubTitleId);
 			Assert.Equal("Check your ship. Open Fitting to see your ship.", Label("Panel Objective(Clone)", "Message"));
 
 			Tap("OnEvent:OnFitting");
-			Assert.Equal(1, Data.missionId);
+			Assert.Equal(2, Data.missionId);
 			Assert.Equal(MissionStatus.Started, Data.missionStatus);
 
 			Tap("OnEvent:OnEquipEquipment", 7f);
-			Assert.Equal(3, Data.missionId);
-			Assert.Equal(3, Data.highestMissionId);
+			Assert.Equal(4, Data.missionId);
+			Assert.Equal(4, Data.highestMissionId);
 			Assert.Equal(21000, Data.money);
 			Assert.Equal(1, SavedDataManager.Instance.storyMissionStep.id);
 			Assert.Equal(new object[] { "Collect your pay.", "The Freeport authority pays for your work.", "Head out.", "Leave Freeport for the galaxy map." },
@@ -71,7 +71,7 @@ namespace Game.Tests
 		[Fact]
 		public void UnmetConditionKeepsTheMissionWaiting()
 		{
-			CoreMission first = (CoreMission)DataManager.Instance.coreMissions[0];
+			CoreMission first = (CoreMission)DataManager.Instance.coreMissions[1];
 			try
 			{
 				NewCampaign(() => first.startEventCondition = "Money:50000");
@@ -95,15 +95,15 @@ namespace Game.Tests
 		[Fact]
 		public void RollbackResetsTheMissionAfterTwoConfirmations()
 		{
-			PlayToMission3();
+			PlayToMission4();
 			Tap("OnStoryLog");
-			Tap("OnRollBack:0");
+			Tap("OnRollBack:1");
 			Press("OnRollBackConfirmed");
-			Assert.Equal(3, Data.missionId);
+			Assert.Equal(4, Data.missionId);
 			Press("OnRollBackDoubleConfirmed");
-			Assert.Equal(0, Data.missionId);
+			Assert.Equal(1, Data.missionId);
 			Assert.Equal(MissionStatus.Started, Data.missionStatus);
-			Assert.Equal(3, Data.highestMissionId);
+			Assert.Equal(4, Data.highestMissionId);
 			Assert.Null(SavedDataManager.Instance.storyMissionStep);
 			UIStoryLog log = GameObject.Find("Panel StoryLog(Clone)").GetComponent<UIStoryLog>();
 			Assert.False(log.arrow[0].activeSelf);
@@ -112,20 +112,39 @@ namespace Game.Tests
 			// Replayed missions pay nothing.
 			Tap("OnEvent:OnFitting");
 			Tap("OnEvent:OnEquipEquipment", 7f);
-			Assert.Equal(3, Data.missionId);
+			Assert.Equal(4, Data.missionId);
 			Assert.Equal(21000, Data.money);
+		}
+
+		[Fact]
+		public void OnTheMapFindingTheBossStartsTheStoryBattleWhichOnlyItsWinEnds()
+		{
+			TitleTests.SavedCampaign(5);
+			LoadScene("MapScene");
+			Tap("OnEvent:OnMapStarted");
+			Assert.Equal(MissionStatus.Started, Data.missionStatus);
+			Tap("OnEvent:OnBattle");
+			Assert.Equal(5, Data.missionId);
+
+			Tap("OnEvent:OnStoryNpcFound");
+			Assert.Equal(6, Data.missionId);
+			Assert.Equal(MissionStatus.Started, Data.missionStatus);
+			Tap("OnEvent:OnBattle");
+			Assert.Equal(6, Data.missionId);
+			Tap("OnEvent:OnStoryBattleWin");
+			Assert.Equal(7, Data.missionId);
 		}
 
 		[Fact]
 		public void RollbackToAStoryBattleReassignsItsStoryStepAndIsRefusedOnTheMap()
 		{
-			PlayToMission3();
+			PlayToMission4();
 			Tap("OnRollBackDoubleConfirmed:6");
 			Assert.Equal(6, Data.missionId);
 			Assert.Equal(1, SavedDataManager.Instance.storyMissionStep.id);
 
 			GameObject.FindWithTag("GameController").AddComponent<GMManager>();
-			Tap("OnRollBack:0");
+			Tap("OnRollBack:1");
 			Assert.Equal("You can roll back only in a starport.", Label("MessageBox(Clone)", "Dialog/Message"));
 			Assert.Null(Array.Find(UnityEngine.Object.FindObjectsOfType<UIButtonMessageProp>(), b => b.functionName == "OnRollBackConfirmed"));
 			Assert.Equal(6, Data.missionId);

@@ -47,62 +47,69 @@ namespace Game.Tests
 			return box == null ? null : box.guiMessages[0].text;
 		}
 
-		[Fact]
-		public void NewGameWritesTheSaveAndPrefsAndAsksForTheStarport()
+		/// <summary>A new run of the program on the same data folder.</summary>
+		void NewRun()
 		{
+			Engine.Reset();
+			Application.persistentDataPath = dataFolder;
+			Scenes.Register();
+			SceneController.uiParent = null;
 			Restart();
 			LoadScene("NewTitleScene");
-			Tap("OnNewGame", 3f);
+		}
 
+		[Fact]
+		public void NewCampaignThenNewGameAsksTwiceCancelKeepsItAndContinueResumesTheTutorial()
+		{
+			NewRun();
+			Tap("OnNewGame", 3f);
 			Assert.Equal("StarportOutScene", Application.loadedLevelName);
 			Assert.Equal(2, PlayerPrefs.GetInt("GameSave"));
 			Assert.Equal("Freeport", PlayerPrefs.GetString("Destination"));
 			foreach (string tutorial in new[] { "BattleTutorial1", "BattleTutorial2", "MinePlantTutorial", "MarketTutorial", "IATutorial", "ShipyardTutorial" })
 				Assert.Equal(0, PlayerPrefs.GetInt(tutorial, -1));
 			Assert.Equal("James Solomon", OnDisk().name);
-		}
+			Assert.Equal(1, OnDisk().missionId);
 
-		[Fact]
-		public void ContinueLoadsATutorialMissionsStartSceneElseTheMap()
-		{
-			SavedCampaign(2);
-			LoadScene("NewTitleScene");
-			Tap("OnContinue", 3f);
-			Assert.Equal("MapScene", Application.loadedLevelName);
-
-			SavedCampaign(1);
-			LoadScene("NewTitleScene");
-			Tap("OnContinue", 3f);
-			Assert.Equal("StarportOutScene", Application.loadedLevelName);
-		}
-
-		[Fact]
-		public void NewGameOverASaveAsksTwiceAndCancelKeepsTheSave()
-		{
-			SavedCampaign(2);
-			LoadScene("NewTitleScene");
+			NewRun();
 			Tap("OnNewGame");
 			Assert.Equal(Language.Get("New Game Warning"), DialogText());
 			Tap("OnConfirmNewGame");
 			Assert.Equal(Language.Get("New Game Warning 2"), DialogText());
+			string save = Path.Combine(dataFolder, "SavedGame", "SavedGame.json");
+			System.DateTime written = File.GetLastWriteTimeUtc(save);
 			Tap("OnCancel", 3f);
 			Assert.Null(DialogText());
 			Assert.Equal("NewTitleScene", Application.loadedLevelName);
-			Assert.Equal(2, OnDisk().missionId);
+			Assert.Equal(written, File.GetLastWriteTimeUtc(save));
 
+			Tap("OnContinue", 3f);
+			Assert.Equal("StarportOutScene", Application.loadedLevelName);
+		}
+
+		[Fact]
+		public void PastTheTutorialContinueGoesToTheMapAndANewGameForSureStartsAtTheFirstMission()
+		{
+			SavedCampaign(3);
+			LoadScene("NewTitleScene");
+			Tap("OnContinue", 3f);
+			Assert.Equal("MapScene", Application.loadedLevelName);
+
+			SavedCampaign(3);
+			LoadScene("NewTitleScene");
 			Tap("OnNewGame");
 			Tap("OnConfirmNewGame");
 			Tap("OnConfirmNewGameForSure", 3f);
-			Assert.Equal(0, OnDisk().missionId);
+			Assert.Equal(1, OnDisk().missionId);
 			Assert.Equal("StarportOutScene", Application.loadedLevelName);
 		}
 
 		[Theory]
-		[InlineData(2, 0, 2, true)]
-		[InlineData(0, 1, 2, true)]
-		[InlineData(0, 0, 2, false)]
+		[InlineData(2, 0, 1, true)]
+		[InlineData(0, 1, 1, true)]
+		[InlineData(0, 0, 1, false)]
 		[InlineData(2, 0, 0, false)]
-		public void ContinueIsOnlyEnabledWithASaveBeyondTheFirstMission(int _gameSave, int _lines, int _missionId, bool _enabled)
+		public void ContinueIsOnlyEnabledWithACampaignInProgress(int _gameSave, int _lines, int _missionId, bool _enabled)
 		{
 			SavedCampaign(_missionId);
 			PlayerPrefs.SetInt("GameSave", _gameSave);
