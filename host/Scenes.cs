@@ -376,6 +376,14 @@ public static class Scenes
 				Input.guiButton = parts[1];
 			return;
 		}
+		// "Show:Path/To/Object" prints the texts of the labels under that object, as the screen shows them.
+		if (parts[0] == "Show" && parts.Length == 2)
+		{
+			GameObject shown = GameObject.Find(parts[1]);
+			foreach (UILabel label in shown == null ? new UILabel[0] : shown.GetComponentsInChildren<UILabel>())
+				Debug.Log("[" + (label.transform.parent == null ? "" : label.transform.parent.name + "/") + label.name + "] " + label.text);
+			return;
+		}
 		string target = null;
 		if (parts.Length == 3 || (parts.Length == 2 && parts[0].Contains("/")))
 		{

@@ -1419,6 +1419,7 @@ public class ComputerControlNew : MonoBehaviour {
 		// The hull value is clamped to between 0 and hpMax. The player's own ships also write the
 		// value back to the saved ship data as a whole number.
 		if(!defenseNow) {
+			Debug.Log(string.Format("{0} DeductHp {1}", name, deduct));
 			currentHp = Mathf.Clamp(currentHp - deduct, 0, hpMax);
 			if(!isNpc) {
 				ship.currentHp = (int)currentHp;

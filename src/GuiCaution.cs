@@ -44,6 +44,7 @@ public class GuiCaution : MonoBehaviour
 		infinite=false;
 	}
 	public void SetTextInfinite(string _text1){
+		Debug.Log(_text1);
 		SetActive(true);
 		infinite=true;
 		message.text=_text1;

@@ -309,6 +309,7 @@ public class StoryController : SceneController
 		string _message = string.Empty;
 		_message += _subTitle.message.Replace("\"", string.Empty);
 		uiSubTitle.subTitle.text = _message;
+		Debug.Log(uiSubTitle.chatName.text + ": " + _message);
 		uiSubTitle.icon.material.SetTexture("_MainTex", (Texture2D)Resources.Load(_subTitle.icon));
 		loadScene.PlayVl(_subTitle.id+1);
 	}
@@ -635,6 +636,8 @@ public class StoryController : SceneController
 		{
 			BroadcastMessage(currentMission.commandToSendOnStart, currentMission.commandParamOnStart);
 		}
+		
+		SavedDataManager.Instance.Save(SaveOption.ToRepo);
 		
 		// An open story log is found by its instance name and refreshed to show the new state.
 		GameObject _uiDialog = GameObject.Find ("Panel StoryLog(Clone)");

@@ -108,7 +108,11 @@ namespace Game.Tests
 		[Fact]
 		public void ThePlayerShipAtNoHpLosesTheBattleWithNoReward()
 		{
-			StartBattle(3);
+			SavedDataManager.Instance.Init("Data/Android/SavedData01", true);
+			SavedDataManager.Instance.ClearGMMap();
+			LoadScene("MapScene");
+			Map.TriggerBattleFromPirate((GMNpc)Map.gmNpcs[1001]);
+			Engine.Run(3f);
 			Player.BreakShield();
 			Player.DeductHp(5000f, 0, Vector3.zero);
 			Engine.Run(1f);
@@ -118,6 +122,7 @@ namespace Game.Tests
 			SavedDataManager.Instance.Init("Data/Android/SavedData01", false);
 			Assert.Equal(0, SavedDataManager.Instance.myData.exp);
 			Assert.Equal(1, SavedDataManager.Instance.GetShip(0).currentHp);
+			Assert.False(((GMNpc)Map.gmNpcs[1001]).forLooting);
 		}
 	}
 }

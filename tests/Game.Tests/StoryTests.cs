@@ -105,6 +105,8 @@ namespace Game.Tests
 			Assert.Equal(MissionStatus.Started, Data.missionStatus);
 			Assert.Equal(4, Data.highestMissionId);
 			Assert.Null(SavedDataManager.Instance.storyMissionStep);
+			SavedDataManager.Instance.Init("Data/Android/SavedData01", false);
+			Assert.Equal(1, Data.missionId);
 			UIStoryLog log = GameObject.Find("Panel StoryLog(Clone)").GetComponent<UIStoryLog>();
 			Assert.False(log.arrow[0].activeSelf);
 			Assert.True(log.arrow[1].activeSelf);
