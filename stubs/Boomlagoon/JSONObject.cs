@@ -8,9 +8,6 @@ namespace Boomlagoon.JSON
 		readonly JsonElement element;
 		internal JSONValue(JsonElement e) { element = e; }
 		public string Str { get { return element.ValueKind == JsonValueKind.String ? element.GetString() : element.GetRawText(); } }
-		public double Number { get { return element.GetDouble(); } }
-		public bool Boolean { get { return element.GetBoolean(); } }
-		public JSONObject Obj { get { return new JSONObject(element); } }
 		public override string ToString() { return element.GetRawText(); }
 	}
 
@@ -28,8 +25,6 @@ namespace Boomlagoon.JSON
 			catch (JsonException) { return null; }
 		}
 		public JSONValue this[string key] { get { JsonElement v; return root.TryGetProperty(key, out v) ? new JSONValue(v) : null; } }
-		public bool ContainsKey(string key) { JsonElement v; return root.TryGetProperty(key, out v); }
-		public string GetString(string key) { JSONValue v = this[key]; return v == null ? null : v.Str; }
 		public override string ToString() { return root.GetRawText(); }
 	}
 }

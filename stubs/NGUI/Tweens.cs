@@ -5,8 +5,6 @@ using UnityEngine;
 public abstract class UITweener : MonoBehaviour
 {
 	public float duration = 1f;
-	public GameObject eventReceiver;
-	public string callWhenFinished;
 	float elapsed;
 	protected abstract void Sample(float factor);
 	protected void Restart(float d) { duration = d; elapsed = 0; enabled = true; if (d <= 0) Finish(); }
@@ -19,8 +17,6 @@ public abstract class UITweener : MonoBehaviour
 	{
 		Sample(1f);
 		enabled = false;
-		if (eventReceiver != null && !string.IsNullOrEmpty(callWhenFinished))
-			eventReceiver.SendMessage(callWhenFinished, this, SendMessageOptions.DontRequireReceiver);
 	}
 	protected static T Prepare<T>(GameObject go) where T : UITweener
 	{
@@ -62,7 +58,7 @@ public class TweenColor : UITweener
 	protected override void Sample(float f)
 	{
 		Color c = Color.Lerp(from, to, f);
-		foreach (UIWidget w in GetComponents<UIWidget>()) w.color = c;
+		foreach (UIWidget w in gameObject.GetComponents<UIWidget>()) w.color = c;
 	}
 	public static TweenColor Begin(GameObject go, float duration, Color color)
 	{

@@ -8,27 +8,17 @@ public class UIWidget : MonoBehaviour
 	public Color color = Color.white;
 	public Pivot pivot = Pivot.Center;
 	public Material material;
-	public int depth;
-	public float alpha { get { return color.a; } set { color.a = value; } }
-	public void MarkAsChanged() { }
-	public void MakePixelPerfect() { }
 }
 
 public class UILabel : UIWidget
 {
 	public string text = "";
 	public int lineWidth;
-	public bool multiLine = true;
-	public UIFont font;
 }
-
-public class UIFont : MonoBehaviour { }
-public class UIAtlas : MonoBehaviour { }
 
 public class UISprite : UIWidget
 {
 	public string spriteName = "";
-	public UIAtlas atlas;
 }
 
 public class UISlicedSprite : UISprite { }
@@ -45,8 +35,6 @@ public class UITexture : UIWidget
 
 public class UIButton : MonoBehaviour
 {
-	public GameObject tweenTarget;
-	public Color hover, pressed, disabledColor;
 	public bool isEnabled
 	{
 		get { Collider c = GetComponent<Collider>(); return enabled && (c == null || c.enabled); }
@@ -64,7 +52,6 @@ public class UISlider : MonoBehaviour
 	public int numberOfSteps;
 	public GameObject eventReceiver;
 	public string functionName = "OnSliderChange";
-	public Transform foreground, thumb;
 	public float sliderValue
 	{
 		get { return mValue; }
@@ -93,7 +80,6 @@ public class UICheckbox : MonoBehaviour
 	public bool isChecked;
 	public GameObject eventReceiver;
 	public string functionName = "OnActivate";
-	public UISprite checkSprite;
 	void Awake() { isChecked = startsChecked; }
 	public void Set(bool state)
 	{
@@ -105,49 +91,22 @@ public class UICheckbox : MonoBehaviour
 
 public class UIPanel : MonoBehaviour
 {
-	public bool clipping;
-	public void Refresh() { }
 }
 
 public class UIAnchor : MonoBehaviour
 {
-	public enum Side { BottomLeft, Left, TopLeft, Top, TopRight, Right, BottomRight, Bottom, Center }
 	public Camera uiCamera;
-	public Side side = Side.Center;
 }
-
-public class UIRoot : MonoBehaviour { public int manualHeight = 768; }
 
 public class UICamera : MonoBehaviour
 {
 	public bool allowMultiTouch = true;
-	public bool useMouse = true, useTouch = true, useKeyboard = true, useController = true;
-	public static GameObject hoveredObject, selectedObject;
-	public static bool IsHighlighted(GameObject go) { return hoveredObject == go; }
+	public bool useMouse = true, useTouch = true;
+	/// <summary>Nothing is ever under a pointer here.</summary>
+	public static bool IsHighlighted(GameObject go) { return false; }
 }
 
 public static class NGUITools
 {
 	public static float soundVolume = 1f;
-	public static AudioSource PlaySound(AudioClip clip) { return null; }
-	public static AudioSource PlaySound(AudioClip clip, float volume) { return null; }
-	public static GameObject AddChild(GameObject parent)
-	{
-		GameObject go = new GameObject("GameObject");
-		if (parent != null) go.transform.parent = parent.transform;
-		go.transform.localPosition = Vector3.zero;
-		go.transform.localScale = Vector3.one;
-		return go;
-	}
-	public static GameObject AddChild(GameObject parent, GameObject prefab)
-	{
-		GameObject go = (GameObject)Object.Instantiate(prefab);
-		if (parent != null) go.transform.parent = parent.transform;
-		go.transform.localPosition = Vector3.zero;
-		go.transform.localScale = Vector3.one;
-		return go;
-	}
-	public static void SetActive(GameObject go, bool state) { go.SetActive(state); }
-	public static void SetActiveChildren(GameObject go, bool state) { foreach (Transform t in go.transform) t.gameObject.SetActive(state); }
-	public static void Destroy(Object o) { Object.Destroy(o); }
 }

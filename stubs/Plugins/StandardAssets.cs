@@ -9,7 +9,7 @@ public class Joystick : MonoBehaviour
 	void Update() { position = new Vector2(Input.GetAxis("Horizontal"), Input.GetAxis("Vertical")); }
 }
 
-public class MotionBlur : MonoBehaviour { public float blurAmount = 0.8f; }
+public class MotionBlur : MonoBehaviour { }
 public class SunShafts : MonoBehaviour { public Transform sunTransform; }
 public class MeleeWeaponTrail : MonoBehaviour { public bool Emit = true; }
 public class CameraFacingBillboard : MonoBehaviour { }
@@ -17,7 +17,6 @@ public class CameraFacingBillboard : MonoBehaviour { }
 public static class CameraFade
 {
 	public static void FadeInMain(float time) { }
-	public static void FadeOutMain(float time) { }
 }
 
 /// <summary>Ken Perlin's improved gradient noise in three dimensions, in [-1, 1].</summary>

@@ -3,13 +3,13 @@ using System;
 
 namespace Prime31
 {
-	public class P31Error { public string message = ""; public string domain = ""; public int code; }
+	public class P31Error { }
 }
 
 public static class FacebookAndroid
 {
 	public static bool isSessionValid() { return false; }
-	public static void login() { if (FacebookManager.loginFailedEvent != null) FacebookManager.loginFailedEvent(new Prime31.P31Error { message = "Facebook is not available" }); }
+	public static void login() { if (FacebookManager.loginFailedEvent != null) FacebookManager.loginFailedEvent(new Prime31.P31Error()); }
 }
 
 public static class FacebookManager

@@ -6,9 +6,7 @@ using UnityEngine;
 
 public class GooglePurchase
 {
-	public string packageName, orderId, productId, developerPayload, type, purchaseToken, originalJson, signature;
-	public long purchaseTime;
-	public int purchaseState;
+	public string orderId, productId, originalJson, signature;
 }
 
 public static class GoogleIABManager

@@ -5,16 +5,11 @@ using System.IO;
 
 namespace UnityEngine
 {
-	public enum RuntimePlatform { Android, IPhonePlayer, WindowsPlayer, OSXPlayer, LinuxPlayer, WindowsEditor, OSXEditor }
 
 	public static class Application
 	{
 		public static string loadedLevelName = "";
 		public static bool isPlaying = true;
-		public static bool isEditor = false;
-		public static RuntimePlatform platform = RuntimePlatform.Android;
-		public static int targetFrameRate = -1;
-		public static bool runInBackground;
 		static string dataPath;
 
 		/// <summary>The player's data folder (PlayerPrefs file and saved game); the host sets it.</summary>
@@ -27,13 +22,10 @@ namespace UnityEngine
 			}
 			set { dataPath = value; Directory.CreateDirectory(value); PlayerPrefs.Reload(); }
 		}
-		public static string temporaryCachePath { get { return persistentDataPath; } }
 
 		public static void LoadLevel(string name) { Engine.RequestLoad(name, false); }
 		public static void LoadLevel(int index) { Engine.RequestLoad(Engine.BuildScenes[index], false); }
 		public static void LoadLevelAdditive(string name) { Engine.RequestLoad(name, true); }
-		public static AsyncOperation LoadLevelAsync(string name) { return Engine.RequestLoadAsync(name, false); }
-		public static AsyncOperation LoadLevelAdditiveAsync(string name) { return Engine.RequestLoadAsync(name, true); }
 		public static void OpenURL(string url) { Debug.Log("OpenURL " + url); }
 		public static void Quit() { Debug.Log("Application.Quit"); }
 	}

@@ -14,7 +14,6 @@ namespace UnityEngine
 		public override string name { get { return gameObjectValue.name; } set { gameObjectValue.name = value; } }
 		public string tag { get { return gameObjectValue.tag; } set { gameObjectValue.tag = value; } }
 		public bool active { get { return gameObjectValue.active; } set { gameObjectValue.active = value; } }
-		public bool CompareTag(string t) { return gameObjectValue.tag == t; }
 
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public Collider collider { get { return GetComponent<Collider>(); } }
@@ -25,13 +24,10 @@ namespace UnityEngine
 		public Light light { get { return GetComponent<Light>(); } }
 		public GUITexture guiTexture { get { return GetComponent<GUITexture>(); } }
 		public GUIText guiText { get { return GetComponent<GUIText>(); } }
-		public ParticleEmitter particleEmitter { get { return GetComponent<ParticleEmitter>(); } }
 
 		public Component GetComponent(Type t) { return gameObjectValue.GetComponent(t); }
 		public T GetComponent<T>() { return gameObjectValue.GetComponent<T>(); }
 		public Component GetComponent(string t) { return gameObjectValue.GetComponent(t); }
-		public Component[] GetComponents(Type t) { return gameObjectValue.GetComponents(t); }
-		public T[] GetComponents<T>() { return gameObjectValue.GetComponents<T>(); }
 		public Component GetComponentInChildren(Type t) { return gameObjectValue.GetComponentInChildren(t); }
 		public T GetComponentInChildren<T>() { return gameObjectValue.GetComponentInChildren<T>(); }
 		public Component[] GetComponentsInChildren(Type t) { return gameObjectValue.GetComponentsInChildren(t); }
@@ -70,8 +66,6 @@ namespace UnityEngine
 
 	public class MonoBehaviour : Behaviour
 	{
-		public bool useGUILayout = true;
-		public static void print(object message) { Debug.Log(message); }
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine, null); }
 		public Coroutine StartCoroutine(string method) { return StartCoroutine(method, null); }
@@ -80,14 +74,9 @@ namespace UnityEngine
 			IEnumerator routine = Engine.Call(this, method, value, true) as IEnumerator;
 			return routine == null ? null : Engine.StartCoroutine(this, routine, method);
 		}
-		public void StopCoroutine(string method) { Engine.StopCoroutines(this, method); }
 		public void StopAllCoroutines() { Engine.StopCoroutines(this, null); }
 
 		public void Invoke(string method, float time) { Engine.AddInvoke(this, method, time, -1); }
-		public void InvokeRepeating(string method, float time, float repeatRate) { Engine.AddInvoke(this, method, time, repeatRate); }
-		public void CancelInvoke() { Engine.CancelInvoke(this, null); }
-		public void CancelInvoke(string method) { Engine.CancelInvoke(this, method); }
-		public bool IsInvoking(string method) { return Engine.IsInvoking(this, method); }
 	}
 
 	public class Coroutine

@@ -8,15 +8,9 @@ namespace UnityEngine
 		public static bool isDebugBuild = true;
 		public static void Log(object message) { Console.WriteLine(message); }
 		public static void Log(object message, Object context) { Log(message); }
-		public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
-		public static void LogWarning(object message, Object context) { LogWarning(message); }
 		public static void LogError(object message) { Console.WriteLine("Error: " + message); }
 		public static void LogError(object message, Object context) { LogError(message); }
 		public static void LogException(Exception e) { Console.WriteLine("Exception: " + e); }
-		public static void DrawLine(Vector3 from, Vector3 to) { }
-		public static void DrawLine(Vector3 from, Vector3 to, Color color) { }
-		public static void DrawRay(Vector3 from, Vector3 direction) { }
-		public static void DrawRay(Vector3 from, Vector3 direction, Color color) { }
 		public static void Break() { }
 	}
 }

@@ -28,7 +28,6 @@ namespace UnityEngine
 		static List<KeyValuePair<Object, float>> doomed = new List<KeyValuePair<Object, float>>();
 		static Dictionary<string, MethodInfo[]> methodCache = new Dictionary<string, MethodInfo[]>();
 		static Queue<KeyValuePair<string, bool>> loads = new Queue<KeyValuePair<string, bool>>();
-		static List<AsyncOperation> loadOps = new List<AsyncOperation>();
 
 		/// <summary>Loads a scene by name (additive or not); answers false when it doesn't know it.</summary>
 		public static Func<string, bool, bool> SceneLoader;
@@ -44,7 +43,7 @@ namespace UnityEngine
 		{
 			foreach (GameObject go in objects.FindAll(o => o.transform.parent == null)) DestroyNow(go);
 			foreach (GameObject go in objects.ToArray()) { go.destroyed = true; foreach (Component c in go.components) c.destroyed = true; }
-			objects.Clear(); runs.Clear(); invokes.Clear(); doomed.Clear(); loads.Clear(); loadOps.Clear();
+			objects.Clear(); runs.Clear(); invokes.Clear(); doomed.Clear(); loads.Clear();
 			Time.Reset();
 			Application.loadedLevelName = "";
 			Input.Reset();
@@ -249,13 +248,6 @@ namespace UnityEngine
 
 		// ---------------------------------------------------------------- scenes
 		internal static void RequestLoad(string scene, bool additive) { loads.Enqueue(new KeyValuePair<string, bool>(scene, additive)); }
-		internal static AsyncOperation RequestLoadAsync(string scene, bool additive)
-		{
-			AsyncOperation op = new AsyncOperation { scene = scene };
-			loadOps.Add(op);
-			RequestLoad(scene, additive);
-			return op;
-		}
 		static void DoLoads()
 		{
 			while (loads.Count > 0)
@@ -271,7 +263,6 @@ namespace UnityEngine
 				}
 				if (SceneLoader == null || !SceneLoader(load.Key, load.Value))
 					Debug.LogError("Level '" + load.Key + "' couldn't be loaded because it is not in the host's scene table.");
-				foreach (AsyncOperation op in loadOps.FindAll(o => o.scene == load.Key)) { op.isDone = true; op.progress = 1; loadOps.Remove(op); }
 			}
 		}
 
@@ -329,9 +320,6 @@ namespace UnityEngine
 
 	public class AsyncOperation : YieldInstruction
 	{
-		internal string scene;
 		public bool isDone;
-		public float progress;
-		public bool allowSceneActivation = true;
 	}
 }

@@ -4,37 +4,19 @@
 namespace UnityEngine
 {
 	public enum ScaleMode { StretchToFill, ScaleAndCrop, ScaleToFit }
-	public class GUIStyle { public Font font; public int fontSize; public TextAnchor alignment; public GUIStyle() { } public GUIStyle(GUIStyle s) { } }
-	public class GUISkin : Object { public Font font; public GUIStyle label = new GUIStyle(), button = new GUIStyle(), box = new GUIStyle(); }
-	public class GUIContent { public string text; public Texture image; public GUIContent(string t) { text = t; } public GUIContent(Texture i) { image = i; } }
+	public class GUISkin : Object { }
 	public static class GUI
 	{
 		public static GUISkin skin = new GUISkin();
 		public static int depth;
 		public static Matrix4x4 matrix = Matrix4x4.identity;
-		public static Color color = Color.white, backgroundColor = Color.white, contentColor = Color.white;
+		public static Color color = Color.white;
 		public static bool enabled = true;
 		public static bool Button(Rect r, string text) { return Pressed(text); }
-		public static bool Button(Rect r, Texture image) { return false; }
-		public static bool Button(Rect r, string text, GUIStyle s) { return Pressed(text); }
-		public static bool Button(Rect r, Texture image, GUIStyle s) { return false; }
-		public static bool Button(Rect r, GUIContent c) { return Pressed(c.text); }
-		public static bool Button(Rect r, GUIContent c, GUIStyle s) { return Pressed(c.text); }
 		public static void Label(Rect r, string text) { Shown(text); }
-		public static void Label(Rect r, string text, GUIStyle s) { Shown(text); }
-		public static void Label(Rect r, Texture image) { }
-		public static void Label(Rect r, GUIContent c) { }
-		public static void Label(Rect r, GUIContent c, GUIStyle s) { }
-		public static void Box(Rect r, string text) { }
-		public static void Box(Rect r, Texture image) { }
-		public static void DrawTexture(Rect r, Texture t) { }
-		public static void DrawTexture(Rect r, Texture t, ScaleMode m) { }
-		public static void DrawTexture(Rect r, Texture t, ScaleMode m, bool alphaBlend) { }
 		public static void DrawTexture(Rect r, Texture t, ScaleMode m, bool alphaBlend, float aspect) { }
 		public static float HorizontalSlider(Rect r, float value, float min, float max) { return Slid(value, min, max); }
 		public static float VerticalSlider(Rect r, float value, float min, float max) { return Slid(value, min, max); }
-		public static string TextField(Rect r, string text) { return text; }
-		public static bool Toggle(Rect r, bool value, string text) { return value; }
 		public static void BeginGroup(Rect r) { }
 		public static void EndGroup() { }
 		public static System.Collections.Generic.List<string> labels = new System.Collections.Generic.List<string>();
@@ -65,14 +47,8 @@ namespace UnityEngine
 			return value;
 		}
 	}
-	public static class GUILayout
-	{
-		public static bool Button(string text) { return false; }
-		public static void Label(string text) { }
-	}
 	public static class GUIUtility
 	{
 		public static void RotateAroundPivot(float angle, Vector2 pivot) { }
-		public static void ScaleAroundPivot(Vector2 scale, Vector2 pivot) { }
 	}
 }

@@ -10,11 +10,9 @@ namespace UnityEngine
 
 	public struct Touch
 	{
-		public int fingerId;
 		public Vector2 position;
 		public Vector2 deltaPosition;
 		public float deltaTime;
-		public int tapCount;
 		public TouchPhase phase;
 	}
 
@@ -25,7 +23,6 @@ namespace UnityEngine
 		public static bool[] mouseButtons = new bool[3], mouseDown = new bool[3], mouseUp = new bool[3];
 		public static Vector3 mousePosition;
 		public static Vector3 acceleration = new Vector3(0, 0, -1);
-		public static bool multiTouchEnabled = true;
 		public static Dictionary<string, float> axes = new Dictionary<string, float>();
 		/// <summary>The immediate-mode GUI button (by its text) pressed at the next OnGUI, and the value the next GUI slider is moved to.</summary>
 		public static string guiButton;
@@ -47,7 +44,6 @@ namespace UnityEngine
 		public static bool GetMouseButtonDown(int b) { return mouseDown[b]; }
 		public static bool GetMouseButtonUp(int b) { return mouseUp[b]; }
 		public static float GetAxis(string name) { float v; return axes.TryGetValue(name, out v) ? v : 0; }
-		public static bool GetButton(string name) { return GetAxis(name) != 0; }
 	}
 
 	public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation }
@@ -57,8 +53,7 @@ namespace UnityEngine
 		public static int width = 1024, height = 768;
 		public static int sleepTimeout;
 		public static ScreenOrientation orientation = ScreenOrientation.LandscapeLeft;
-		public static bool autorotateToLandscapeLeft, autorotateToLandscapeRight, autorotateToPortrait, autorotateToPortraitUpsideDown;
-		public static float dpi = 132;
+		public static bool autorotateToLandscapeLeft, autorotateToLandscapeRight;
 	}
 
 	public static class SleepTimeout

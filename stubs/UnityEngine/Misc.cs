@@ -1,5 +1,5 @@
 // Stand-in for the rest of Unity's API that the scripts touch: the old iPhone classes, inspector
-// attributes, WWW (plain HTTP or a local file through the framework), and LayerMask.
+// attributes, and WWW (plain HTTP or a local file through the framework).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -10,47 +10,28 @@ namespace UnityEngine
 {
 	public enum iPhoneGeneration { Unknown, iPhone, iPhone3G, iPhone3GS, iPodTouch1Gen, iPodTouch2Gen, iPodTouch3Gen, iPad1Gen, iPhone4, iPodTouch4Gen, iPad2Gen, iPhone4S, iPad3Gen, iPhone5, iPodTouch5Gen, iPadMini1Gen, iPad4Gen }
 	public static class iPhoneSettings { public static iPhoneGeneration generation = iPhoneGeneration.Unknown; }
-	public enum iPhoneKeyboardType { Default, ASCIICapable, NumbersAndPunctuation, URL, NumberPad, PhonePad, NamePhonePad, EmailAddress }
+	public enum iPhoneKeyboardType { Default }
 	/// <summary>The on-screen keyboard: nothing is typed, so it is done at once with the text it opened with.</summary>
 	public class iPhoneKeyboard
 	{
 		public string text = "";
-		public bool done = true, active;
-		public static iPhoneKeyboard Open(string text) { return new iPhoneKeyboard { text = text }; }
-		public static iPhoneKeyboard Open(string text, iPhoneKeyboardType type) { return Open(text); }
-		public static iPhoneKeyboard Open(string text, iPhoneKeyboardType type, bool autocorrection, bool multiline, bool secure) { return Open(text); }
-	}
-	public static class SystemInfo
-	{
-		public static string deviceUniqueIdentifier = "headless-device";
-		public static string deviceModel = "headless";
-		public static int systemMemorySize = 2048, graphicsMemorySize = 512, processorCount = Environment.ProcessorCount;
-		public static bool supportsImageEffects = false, supportsRenderTextures = false;
-	}
-	public struct LayerMask
-	{
-		public int value;
-		public static implicit operator int(LayerMask m) { return m.value; }
-		public static implicit operator LayerMask(int v) { return new LayerMask { value = v }; }
-		public static int NameToLayer(string name) { return 0; }
+		public bool done = true;
+		public static iPhoneKeyboard Open(string text, iPhoneKeyboardType type) { return new iPhoneKeyboard { text = text }; }
 	}
 
 	[AttributeUsage(AttributeTargets.Class)] public class ExecuteInEditMode : Attribute { }
 	[AttributeUsage(AttributeTargets.Class)] public class AddComponentMenu : Attribute { public AddComponentMenu(string menu) { } }
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)] public class RequireComponent : Attribute { public RequireComponent(Type t) { } }
-	[AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
-	[AttributeUsage(AttributeTargets.Field)] public class HideInInspector : Attribute { }
 
 	/// <summary>Fetches a URL (plain HTTP in the background; a file:// path at once); the frame loop waits on isDone.</summary>
-	public class WWW : IDisposable
+	public class WWW
 	{
 		static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
 		Task<byte[]> task;
 		public string url;
 		public WWW(string url) : this(url, (byte[])null) { }
 		public WWW(string url, WWWForm form) : this(url, form == null ? null : form.data) { }
-		public WWW(string url, byte[] postData) : this(url, postData, null) { }
-		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
+		WWW(string url, byte[] postData)
 		{
 			this.url = url;
 			// A local file is read at once (a missing one gives the error).
@@ -64,30 +45,21 @@ namespace UnityEngine
 			{
 				HttpResponseMessage r;
 				if (postData == null) r = await client.GetAsync(url);
-				else
-				{
-					var content = new ByteArrayContent(postData);
-					if (headers != null) foreach (var h in headers) content.Headers.TryAddWithoutValidation(h.Key, h.Value);
-					r = await client.PostAsync(url, content);
-				}
+				else r = await client.PostAsync(url, new ByteArrayContent(postData));
 				r.EnsureSuccessStatusCode();
 				return await r.Content.ReadAsByteArrayAsync();
 			});
 		}
 		public static WWW LoadFromCacheOrDownload(string url, int version) { return new WWW(url); }
 		public bool isDone { get { return task.IsCompleted; } }
-		public float progress { get { return isDone ? 1 : 0; } }
 		public string error { get { return task.IsFaulted ? task.Exception.GetBaseException().Message : null; } }
 		public byte[] bytes { get { return task.IsCompleted && !task.IsFaulted ? task.Result : new byte[0]; } }
 		public string text { get { return System.Text.Encoding.UTF8.GetString(bytes); } }
-		public static string EscapeURL(string s) { return Uri.EscapeDataString(s); }
-		public void Dispose() { }
 	}
 	public class WWWForm
 	{
 		List<string> fields = new List<string>();
 		public void AddField(string name, string value) { fields.Add(Uri.EscapeDataString(name) + "=" + Uri.EscapeDataString(value)); }
-		public void AddField(string name, int value) { AddField(name, value.ToString()); }
 		public byte[] data { get { return System.Text.Encoding.UTF8.GetBytes(string.Join("&", fields)); } }
 	}
 }

@@ -55,7 +55,7 @@ namespace UnityEngine
 			asset.name = Path.GetFileName(path);
 			return cache[key] = asset;
 		}
-		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { isDone = true, progress = 1 }; }
+		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { isDone = true }; }
 		public static void UnloadAsset(Object asset) { }
 	}
 
@@ -65,6 +65,5 @@ namespace UnityEngine
 		public TextAsset() : this("") { }
 		public TextAsset(string text) { content = text; }
 		public string text { get { return content; } }
-		public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(content); } }
 	}
 }

@@ -3,7 +3,7 @@ namespace UnityEngine
 {
 	public static class Time
 	{
-		public static float time, deltaTime, unscaledDeltaTime, realtimeSinceStartup, timeSinceLevelLoad;
+		public static float time, deltaTime, realtimeSinceStartup, timeSinceLevelLoad;
 		public static float timeScale = 1f;
 		public static float fixedDeltaTime = 0.02f;
 		public static int frameCount;
@@ -12,14 +12,13 @@ namespace UnityEngine
 
 		internal static void Reset()
 		{
-			time = deltaTime = unscaledDeltaTime = realtimeSinceStartup = timeSinceLevelLoad = levelLoadTime = 0;
+			time = deltaTime = realtimeSinceStartup = timeSinceLevelLoad = levelLoadTime = 0;
 			timeScale = 1f;
 			frameCount = 0;
 		}
 		internal static void Advance(float step)
 		{
 			frameCount++;
-			unscaledDeltaTime = step;
 			realtimeSinceStartup += step;
 			deltaTime = step * timeScale;
 			time += deltaTime;
