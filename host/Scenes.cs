@@ -38,24 +38,18 @@ public static class Scenes
 	/// </summary>
 	static readonly Dictionary<string, string[]> table = new Dictionary<string, string[]>
 	{
-		{ "NewTitleScene", new[] {
+		{ "NewTitleScene", WithLoadingPanels("UI Root Title/Camera", new[] {
 			"GameController #GameController | TitleSceneManager LoadScene",
 			"UI Root Title/Camera/AnchorCenter/UI AdjustPosition #Center",
 			"UI Root Title/Camera/AnchorBottom/UI AdjustPosition/Panel Bottom > TitleSceneManager.panelBottom",
 			"UI Root Title/Camera/AnchorBottom/UI AdjustPosition/Panel Bottom/Button Continue | UIButton",
-			"UI Root Title/Camera/Panel Loading | UIFullScreen > LoadScene.panelLoading",
-			"UI Root Title/Camera/Panel Loading/Cover | UISprite > UIFullScreen.children",
-			"UI Root Title/Camera/Panel Saving | UIFullScreen > LoadScene.panelSaving",
-			"UI Root Title/Camera/Panel Saving/Cover | UISprite > UIFullScreen.children",
-			"UI Root Title/Camera/Panel Black | UIFullScreen > LoadScene.panelBlack",
-			"UI Root Title/Camera/Panel Black/Cover | UISprite > UIFullScreen.children",
-		} },
+		}) },
 		{ "PreloadScene", new[] {
 			"Preload | PreloadSceneTestManager",
 		} },
 		{ "Freeport", port },
 		{ "Newport", port },
-		{ "MapScene", new[] {
+		{ "MapScene", WithLoadingPanels("UI Root Map/Camera", new[] {
 			"GameController #GameController | GMManager LoadScene StoryController FuelCalculator UIDateCalculator > FuelCalculator.autoUpdate=true > StoryController.currentScene=MapScene",
 			"- StoryController.uiSubTitle StoryController.uiMissionObjective",
 			"Main Camera #FreeCamera | Camera MapSceneCamera",
@@ -75,14 +69,8 @@ public static class Scenes
 			"UI Root Map/Camera/AnchorBottomRight/Panel Escape | UIEscape",
 			"UI Root Map/Camera/AnchorBottomRight/Panel Escape/Button Escape > UIEscape.guiButtonEscape",
 			"UI Root Map/Camera/AnchorBottomRight/Panel Escape/Panel Cancel | UIPanel > UIEscape.guiPanelCancel",
-			"UI Root Map/Camera/Panel Loading | UIFullScreen > LoadScene.panelLoading",
-			"UI Root Map/Camera/Panel Loading/Cover | UISprite > UIFullScreen.children",
-			"UI Root Map/Camera/Panel Saving | UIFullScreen > LoadScene.panelSaving",
-			"UI Root Map/Camera/Panel Saving/Cover | UISprite > UIFullScreen.children",
-			"UI Root Map/Camera/Panel Black | UIFullScreen > LoadScene.panelBlack",
-			"UI Root Map/Camera/Panel Black/Cover | UISprite > UIFullScreen.children",
-		} },
-		{ "BattleScene", new[] {
+		}) },
+		{ "BattleScene", WithLoadingPanels("UI Root Battle/Camera", new[] {
 			"GameController #GameController | BattleSceneManager LoadScene StoryController > StoryController.currentScene=MapScene",
 			"- StoryController.uiSubTitle StoryController.uiMissionObjective UIButtonSelf.uiCamera",
 			"- ComputerControlNew.enemyComputer ComputerControlNew.battleControl ComputerControlNew.playerControl ComputerControlNew.uiTargetShip ComputerControlNew.uiTargetShipStatic",
@@ -94,12 +82,6 @@ public static class Scenes
 			"FreeCamera/Main Camera #MainCamera | Camera",
 			"FreeCamera/Speed Effect > BattleControlNew.comeraSpeedEffect",
 			"UI Root Battle/Camera/AnchorCenter/UI AdjustPosition #Center",
-			"UI Root Battle/Camera/Panel Loading | UIFullScreen > LoadScene.panelLoading",
-			"UI Root Battle/Camera/Panel Loading/Cover | UISprite > UIFullScreen.children",
-			"UI Root Battle/Camera/Panel Saving | UIFullScreen > LoadScene.panelSaving",
-			"UI Root Battle/Camera/Panel Saving/Cover | UISprite > UIFullScreen.children",
-			"UI Root Battle/Camera/Panel Black | UIFullScreen > LoadScene.panelBlack",
-			"UI Root Battle/Camera/Panel Black/Cover | UISprite > UIFullScreen.children",
 			"UI Root Battle/Camera/AnchorCenter/Grey Circle | MeshRenderer > BattleControlNew.greyCircle",
 			"UI Root Battle/Camera/AnchorCenter/Low Hp > BattleControlNew.lowHpEffect",
 			"UI Root Battle/Camera/AnchorCenter/Stun > BattleControlNew.guiStun",
@@ -148,7 +130,7 @@ public static class Scenes
 			"Enemy/EnemyDummy > ShipMoveCircleNew.dummy",
 			"Enemy/Low Hp > ComputerControlNew.lowHpEffect",
 			"Effects/Explosion > BattleControlNew.explosionEffect > BattleControlNew.explosionEffectSimple > ComputerControlNew.explosionEffect > ComputerControlNew.explosionEffectSimple",
-		} },
+		}) },
 		{ "StarportOutScene", new[] {
 			"Main Camera #MainCamera | Camera > StarportOutManager.spaceCamera",
 			"FreeCamera #FreeCamera | FollowCamera",
@@ -180,6 +162,21 @@ public static class Scenes
 			"- StarportOutManager.testMessage StarportOutManager.btnAddSpeed StarportOutManager.btnMinusSpeed StarportOutManager.btnAddTurn StarportOutManager.btnMinusTurn StarportOutManager.btnAddDrag StarportOutManager.btnMinusDrag StarportOutManager.btnAddMass StarportOutManager.btnMinusMass",
 		} },
 	};
+
+	/// <summary>
+	/// A scene's lines with the loading, saving and black covers that its LoadScene fades, under the
+	/// UI camera.
+	/// </summary>
+	static string[] WithLoadingPanels(string camera, string[] lines)
+	{
+		var all = new List<string>(lines);
+		foreach (string panel in new[] { "Loading", "Saving", "Black" })
+		{
+			all.Add(camera + "/Panel " + panel + " | UIFullScreen > LoadScene.panel" + panel);
+			all.Add(camera + "/Panel " + panel + "/Cover | UISprite > UIFullScreen.children");
+		}
+		return all.ToArray();
+	}
 
 	public static readonly string[] BuildOrder = { "PreloadScene", "NewTitleScene", "StarportOutScene", "Freeport", "Newport", "MapScene", "BattleScene" };
 
@@ -266,38 +263,15 @@ public static class Scenes
 	}
 
 	/// <summary>
-	/// "> Component.field=value" sets an inspector value of this object's component (or Transform):
-	/// text, a number, true/false, x,y,z for a vector, a list written a,b,c.
+	/// "> Component.field=value" sets an inspector value of this object's component (or Transform),
+	/// written as in a view.
 	/// </summary>
 	static void SetValue(GameObject go, string target)
 	{
 		int eq = target.IndexOf('=');
 		string[] names = target.Substring(0, eq).Trim().Split('.');
-		string text = target.Substring(eq + 1).Trim();
 		object component = names[0] == "Transform" ? go.transform : (object)go.GetComponent(FindType(names[0]));
-		FieldInfo f = component.GetType().GetField(names[1], BindingFlags.Instance | BindingFlags.Public);
-		PropertyInfo p = f == null ? component.GetType().GetProperty(names[1]) : null;
-		Type type = f != null ? f.FieldType : p.PropertyType;
-		object value;
-		if (type == typeof(Vector3))
-		{
-			float[] n = Array.ConvertAll(text.Split(','), x => float.Parse(x, CultureInfo.InvariantCulture));
-			value = new Vector3(n[0], n[1], n[2]);
-		}
-		else if (type.IsArray)
-		{
-			string[] items = text.Split(',');
-			Array list = Array.CreateInstance(type.GetElementType(), items.Length);
-			for (int i = 0; i < items.Length; i++)
-				list.SetValue(Convert.ChangeType(items[i].Trim(), type.GetElementType(), CultureInfo.InvariantCulture), i);
-			value = list;
-		}
-		else
-			value = Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
-		if (f != null)
-			f.SetValue(component, value);
-		else
-			p.SetValue(component, value);
+		ViewReader.Set(component, names[1], target.Substring(eq + 1).Trim());
 	}
 
 	static GameObject Node(string path, List<GameObject> roots, bool additive)
@@ -329,10 +303,9 @@ public static class Scenes
 
 	static void FillInspectorFields(Component controller, List<string> empty)
 	{
+		EmptyArrays(controller);
 		foreach (FieldInfo f in controller.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
 		{
-			if (f.FieldType.IsArray && f.GetValue(controller) == null)
-				f.SetValue(controller, Array.CreateInstance(f.FieldType.GetElementType(), 0));
 			if (!typeof(Component).IsAssignableFrom(f.FieldType) || (Component)f.GetValue(controller) != null
 				|| empty.Contains(controller.GetType().Name + "." + f.Name))
 				continue;
@@ -342,12 +315,18 @@ public static class Scenes
 				GameObject blank = new GameObject(f.Name);
 				blank.transform.parent = controller.transform;
 				found = blank.AddComponent(f.FieldType);
-				foreach (FieldInfo a in f.FieldType.GetFields(BindingFlags.Instance | BindingFlags.Public))
-					if (a.FieldType.IsArray && a.GetValue(found) == null)
-						a.SetValue(found, Array.CreateInstance(a.FieldType.GetElementType(), 0));
+				EmptyArrays(found);
 			}
 			f.SetValue(controller, found);
 		}
+	}
+
+	/// <summary>An array field left empty in the inspector is an empty array, as Unity makes it.</summary>
+	static void EmptyArrays(Component c)
+	{
+		foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
+			if (f.FieldType.IsArray && f.GetValue(c) == null)
+				f.SetValue(c, Array.CreateInstance(f.FieldType.GetElementType(), 0));
 	}
 
 	/// <summary>

@@ -17,7 +17,7 @@ using System.Text;
 
 namespace UnityEngine
 {
-	static class ViewReader
+	public static class ViewReader
 	{
 		public static GameObject Read(string file, string rootName)
 		{
@@ -87,6 +87,12 @@ namespace UnityEngine
 			return words;
 		}
 
+		/// <summary>Sets a field or property of an object from its text, as a view's line does.</summary>
+		public static void Set(object target, string name, string value)
+		{
+			Assign(null, target, name, value, "scene table");
+		}
+
 		static void Assign(GameObject root, object target, string name, string value, string file)
 		{
 			if (target is GameObject)
@@ -95,13 +101,6 @@ namespace UnityEngine
 				if (name == "tag") go.tag = value;
 				else if (name == "active") go.activeSelfValue = bool.Parse(value);
 				else if (name == "layer") go.layer = int.Parse(value);
-				return;
-			}
-			if (target is Transform)
-			{
-				Transform t = (Transform)target;
-				if (name == "localPosition") t.localPosition = (Vector3)Parse(root, typeof(Vector3), value);
-				else if (name == "localScale") t.localScale = (Vector3)Parse(root, typeof(Vector3), value);
 				return;
 			}
 			if (name == "enabled") { ((Behaviour)target).enabledValue = bool.Parse(value); return; }
