@@ -34,11 +34,8 @@ namespace Sqo.Attributes
 	[AttributeUsage(AttributeTargets.Property)]
 	public class UseVariableAttribute : Attribute
 	{
-		public string VariableName;
-
 		public UseVariableAttribute(string variableName)
 		{
-			VariableName = variableName;
 		}
 	}
 }

@@ -8,7 +8,7 @@ using System.Linq.Expressions;
 
 namespace Sqo
 {
-	public class SqoQuery<T> : IQueryable<T>
+	public class SqoQuery<T> : IEnumerable<T>
 	{
 		readonly IQueryable<T> source;
 
@@ -21,10 +21,6 @@ namespace Sqo
 		{
 			return new SqoQuery<T>(Queryable.Where(source, predicate));
 		}
-
-		public Type ElementType { get { return source.ElementType; } }
-		public Expression Expression { get { return source.Expression; } }
-		public IQueryProvider Provider { get { return source.Provider; } }
 
 		public IEnumerator<T> GetEnumerator()
 		{

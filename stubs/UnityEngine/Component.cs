@@ -18,22 +18,16 @@ namespace UnityEngine
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public Collider collider { get { return GetComponent<Collider>(); } }
 		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
-		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 		public Camera camera { get { return GetComponent<Camera>(); } }
 		public Animation animation { get { return GetComponent<Animation>(); } }
-		public Light light { get { return GetComponent<Light>(); } }
 		public GUITexture guiTexture { get { return GetComponent<GUITexture>(); } }
 		public GUIText guiText { get { return GetComponent<GUIText>(); } }
 
 		public Component GetComponent(Type t) { return gameObjectValue.GetComponent(t); }
 		public T GetComponent<T>() { return gameObjectValue.GetComponent<T>(); }
 		public Component GetComponent(string t) { return gameObjectValue.GetComponent(t); }
-		public Component GetComponentInChildren(Type t) { return gameObjectValue.GetComponentInChildren(t); }
 		public T GetComponentInChildren<T>() { return gameObjectValue.GetComponentInChildren<T>(); }
-		public Component[] GetComponentsInChildren(Type t) { return gameObjectValue.GetComponentsInChildren(t); }
-		public Component[] GetComponentsInChildren(Type t, bool includeInactive) { return gameObjectValue.GetComponentsInChildren(t, includeInactive); }
 		public T[] GetComponentsInChildren<T>() { return gameObjectValue.GetComponentsInChildren<T>(); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive) { return gameObjectValue.GetComponentsInChildren<T>(includeInactive); }
 
 		public void SendMessage(string m) { gameObjectValue.SendMessage(m); }
 		public void SendMessage(string m, object v) { gameObjectValue.SendMessage(m, v); }
@@ -43,9 +37,6 @@ namespace UnityEngine
 		public void BroadcastMessage(string m, object v) { gameObjectValue.BroadcastMessage(m, v); }
 		public void BroadcastMessage(string m, SendMessageOptions o) { gameObjectValue.BroadcastMessage(m, o); }
 		public void BroadcastMessage(string m, object v, SendMessageOptions o) { gameObjectValue.BroadcastMessage(m, v, o); }
-		public void SendMessageUpwards(string m) { gameObjectValue.SendMessageUpwards(m); }
-		public void SendMessageUpwards(string m, object v) { gameObjectValue.SendMessageUpwards(m, v); }
-		public void SendMessageUpwards(string m, SendMessageOptions o) { gameObjectValue.SendMessageUpwards(m, o); }
 		public void SendMessageUpwards(string m, object v, SendMessageOptions o) { gameObjectValue.SendMessageUpwards(m, v, o); }
 	}
 
@@ -67,16 +58,10 @@ namespace UnityEngine
 	public class MonoBehaviour : Behaviour
 	{
 
-		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine, null); }
-		public Coroutine StartCoroutine(string method) { return StartCoroutine(method, null); }
-		public Coroutine StartCoroutine(string method, object value)
-		{
-			IEnumerator routine = Engine.Call(this, method, value, true) as IEnumerator;
-			return routine == null ? null : Engine.StartCoroutine(this, routine, method);
-		}
-		public void StopAllCoroutines() { Engine.StopCoroutines(this, null); }
+		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
+		public void StopAllCoroutines() { Engine.StopCoroutines(this); }
 
-		public void Invoke(string method, float time) { Engine.AddInvoke(this, method, time, -1); }
+		public void Invoke(string method, float time) { Engine.AddInvoke(this, method, time); }
 	}
 
 	public class Coroutine

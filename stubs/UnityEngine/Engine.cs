@@ -13,14 +13,13 @@ namespace UnityEngine
 		class Routine
 		{
 			public MonoBehaviour owner;
-			public string name;
 			public Stack<IEnumerator> stack = new Stack<IEnumerator>();
 			public object wait;
 			public float until;
 			public int frame;
 			public Coroutine handle = new Coroutine();
 		}
-		class Pending { public MonoBehaviour owner; public string method; public float time, repeat; }
+		class Pending { public MonoBehaviour owner; public string method; public float time; }
 
 		static List<GameObject> objects = new List<GameObject>();
 		static List<Routine> runs = new List<Routine>();
@@ -75,20 +74,19 @@ namespace UnityEngine
 			GameObject go = c.gameObject;
 			if (!go.activeInHierarchy)
 			{
-				if (c.onEnabled) { c.onEnabled = false; Call(c, "OnDisable", null, false); StopCoroutines(c as MonoBehaviour, null); }
+				if (c.onEnabled) { c.onEnabled = false; Call(c, "OnDisable", null); StopCoroutines(c as MonoBehaviour); }
 				return;
 			}
-			if (!c.awoken) { c.awoken = true; Call(c, "Awake", null, false); if (c.destroyed || !go.activeInHierarchy) return; }
+			if (!c.awoken) { c.awoken = true; Call(c, "Awake", null); if (c.destroyed || !go.activeInHierarchy) return; }
 			bool enabled = !(c is Behaviour) || ((Behaviour)c).enabledValue;
-			if (enabled && !c.onEnabled) { c.onEnabled = true; Call(c, "OnEnable", null, false); }
-			else if (!enabled && c.onEnabled) { c.onEnabled = false; Call(c, "OnDisable", null, false); }
+			if (enabled && !c.onEnabled) { c.onEnabled = true; Call(c, "OnEnable", null); }
+			else if (!enabled && c.onEnabled) { c.onEnabled = false; Call(c, "OnDisable", null); }
 		}
 		internal static void Activate(GameObject go)
 		{
 			foreach (Component c in go.components.ToArray()) Reconcile(c);
 			foreach (Transform child in go.transform.children.ToArray()) Activate(child.gameObject);
 		}
-		internal static void ActiveChanged(GameObject go, bool nowActive) { Activate(go); }
 		internal static void EnabledChanged(Behaviour b) { Reconcile(b); }
 		internal static void ComponentAdded(Component c) { if (!c.gameObject.isAsset) Reconcile(c); }
 
@@ -110,10 +108,10 @@ namespace UnityEngine
 		}
 		static void DestroyComponent(Component c)
 		{
-			if (c.onEnabled) { c.onEnabled = false; Call(c, "OnDisable", null, false); }
-			if (c.awoken) Call(c, "OnDestroy", null, false);
-			StopCoroutines(c as MonoBehaviour, null);
-			CancelInvoke(c as MonoBehaviour, null);
+			if (c.onEnabled) { c.onEnabled = false; Call(c, "OnDisable", null); }
+			if (c.awoken) Call(c, "OnDestroy", null);
+			StopCoroutines(c as MonoBehaviour);
+			CancelInvoke(c as MonoBehaviour);
 			c.destroyed = true;
 		}
 
@@ -131,7 +129,7 @@ namespace UnityEngine
 		}
 
 		/// <summary>Calls a method by name, as Unity's messages do; answers the method's result, or null.</summary>
-		internal static object Call(Component target, string name, object value, bool quiet)
+		internal static object Call(Component target, string name, object value)
 		{
 			object result;
 			Invoke(target, name, value, out result);
@@ -162,7 +160,7 @@ namespace UnityEngine
 			try { result = pick.Invoke(target, args); }
 			catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
 			if (result is IEnumerator && target is MonoBehaviour && name != "Start")
-				{ StartCoroutine((MonoBehaviour)target, (IEnumerator)result, name); result = null; }
+				{ StartCoroutine((MonoBehaviour)target, (IEnumerator)result); result = null; }
 			return true;
 		}
 
@@ -178,19 +176,19 @@ namespace UnityEngine
 		}
 
 		// ---------------------------------------------------------------- coroutines and invokes
-		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string name)
+		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
 		{
-			Routine run = new Routine { owner = owner, name = name };
+			Routine run = new Routine { owner = owner };
 			run.stack.Push(routine);
 			runs.Add(run);
 			Advance(run);
 			return run.handle;
 		}
-		internal static void StopCoroutines(MonoBehaviour owner, string name)
+		internal static void StopCoroutines(MonoBehaviour owner)
 		{
 			if (owner == null) return;
 			foreach (Routine r in runs.ToArray())
-				if (r.owner == owner && (name == null || r.name == name)) { runs.Remove(r); r.handle.done = true; }
+				if (r.owner == owner) { runs.Remove(r); r.handle.done = true; }
 		}
 		static void Advance(Routine run)
 		{
@@ -236,15 +234,14 @@ namespace UnityEngine
 				if (endOfFrame ? r.wait is WaitForEndOfFrame : Ready(r)) Advance(r);
 			}
 		}
-		internal static void AddInvoke(MonoBehaviour owner, string method, float time, float repeat)
+		internal static void AddInvoke(MonoBehaviour owner, string method, float time)
 		{
-			invokes.Add(new Pending { owner = owner, method = method, time = Time.time + time, repeat = repeat });
+			invokes.Add(new Pending { owner = owner, method = method, time = Time.time + time });
 		}
-		internal static void CancelInvoke(MonoBehaviour owner, string method)
+		internal static void CancelInvoke(MonoBehaviour owner)
 		{
-			if (owner != null) invokes.RemoveAll(p => p.owner == owner && (method == null || p.method == method));
+			if (owner != null) invokes.RemoveAll(p => p.owner == owner);
 		}
-		internal static bool IsInvoking(MonoBehaviour owner, string method) { return invokes.Exists(p => p.owner == owner && p.method == method); }
 
 		// ---------------------------------------------------------------- scenes
 		internal static void RequestLoad(string scene, bool additive) { loads.Enqueue(new KeyValuePair<string, bool>(scene, additive)); }
@@ -280,10 +277,10 @@ namespace UnityEngine
 					{
 						if (b.started) continue;
 						b.started = true;
-						object r = Call(b, "Start", null, false);
-						if (r is IEnumerator) StartCoroutine(b, (IEnumerator)r, "Start");
+						object r = Call(b, "Start", null);
+						if (r is IEnumerator) StartCoroutine(b, (IEnumerator)r);
 					}
-					else if (b.started && Methods(b.GetType(), message).Length > 0) Call(b, message, null, false);
+					else if (b.started && Methods(b.GetType(), message).Length > 0) Call(b, message, null);
 				}
 			}
 		}
@@ -297,8 +294,8 @@ namespace UnityEngine
 			foreach (Pending p in invokes.ToArray())
 			{
 				if (!invokes.Contains(p) || p.time > Time.time) continue;
-				if (p.repeat >= 0) p.time += Math.Max(p.repeat, FixedStep); else invokes.Remove(p);
-				if (!p.owner.destroyed) Call(p.owner, p.method, null, false);
+				invokes.Remove(p);
+				if (!p.owner.destroyed) Call(p.owner, p.method, null);
 			}
 			Each("Update", false);
 			TickCoroutines(false);

@@ -15,7 +15,6 @@ namespace UnityEngine
 		public string tag = "Untagged";
 		public int layer;
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, true) { }
 		public GameObject(string name, params Type[] types) : this(name)
 		{
@@ -40,21 +39,17 @@ namespace UnityEngine
 		}
 		public bool active { get { return activeSelf; } set { SetActive(value); } }
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
-		public Collider collider { get { return GetComponent<Collider>(); } }
-		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
 		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 		public Camera camera { get { return GetComponent<Camera>(); } }
 		public Animation animation { get { return GetComponent<Animation>(); } }
-		public Light light { get { return GetComponent<Light>(); } }
 		public GUITexture guiTexture { get { return GetComponent<GUITexture>(); } }
-		public GUIText guiText { get { return GetComponent<GUIText>(); } }
 
 		public void SetActive(bool value)
 		{
 			if (activeSelfValue == value) return;
 			bool was = activeInHierarchy;
 			activeSelfValue = value;
-			if (was != activeInHierarchy) Engine.ActiveChanged(this, !was);
+			if (was != activeInHierarchy) Engine.Activate(this);
 		}
 		public void SetActiveRecursively(bool value)
 		{
@@ -96,7 +91,6 @@ namespace UnityEngine
 			return null;
 		}
 		public T GetComponentInChildren<T>() { return (T)(object)GetComponentInChildren(typeof(T)); }
-		public Component[] GetComponentsInChildren(Type t) { return GetComponentsInChildren(t, false); }
 		public Component[] GetComponentsInChildren(Type t, bool includeInactive)
 		{
 			var list = new List<Component>();
@@ -135,9 +129,6 @@ namespace UnityEngine
 			foreach (Transform child in transform.children.ToArray()) any |= child.gameObject.Broadcast(method, value);
 			return any;
 		}
-		public void SendMessageUpwards(string method) { SendMessageUpwards(method, null, SendMessageOptions.RequireReceiver); }
-		public void SendMessageUpwards(string method, object value) { SendMessageUpwards(method, value, SendMessageOptions.RequireReceiver); }
-		public void SendMessageUpwards(string method, SendMessageOptions options) { SendMessageUpwards(method, null, options); }
 		public void SendMessageUpwards(string method, object value, SendMessageOptions options)
 		{
 			bool any = false;

@@ -32,7 +32,6 @@ namespace UnityEngine
 		public static void Destroy(Object o) { Destroy(o, 0); }
 		public static void Destroy(Object o, float t) { if (!IsNull(o)) Engine.ScheduleDestroy(o, t); }
 		public static void DestroyObject(Object o) { Destroy(o, 0); }
-		public static void DestroyObject(Object o, float t) { Destroy(o, t); }
 		public static void DestroyImmediate(Object o) { if (!IsNull(o)) Engine.DestroyNow(o); }
 		public static void DontDestroyOnLoad(Object o)
 		{
@@ -42,7 +41,6 @@ namespace UnityEngine
 
 		public static Object Instantiate(Object original) { return Clone(original, null, null); }
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Clone(original, position, rotation); }
-		public static T Instantiate<T>(T original) where T : Object { return (T)Clone(original, null, null); }
 
 		static Object Clone(Object original, Vector3? position, Quaternion? rotation)
 		{

@@ -13,7 +13,7 @@ namespace UnityEngine
 		static Dictionary<string, Object> cache = new Dictionary<string, Object>();
 
 		/// <summary>The folder the assets are read from: Resources beside the program.</summary>
-		public static string Root = Path.Combine(AppContext.BaseDirectory, "Resources");
+		static readonly string Root = Path.Combine(AppContext.BaseDirectory, "Resources");
 
 		/// <summary>What the game's asset folders hold, for a load that names no type.</summary>
 		static readonly string[,] folderTypes = {
@@ -31,7 +31,6 @@ namespace UnityEngine
 				if (path.StartsWith(folderTypes[i, 0])) return Load(path, Engine.FindType(folderTypes[i, 1]));
 			return Load(path, typeof(Object));
 		}
-		public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
 		public static Object Load(string path, Type type)
 		{
 			string key = path + "|" + type.Name;
