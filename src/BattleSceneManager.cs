@@ -84,7 +84,7 @@ public class BattleSceneManager : SceneController
 			Debug.Log("Battle lost");
 			battleControl.SetMinHp();
 			// The npc met stays a ship on the map (GMManager left it there as loot for a win).
-			Sqo.Siaqodb db = new Sqo.Siaqodb(System.IO.Path.Combine(Application.persistentDataPath, "SavedGame"));
+			Sqo.Siaqodb db = new Sqo.Siaqodb(SavedDataManager.SavePath);
 			foreach (NpcSave s in new System.Collections.Generic.List<NpcSave>(db.LoadAll<NpcSave>()))
 				if (s.npcId == SavedDataManager.Instance.lastBattleNpcId && s.roundId == SavedDataManager.Instance.lastBattleNpcRound)
 				{

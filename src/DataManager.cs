@@ -16,7 +16,8 @@ public class DataManager
 	static DataManager instance;
 	public static DataManager Instance { get { return instance ?? (instance = new DataManager()); } }
 
-	static readonly JsonSerializerOptions options = new JsonSerializerOptions {
+	/// <summary>How the game's JSON is read: public fields, any letter case, comments and enum names.</summary>
+	internal static readonly JsonSerializerOptions options = new JsonSerializerOptions {
 		IncludeFields = true,
 		PropertyNameCaseInsensitive = true,
 		ReadCommentHandling = JsonCommentHandling.Skip,
@@ -141,28 +142,33 @@ public class DataManager
 		}
 	}
 
-	static List<T> Load<T>(string _name = null)
+	static string LoadText(string _name)
 	{
-		string path = "Data/" + (_name ?? typeof(T).Name);
+		string path = "Data/" + _name;
 		TextAsset asset = (TextAsset)Resources.Load(path, typeof(TextAsset));
 		if (asset == null)
 		{
 			Debug.Log(string.Format("Game data {0} not found", path));
-			return new List<T>();
+			return null;
 		}
-		return JsonSerializer.Deserialize<List<T>>(asset.text, options);
+		return asset.text;
+	}
+
+	static List<T> Load<T>(string _name = null)
+	{
+		string text = LoadText(_name ?? typeof(T).Name);
+		if (text == null)
+			return new List<T>();
+		return JsonSerializer.Deserialize<List<T>>(text, options);
 	}
 
 	static bool LoadObject(string _name, out JsonElement _root)
 	{
 		_root = default(JsonElement);
-		TextAsset asset = (TextAsset)Resources.Load("Data/" + _name, typeof(TextAsset));
-		if (asset == null)
-		{
-			Debug.Log(string.Format("Game data Data/{0} not found", _name));
+		string text = LoadText(_name);
+		if (text == null)
 			return false;
-		}
-		_root = JsonDocument.Parse(asset.text, new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip, AllowTrailingCommas = true }).RootElement;
+		_root = JsonDocument.Parse(text, new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip, AllowTrailingCommas = true }).RootElement;
 		return true;
 	}
 

@@ -5,7 +5,7 @@ using UnityEngine;
 /// The player's ship on the galaxy map, which the map's NPCs watch. The stick (the host's
 /// Horizontal and Vertical axes) points the way on the map, x east and z north: the ship turns to
 /// it and flies at its flagship's warp speed, slower as the stick is pushed less. With no fuel left
-/// (ControlFuel.noFuelEvent) it stops until it has fuel again.
+/// (ControlFuel.noFuelEvent) it stops.
 /// </summary>
 public class GMControl : MonoBehaviour
 {
@@ -15,13 +15,11 @@ public class GMControl : MonoBehaviour
 	void OnEnable()
 	{
 		ControlFuel.noFuelEvent += OnNoFuel;
-		ControlFuel.haveFuelEvent += OnHaveFuel;
 	}
 
 	void OnDisable()
 	{
 		ControlFuel.noFuelEvent -= OnNoFuel;
-		ControlFuel.haveFuelEvent -= OnHaveFuel;
 	}
 
 	void Start()
@@ -47,10 +45,5 @@ public class GMControl : MonoBehaviour
 	{
 		isNoFuel = true;
 		Debug.Log("No fuel");
-	}
-
-	void OnHaveFuel()
-	{
-		isNoFuel = false;
 	}
 }

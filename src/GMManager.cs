@@ -24,11 +24,6 @@ public class GMManager : MonoBehaviour
 	private Transform player;
 	private bool docking = false;
 
-	static string SavePath
-	{
-		get { return Path.Combine(Application.persistentDataPath, "SavedGame"); }
-	}
-
 	void Start()
 	{
 		map = (GMMap)FindObjectOfType(typeof(GMMap));
@@ -128,7 +123,6 @@ public class GMManager : MonoBehaviour
 		npc.gmManager = this;
 		npc.npcId = _npcId;
 		npc.roundId = _roundId;
-		npc.appearedRound = _roundId;
 		npc.system = map.playerCurrentSystem;
 		npc.route = _route;
 		npc.initialPosition = _position ?? new V3();
@@ -313,9 +307,9 @@ public class GMManager : MonoBehaviour
 
 	NpcSave[] LoadMap()
 	{
-		if (!Directory.Exists(SavePath))
+		if (!Directory.Exists(SavedDataManager.SavePath))
 			return new NpcSave[0];
-		Siaqodb db = new Siaqodb(SavePath);
+		Siaqodb db = new Siaqodb(SavedDataManager.SavePath);
 		ArrayList list = new ArrayList();
 		foreach (NpcSave s in db.LoadAll<NpcSave>())
 			list.Add(s);
@@ -329,8 +323,8 @@ public class GMManager : MonoBehaviour
 	public void SaveMapImmediately()
 	{
 		SavedDataManager.Instance.lastPosition = player.position;
-		Directory.CreateDirectory(SavePath);
-		Siaqodb db = new Siaqodb(SavePath);
+		Directory.CreateDirectory(SavedDataManager.SavePath);
+		Siaqodb db = new Siaqodb(SavedDataManager.SavePath);
 		db.DropType<NpcSave>();
 		foreach (DictionaryEntry de in gmNpcs)
 		{

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Text.Json;
-using System.Text.Json.Serialization;
 using Sqo;
 using UnityEngine;
 
@@ -32,14 +31,6 @@ public class SavedDataManager
 	}
 
 	const string SaveFolder = "SavedGame";
-
-	static readonly JsonSerializerOptions options = new JsonSerializerOptions {
-		IncludeFields = true,
-		PropertyNameCaseInsensitive = true,
-		ReadCommentHandling = JsonCommentHandling.Skip,
-		AllowTrailingCommas = true,
-		Converters = { new JsonStringEnumConverter() }
-	};
 
 	public SavedData myData = new SavedData();
 	/// <summary>The last unique id given to a piece of equipment; raised before each new one.</summary>
@@ -115,7 +106,8 @@ public class SavedDataManager
 		return lists;
 	}
 
-	static string SavePath
+	/// <summary>The save's database folder, which the map keeps its ships in too.</summary>
+	public static string SavePath
 	{
 		get { return Path.Combine(Application.persistentDataPath, SaveFolder); }
 	}
@@ -162,7 +154,7 @@ public class SavedDataManager
 				Debug.Log(string.Format("New game file {0} not found", _path));
 				return;
 			}
-			saved = JsonSerializer.Deserialize<SavedGame>(asset.text, options);
+			saved = JsonSerializer.Deserialize<SavedGame>(asset.text, DataManager.options);
 			Apply(saved);
 			Save(SaveOption.ToRepo);
 		}
@@ -424,7 +416,6 @@ public class SavedDataManager
 					starMapLinks[id] = DataManager.Instance.starMapLinks[id];
 			}
 		}
-		starportOwnerships = new Hashtable();
 		stargateStatuses = new ArrayList();
 		if (s.stargates != null)
 		{

@@ -165,11 +165,6 @@ public class SceneController : MonoBehaviour
 		SetButton(OpenBox("MessageBox", _title, _message, _receiver), 0, _command, -1);
 	}
 
-	public void MessageDialog(string _title, string _message, GameObject _receiver, string _command)
-	{
-		MessageDialog(_title, _message, _command, _receiver);
-	}
-
 	public void ConfirmDialog(string _title, string _message, string _okCommand, int _okParam, string _cancelCommand)
 	{
 		GameObject box = OpenBox("ConfirmBox", _title, _message, null);
