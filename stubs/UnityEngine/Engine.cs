@@ -291,6 +291,11 @@ namespace UnityEngine
 			Time.Advance(FixedStep);
 			Each("Start", true);
 			Each("FixedUpdate", false);
+			foreach (GameObject go in objects.ToArray())
+			{
+				Rigidbody body = go.activeInHierarchy ? go.GetComponent<Rigidbody>() : null;
+				if (body != null && !body.destroyed) body.Integrate(Time.deltaTime);
+			}
 			foreach (Pending p in invokes.ToArray())
 			{
 				if (!invokes.Contains(p) || p.time > Time.time) continue;

@@ -1,4 +1,5 @@
-// Stand-in for Unity's physics: bodies and colliders keep their state; nothing is simulated, so
+// Stand-in for Unity's physics: bodies and colliders keep their state; each fixed step a body's
+// velocity and angular velocity, less their drag, move and turn it. Nothing else is simulated, so
 // casts hit nothing and no collision is reported.
 namespace UnityEngine
 {
@@ -29,11 +30,21 @@ namespace UnityEngine
 	{
 		public Vector3 velocity, angularVelocity, centerOfMass;
 		public float mass = 1, drag, angularDrag = 0.05f;
-				public void AddForce(Vector3 f) { velocity += f / mass * Time.fixedDeltaTime; }
+		public void AddForce(Vector3 f) { velocity += f / mass * Time.fixedDeltaTime; }
 		public void AddForce(float x, float y, float z) { AddForce(new Vector3(x, y, z)); }
 		public void AddTorque(Vector3 t) { angularVelocity += t / mass * Time.fixedDeltaTime; }
 		public void AddTorque(float x, float y, float z) { AddTorque(new Vector3(x, y, z)); }
 		public void WakeUp() { }
+
+		/// <summary>One fixed step: drag slows the body, then its velocities move and turn it.</summary>
+		internal void Integrate(float dt)
+		{
+			velocity *= Mathf.Clamp01(1 - drag * dt);
+			angularVelocity *= Mathf.Clamp01(1 - angularDrag * dt);
+			transform.position += velocity * dt;
+			float radians = angularVelocity.magnitude * dt;
+			if (radians > 1e-7f) transform.rotation = Quaternion.AngleAxis(radians * Mathf.Rad2Deg, angularVelocity.normalized) * transform.rotation;
+		}
 	}
 	public class Collider : Component
 	{
