@@ -89,6 +89,19 @@ public class UICheckbox : MonoBehaviour
 	}
 }
 
+/// <summary>
+/// The receiver of the checkbox's message (NGUI's UICheckboxControlledObject), in its plainest form:
+/// OnActivate(bool) shows or hides the object's children.
+/// </summary>
+public class UICheckboxControlledObject : MonoBehaviour
+{
+	void OnActivate(bool isActive)
+	{
+		foreach (Transform child in transform.children)
+			child.gameObject.SetActiveRecursively(isActive);
+	}
+}
+
 public class UIPanel : MonoBehaviour
 {
 }

@@ -13,6 +13,9 @@ namespace Game.Tests
 			LoadScene("MapScene");
 		}
 
+		const string Landing = "UI Root Map/Camera/AnchorBottomRight/Panel Landing";
+		const string Escape = "UI Root Map/Camera/AnchorBottomRight/Panel Escape";
+
 		static Transform Player { get { return GameObject.FindWithTag("Player").transform; } }
 		static GMManager Manager { get { return GameObject.FindWithTag("GameController").GetComponent<GMManager>(); } }
 
@@ -40,6 +43,7 @@ namespace Game.Tests
 			StartMap();
 			GMMap map = (GMMap)Object.FindObjectOfType(typeof(GMMap));
 			Assert.Equal(UILandingStatus.Starport, map.uiLanding.status);
+			Assert.NotNull(GameObject.Find(Landing + "/Button Dock"));
 			Player.position = new Vector3(1400, 0, 0);
 			Engine.Run(0.1f);
 			Assert.Equal("Newport", map.GetNearestLocation(Player.position).name);
@@ -50,6 +54,7 @@ namespace Game.Tests
 			Player.position = new Vector3(700, 0, 700);
 			Engine.Run(0.1f);
 			Assert.Equal(UILandingStatus.None, map.uiLanding.status);
+			Assert.Null(GameObject.Find(Landing + "/Button Dock"));
 			Tap("OnDock");
 			Assert.Equal("MapScene", Application.loadedLevelName);
 		}
@@ -87,8 +92,10 @@ namespace Game.Tests
 			Assert.Equal("Ironhold", map.uiLanding.textStarport.text);
 			Assert.Equal("MapScene", Application.loadedLevelName);
 
-			Tap("UI Root Map/Camera/AnchorBottomRight/Panel Escape:OnEscape", 9.5f);
+			Tap(Escape + ":OnEscape", 9.5f);
 			Assert.Equal(new Vector3(3000, 0, 3000), Player.position);
+			Assert.Null(GameObject.Find(Escape + "/Button Escape/Background"));
+			Assert.NotNull(GameObject.Find(Escape + "/Panel Cancel/Count Down"));
 			Engine.Run(1f);
 			Assert.Equal(Vector3.zero, Player.position);
 			Assert.Equal(UILandingStatus.Starport, map.uiLanding.status);
