@@ -362,12 +362,14 @@ public static class Scenes
 				Input.guiButton = parts[1];
 			return;
 		}
-		// "Show:Path/To/Object" prints the texts of the labels under that object, as the screen shows them.
+		// "Show:Path/To/Object" prints the texts of the labels (NGUI's and Unity's GUIText) under that object, as the screen shows them.
 		if (parts[0] == "Show" && parts.Length == 2)
 		{
 			GameObject shown = GameObject.Find(parts[1]);
 			foreach (UILabel label in shown == null ? new UILabel[0] : shown.GetComponentsInChildren<UILabel>())
-				Debug.Log("[" + (label.transform.parent == null ? "" : label.transform.parent.name + "/") + label.name + "] " + label.text);
+				Show(label, label.text);
+			foreach (GUIText label in shown == null ? new GUIText[0] : shown.GetComponentsInChildren<GUIText>())
+				Show(label, label.text);
 			return;
 		}
 		string target = null;
@@ -387,6 +389,11 @@ public static class Scenes
 			receiver.SendMessage(parts[0], SendMessageOptions.DontRequireReceiver);
 		else
 			receiver.SendMessage(parts[0], Argument(parts[1]), SendMessageOptions.DontRequireReceiver);
+	}
+
+	static void Show(Component label, string text)
+	{
+		Debug.Log("[" + (label.transform.parent == null ? "" : label.transform.parent.name + "/") + label.gameObject.name + "] " + text);
 	}
 
 	static object Argument(string text)

@@ -78,6 +78,29 @@ namespace Game.Tests
 			Assert.Equal(1f, Time.timeScale);
 		}
 
+		/// <summary>At the facility docked at: the arrow points at its bottom bar's Help, whose tutorial pages through; Back flies out.</summary>
+		static void HelpTutorialAndBack(string _bottomBar, int _pages)
+		{
+			Assert.Same(GameObject.Find(_bottomBar + "/Help").transform, SceneController.helpArrow.transform.parent);
+			Tap(_bottomBar + "/Help:OnClick", 0.1f);
+			for (int page = 0; page < _pages; page++)
+				Press(GameObject.Find(Help + "/Dialog/Button OK"));
+			Assert.Null(GameObject.Find(Help));
+			Tap(_bottomBar + "/Back:OnClick", 4f);
+			Assert.True(GameObject.Find("Fleet/Player").GetComponent<ShipMoveSpace>().enabled);
+		}
+
+		[Fact]
+		public void FirstShipyardAndMinePlantVisitsPointAtHelpWhoseTutorialsPageThrough()
+		{
+			NewGameDockAt("Factory");
+			Assert.Equal(1, PlayerPrefs.GetInt("ShipyardTutorial", 0));
+			HelpTutorialAndBack(Center + "Panel Factory(Clone)/Panel Bottom Factory", 9);
+			Tap("OnDock");
+			Tap("OnDockMinePlant");
+			HelpTutorialAndBack(Center + "Panel MinePlant(Clone)/Panel Bottom MinePlant", 3);
+		}
+
 		[Fact]
 		public void AboveLevelTenNoArrowIsMadeAndOnlyTheMinePlantResetsItsFlag()
 		{
