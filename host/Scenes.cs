@@ -149,6 +149,7 @@ public static class Scenes
 			"UI Root StarportOut/Camera/AnchorTop/UI AdjustPosition/TopBar/ButtonBar/Button Fleet",
 			"UI Root StarportOut/Camera/AnchorTop/UI AdjustPosition/TopBar/ButtonBar/Button Xmas > StarportOutManager.christmasBtn",
 			"UI Root StarportOut/Camera/AnchorTop/UI AdjustPosition/TopBar/ButtonBar/Button Xmas/Background | UISlicedSprite",
+			"UI Root StarportOut/Camera/AnchorTop/UI AdjustPosition/TopBar/ButtonBar/Button GoldenRoutes | UIButton UIButtonMessageProp > UIButtonMessageProp.functionName=OnGoldenRoutes > UIButtonMessageProp.triggerMethod=OnClick",
 			"UI Root StarportOut/Camera/AnchorTop/UI AdjustPosition/TopBar/Button GameMoney/Label | UILabel UIAnimatedText > StarportOutManager.money",
 			"UI Root StarportOut/Camera/AnchorTop/UI AdjustPosition/TopBar/Button GameCredit/Label | UILabel UIAnimatedText > StarportOutManager.credit",
 			"UI Root StarportOut/Camera/AnchorTop/UI AdjustPosition/TopBar/Level | UILabel > StarportOutManager.level",

@@ -172,12 +172,20 @@ namespace Game.Tests
 
 			Tap("OnOK");
 			Tap("OnGoldenRouteResultFinished");
-			Tap("OnGoldenRoutes");
+			Tap("OnUndockMarket", 4f);
+			Tap("UI Root StarportOut/Camera/AnchorTop/UI AdjustPosition/TopBar/ButtonBar/Button GoldenRoutes:OnClick");
 			UIGoldenRoute list = Object.FindObjectOfType<UIGoldenRoute>();
 			Assert.Equal("Medical Supplies", list.names[0].text);
 			Assert.Equal("Newport", list.tos[0].text);
 			Assert.False(list.cover1s[0].enabled);
 			Assert.False(list.entries[1].activeSelf);
+			list.backPanel.SendMessage("OnPress", true);
+			list.backPanel.SendMessage("OnPress", false);
+			Engine.Run(2.5f);
+			Assert.Null(Object.FindObjectOfType<UIGoldenRoute>());
+			Tap("OnDock");
+			DockAtMarket();
+			Assert.NotNull(GameObject.Find(ScenePath));
 			SavedDataManager.Instance.Init("Data/Android/SavedData01", false);
 			Assert.True(((GoldenTradeRoute)SavedDataManager.Instance.goldenTradeRoutes[0]).discovered);
 		}
