@@ -2067,6 +2067,9 @@ public class StarportOutManager : SceneController {
 
     void OnFittingDialogCancel() {
 
+        // The dialog's purchases, recycling and recruits changed money and credit.
+        UpdateMoney();
+
         // Controls come back only if no facility panel is still open.
         if (SceneController.currentControl == null) {
             SetPlayerActive(true);

@@ -7,6 +7,8 @@ namespace Game.Tests
 	/// <summary>Fleet and fitting (J11), buying equipment and slots (J12), warehouse and recycling (J13).</summary>
 	public class FittingTests : EngineTest
 	{
+		const string Center = "UI Root StarportOut/Camera/AnchorCenter/UI AdjustPosition/";
+
 		static SavedDataManager Saved { get { return SavedDataManager.Instance; } }
 		static Ship Flagship { get { return (Ship)Saved.ships[0]; } }
 
@@ -105,6 +107,12 @@ namespace Game.Tests
 			Saved.myData.weaponSlot = Saved.weapons.Count;
 			Tap("OnConfirmMissileBuy:10006");
 			Assert.Equal(Language.Get("NO_FREE_SLOT"), Message());
+
+			// Closing the dialog shows the money now in the top bar.
+			Tap("OnOK");
+			Tap(Center + "Panel SelectEquipment(Clone)/Button Back:OnClick");
+			Tap(Center + "Panel WarehouseEquipment(Clone)/Button Back:OnClick");
+			Assert.Equal("$11,000", GameObject.Find("UI Root StarportOut/Camera/AnchorTop/UI AdjustPosition/TopBar/Button GameMoney/Label").GetComponent<UILabel>().text);
 		}
 
 		[Fact]
