@@ -169,7 +169,29 @@ public static class Scenes
 			"GameController #GameController | StarportOutManager LoadScene StoryController FittingController GalaxyMapController UIDialogController IapController PurchaseFlowController PurchaseRecordManager SDNet FacebookController",
 			"- StarportOutManager.testMessage StarportOutManager.btnAddSpeed StarportOutManager.btnMinusSpeed StarportOutManager.btnAddTurn StarportOutManager.btnMinusTurn StarportOutManager.btnAddDrag StarportOutManager.btnMinusDrag StarportOutManager.btnAddMass StarportOutManager.btnMinusMass",
 		} },
+		{ "TestCutScene", new[] {
+			"TestCutScene | TestCutSceneController Fps",
+			"Starport/Entrance #Entrance4 > Transform.localPosition=0,0,500",
+			"FreeCamera/Main Camera #MainCamera | Camera",
+			"Fleet/Player/Ship #Ship0",
+		} },
 	};
+
+	/// <summary>
+	/// The model tuner (StarportOutTunerScene): StarportOutScene with the developer's readout, which
+	/// StarportOutManager takes as the test build, the buttons that pick the tuned ship and its
+	/// model, and the eight that tune its speed, turn, drag and mass while held.
+	/// </summary>
+	static Scenes()
+	{
+		const string tuner = "UI Root StarportOut/Camera/AnchorTopLeft/UI AdjustPosition/Tuner/";
+		var lines = new List<string>(table["StarportOutScene"]) { tuner + "Message | UILabel > StarportOutManager.testMessage" };
+		foreach (string pick in new[] { "ChangeTestShip", "ChangeModelAdd", "ChangeModelMinus" })
+			lines.Add(tuner + "Button " + pick + " | UIButtonMessageProp > UIButtonMessageProp.functionName=" + pick + " > UIButtonMessageProp.triggerMethod=OnClick");
+		foreach (string tune in new[] { "AddSpeed", "MinusSpeed", "AddTurn", "MinusTurn", "AddDrag", "MinusDrag", "AddMass", "MinusMass" })
+			lines.Add(tuner + "Button " + tune + " | UIButtonMessageProp > StarportOutManager.btn" + tune);
+		table["StarportOutTunerScene"] = lines.ToArray();
+	}
 
 	/// <summary>
 	/// A scene's lines with the loading, saving and black covers that its LoadScene fades, under the
