@@ -63,12 +63,14 @@ public static class Scenes
 			"UI Root Map/Camera/AnchorCenter/UI AdjustPosition #Center",
 			"UI Root Map/Camera/AnchorBottomLeft #AnchorBottomLeft",
 			"UI Root Map/Camera/AnchorTopLeft/Panel Player | UIPlayerInMap > UIPlayerInMap.modeSprites=u14_mode_normal,u14_mode_pirate",
-			"UI Root Map/Camera/AnchorBottomRight/Panel Landing | UILanding > GMMap.uiLanding",
+			"UI Root Map/Camera/AnchorBottomRight/Panel Landing | UILanding UICheckboxControlledObject > GMMap.uiLanding",
 			"UI Root Map/Camera/AnchorBottomRight/Panel Landing/Button Dock | UIButton > UILanding.btnDock",
 			"UI Root Map/Camera/AnchorBottomRight/Panel Landing/Button Wander | UIButton > UILanding.btnWander",
 			"UI Root Map/Camera/AnchorBottomRight/Panel Escape | UIEscape",
-			"UI Root Map/Camera/AnchorBottomRight/Panel Escape/Button Escape > UIEscape.guiButtonEscape",
-			"UI Root Map/Camera/AnchorBottomRight/Panel Escape/Panel Cancel | UIPanel > UIEscape.guiPanelCancel",
+			"UI Root Map/Camera/AnchorBottomRight/Panel Escape/Button Escape | UICheckboxControlledObject > UIEscape.guiButtonEscape",
+			"UI Root Map/Camera/AnchorBottomRight/Panel Escape/Button Escape/Background | UISlicedSprite",
+			"UI Root Map/Camera/AnchorBottomRight/Panel Escape/Panel Cancel | UIPanel UICheckboxControlledObject > UIEscape.guiPanelCancel",
+			"UI Root Map/Camera/AnchorBottomRight/Panel Escape/Panel Cancel/Count Down | UILabel > UIEscape.guiCountDown",
 		}) },
 		{ "BattleScene", WithLoadingPanels("UI Root Battle/Camera", new[] {
 			"GameController #GameController | BattleSceneManager LoadScene StoryController > StoryController.currentScene=MapScene",
@@ -147,6 +149,7 @@ public static class Scenes
 			"UI Root StarportOut/Camera/AnchorTop/UI AdjustPosition/TopBar/ButtonBar/Button Fleet",
 			"UI Root StarportOut/Camera/AnchorTop/UI AdjustPosition/TopBar/ButtonBar/Button Xmas > StarportOutManager.christmasBtn",
 			"UI Root StarportOut/Camera/AnchorTop/UI AdjustPosition/TopBar/ButtonBar/Button Xmas/Background | UISlicedSprite",
+			"UI Root StarportOut/Camera/AnchorTop/UI AdjustPosition/TopBar/ButtonBar/Button GoldenRoutes | UIButton UIButtonMessageProp > UIButtonMessageProp.functionName=OnGoldenRoutes > UIButtonMessageProp.triggerMethod=OnClick",
 			"UI Root StarportOut/Camera/AnchorTop/UI AdjustPosition/TopBar/Button GameMoney/Label | UILabel UIAnimatedText > StarportOutManager.money",
 			"UI Root StarportOut/Camera/AnchorTop/UI AdjustPosition/TopBar/Button GameCredit/Label | UILabel UIAnimatedText > StarportOutManager.credit",
 			"UI Root StarportOut/Camera/AnchorTop/UI AdjustPosition/TopBar/Level | UILabel > StarportOutManager.level",
@@ -155,13 +158,40 @@ public static class Scenes
 			"UI Root StarportOut/Camera/AnchorTopLeft/UI AdjustPosition/Button MainMenu > StarportOutManager.btnMainMenu",
 			"UI Root StarportOut/Camera/AnchorBottomRight/UI AdjustPosition/Panel/Button Dock",
 			"UI Root StarportOut/Camera/AnchorBottomRight/UI AdjustPosition/Panel/Button Leave",
-			"UI Root StarportOut/Camera/AnchorBottomRight/UI AdjustPosition/Panel/Dock Panel | UILanding > StarportOutManager.dockDialog",
+			"UI Root StarportOut/Camera/AnchorBottomRight/UI AdjustPosition/Panel/Dock Panel | UILanding UICheckboxControlledObject > StarportOutManager.dockDialog",
+			"UI Root StarportOut/Camera/AnchorBottomRight/UI AdjustPosition/Panel/Dock Panel/Button IA | UIButton BoxCollider UIButtonMessageProp > UILanding.buttons > UIButtonMessageProp.functionName=OnDockIA > UIButtonMessageProp.triggerMethod=OnClick",
+			"UI Root StarportOut/Camera/AnchorBottomRight/UI AdjustPosition/Panel/Dock Panel/Button Factory | UIButton BoxCollider UIButtonMessageProp > UILanding.buttons > UIButtonMessageProp.functionName=OnDockFactory > UIButtonMessageProp.triggerMethod=OnClick",
+			"UI Root StarportOut/Camera/AnchorBottomRight/UI AdjustPosition/Panel/Dock Panel/Button MinePlant | UIButton BoxCollider UIButtonMessageProp > UILanding.buttons > UIButtonMessageProp.functionName=OnDockMinePlant > UIButtonMessageProp.triggerMethod=OnClick",
+			"UI Root StarportOut/Camera/AnchorBottomRight/UI AdjustPosition/Panel/Dock Panel/Button Market | UIButton BoxCollider UIButtonMessageProp > UILanding.buttons > UIButtonMessageProp.functionName=OnDockMarket > UIButtonMessageProp.triggerMethod=OnClick",
+			"UI Root StarportOut/Camera/AnchorBottomRight/UI AdjustPosition/Panel/Dock Panel/Button Starport | UIButton BoxCollider UIButtonMessageProp > UILanding.buttons > UIButtonMessageProp.functionName=OnDockStarport > UIButtonMessageProp.triggerMethod=OnClick",
 			"UI Root StarportOut/Camera/AnchorCenter/Aim Center | UIAimCenter > StarportOutManager.aimCenter > FollowCamera.aimCenter",
 			"- StoryController.uiSubTitle StoryController.uiMissionObjective",
 			"GameController #GameController | StarportOutManager LoadScene StoryController FittingController GalaxyMapController UIDialogController IapController PurchaseFlowController PurchaseRecordManager SDNet FacebookController",
 			"- StarportOutManager.testMessage StarportOutManager.btnAddSpeed StarportOutManager.btnMinusSpeed StarportOutManager.btnAddTurn StarportOutManager.btnMinusTurn StarportOutManager.btnAddDrag StarportOutManager.btnMinusDrag StarportOutManager.btnAddMass StarportOutManager.btnMinusMass",
 		} },
+		{ "TestCutScene", new[] {
+			"TestCutScene | TestCutSceneController Fps",
+			"Starport/Entrance #Entrance4 > Transform.localPosition=0,0,500",
+			"FreeCamera/Main Camera #MainCamera | Camera",
+			"Fleet/Player/Ship #Ship0",
+		} },
 	};
+
+	/// <summary>
+	/// The model tuner (StarportOutTunerScene): StarportOutScene with the developer's readout, which
+	/// StarportOutManager takes as the test build, the buttons that pick the tuned ship and its
+	/// model, and the eight that tune its speed, turn, drag and mass while held.
+	/// </summary>
+	static Scenes()
+	{
+		const string tuner = "UI Root StarportOut/Camera/AnchorTopLeft/UI AdjustPosition/Tuner/";
+		var lines = new List<string>(table["StarportOutScene"]) { tuner + "Message | UILabel > StarportOutManager.testMessage" };
+		foreach (string pick in new[] { "ChangeTestShip", "ChangeModelAdd", "ChangeModelMinus" })
+			lines.Add(tuner + "Button " + pick + " | UIButtonMessageProp > UIButtonMessageProp.functionName=" + pick + " > UIButtonMessageProp.triggerMethod=OnClick");
+		foreach (string tune in new[] { "AddSpeed", "MinusSpeed", "AddTurn", "MinusTurn", "AddDrag", "MinusDrag", "AddMass", "MinusMass" })
+			lines.Add(tuner + "Button " + tune + " | UIButtonMessageProp > StarportOutManager.btn" + tune);
+		table["StarportOutTunerScene"] = lines.ToArray();
+	}
 
 	/// <summary>
 	/// A scene's lines with the loading, saving and black covers that its LoadScene fades, under the
@@ -355,12 +385,14 @@ public static class Scenes
 				Input.guiButton = parts[1];
 			return;
 		}
-		// "Show:Path/To/Object" prints the texts of the labels under that object, as the screen shows them.
+		// "Show:Path/To/Object" prints the texts of the labels (NGUI's and Unity's GUIText) under that object, as the screen shows them.
 		if (parts[0] == "Show" && parts.Length == 2)
 		{
 			GameObject shown = GameObject.Find(parts[1]);
 			foreach (UILabel label in shown == null ? new UILabel[0] : shown.GetComponentsInChildren<UILabel>())
-				Debug.Log("[" + (label.transform.parent == null ? "" : label.transform.parent.name + "/") + label.name + "] " + label.text);
+				Show(label, label.text);
+			foreach (GUIText label in shown == null ? new GUIText[0] : shown.GetComponentsInChildren<GUIText>())
+				Show(label, label.text);
 			return;
 		}
 		string target = null;
@@ -380,6 +412,11 @@ public static class Scenes
 			receiver.SendMessage(parts[0], SendMessageOptions.DontRequireReceiver);
 		else
 			receiver.SendMessage(parts[0], Argument(parts[1]), SendMessageOptions.DontRequireReceiver);
+	}
+
+	static void Show(Component label, string text)
+	{
+		Debug.Log("[" + (label.transform.parent == null ? "" : label.transform.parent.name + "/") + label.gameObject.name + "] " + text);
 	}
 
 	static object Argument(string text)
