@@ -42,7 +42,7 @@ public static class Scenes
 			"GameController #GameController | TitleSceneManager LoadScene",
 			"UI Root Title/Camera/AnchorCenter/UI AdjustPosition #Center",
 			"UI Root Title/Camera/AnchorBottom/UI AdjustPosition/Panel Bottom > TitleSceneManager.panelBottom",
-			"UI Root Title/Camera/AnchorBottom/UI AdjustPosition/Panel Bottom/Button Continue | UIButton",
+			"UI Root Title/Camera/AnchorBottom/UI AdjustPosition/Panel Bottom/Button Continue | UIButton UIButtonMessageProp > UIButtonMessageProp.triggerMethod=OnClick > UIButtonMessageProp.functionName=OnContinue",
 		}) },
 		{ "PreloadScene", new[] {
 			"Preload | PreloadSceneTestManager",
@@ -144,7 +144,7 @@ public static class Scenes
 			"UI Root StarportOut/Camera/AnchorTop/UI AdjustPosition/TopBar #TopBar > StarportOutManager.topBar",
 			"UI Root StarportOut/Camera/AnchorTop/UI AdjustPosition/TopBar/ButtonBar #TopButtonBar > StarportOutManager.topButtonBar",
 			"UI Root StarportOut/Camera/AnchorTop/UI AdjustPosition/TopBar/ButtonBar/Button Hide > StarportOutManager.btnHideSprite",
-			"UI Root StarportOut/Camera/AnchorTop/UI AdjustPosition/TopBar/ButtonBar/Button Fleet",
+			"UI Root StarportOut/Camera/AnchorTop/UI AdjustPosition/TopBar/ButtonBar/Button Fleet | UIButton UIButtonMessageProp > UIButtonMessageProp.triggerMethod=OnClick > UIButtonMessageProp.functionName=OnFleetNInventory",
 			"UI Root StarportOut/Camera/AnchorTop/UI AdjustPosition/TopBar/ButtonBar/Button Xmas > StarportOutManager.christmasBtn",
 			"UI Root StarportOut/Camera/AnchorTop/UI AdjustPosition/TopBar/ButtonBar/Button Xmas/Background | UISlicedSprite",
 			"UI Root StarportOut/Camera/AnchorTop/UI AdjustPosition/TopBar/Button GameMoney/Label | UILabel UIAnimatedText > StarportOutManager.money",

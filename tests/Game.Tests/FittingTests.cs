@@ -21,8 +21,8 @@ namespace Game.Tests
 			LoadScene("StarportOutScene");
 			if (!openFitting)
 				return;
-			Tap("OnFleetNInventory");
-			Tap("OnFittingWithInstanceId:0");
+			Tap("UI Root StarportOut/Camera/AnchorTop/UI AdjustPosition/TopBar/ButtonBar/Button Fleet:OnClick");
+			Tap("UI Root StarportOut/Camera/AnchorCenter/UI AdjustPosition/Panel FleetNInventory_New(Clone)/Button Ship1:OnClick");
 		}
 
 		static string Message()

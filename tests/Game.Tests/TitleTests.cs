@@ -9,6 +9,8 @@ namespace Game.Tests
 	/// <summary>The title screen (jobs J1, J2): a new campaign, continuing it, and the Continue button's rule.</summary>
 	public class TitleTests : EngineTest
 	{
+		const string Continue = "UI Root Title/Camera/AnchorBottom/UI AdjustPosition/Panel Bottom/Button Continue:OnClick";
+
 		/// <summary>The panels' parent is static: one left by an earlier test's engine is not this one's.</summary>
 		public TitleTests()
 		{
@@ -83,7 +85,7 @@ namespace Game.Tests
 			Assert.Equal("NewTitleScene", Application.loadedLevelName);
 			Assert.Equal(written, File.GetLastWriteTimeUtc(save));
 
-			Tap("OnContinue", 3f);
+			Tap(Continue, 3f);
 			Assert.Equal("StarportOutScene", Application.loadedLevelName);
 		}
 
@@ -92,7 +94,7 @@ namespace Game.Tests
 		{
 			SavedCampaign(3);
 			LoadScene("NewTitleScene");
-			Tap("OnContinue", 3f);
+			Tap(Continue, 3f);
 			Assert.Equal("MapScene", Application.loadedLevelName);
 
 			SavedCampaign(3);
@@ -116,6 +118,8 @@ namespace Game.Tests
 			PlayerPrefs.SetInt("lines", _lines);
 			LoadScene("NewTitleScene");
 			Assert.Equal(_enabled, GameObject.Find("Button Continue").GetComponent<UIButton>().isEnabled);
+			Tap(Continue, 3f);
+			Assert.Equal(_enabled, Application.loadedLevelName != "NewTitleScene");
 		}
 	}
 }
