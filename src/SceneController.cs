@@ -184,8 +184,8 @@ public class SceneController : MonoBehaviour
 	{
 		GameObject box = OpenBox("ConfirmBox2", _title, _message, _receiver);
 		SetButton(box, 0, _okCommand, -1);
-		SetButton(box, 1, _disableCommand, -1);
-		SetButton(box, 2, _cancelCommand, -1);
+		SetButton(box, 1, _cancelCommand, -1);
+		SetButton(box, 2, _disableCommand, -1);
 	}
 
 	public void LoadingDialog(string _title, string _message)

@@ -24,6 +24,20 @@ namespace Game.Tests
 			return GameObject.Find("ConfirmBox2(Clone)") != null;
 		}
 
+		/// <summary>Presses a button that sends on release, as a finger does.</summary>
+		static void Press(GameObject _button)
+		{
+			_button.SendMessage("OnPress", true);
+			_button.SendMessage("OnPress", false);
+			Engine.Run(2.5f);
+		}
+
+		/// <summary>A button of the three-button dialog (the reminder, or the options' sign-in question).</summary>
+		static GameObject Box2(string _button)
+		{
+			return GameObject.Find("ConfirmBox2(Clone)").transform.Find("Dialog/" + _button).gameObject;
+		}
+
 		[Fact]
 		public void MusicAndEffectsSwitchedOffStayOffInTheNextRun()
 		{
@@ -86,10 +100,13 @@ namespace Game.Tests
 		{
 			LoadScene("NewTitleScene");
 			Assert.True(Reminding());
-			Tap("OnSignInGPG");
+			Press(Box2("Button OK"));
 			Assert.Equal(Language.Get("GPGSignInFailed_msg"), TitleTests.DialogText());
-			Tap("OnCloseGPGSigninUIComponent");
-			Tap("OnDisableGPGReminder");
+
+			Engine.Reset();
+			LoadScene("NewTitleScene");
+			Press(Box2("Button Other"));
+			Assert.False(Reminding());
 
 			Engine.Reset();
 			LoadScene("NewTitleScene");
@@ -100,8 +117,14 @@ namespace Game.Tests
 		public void CloudSaveAndLoadReportTheServicesFailure()
 		{
 			LoadScene("NewTitleScene");
-			Tap("OnCancel");
+			Press(Box2("Button Cancel"));
+			Assert.False(Reminding());
 			Tap("OnOption");
+			Press(GameObject.Find(Panel + "/Button Manage Save"));
+			Assert.False(GameObject.Find(Panel + "/Button Rate").GetComponent<UIButtonMessageProp>().enabled);
+			Press(Box2("Button Cancel"));
+			Assert.False(Reminding());
+			Assert.True(GameObject.Find(Panel + "/Button Rate").GetComponent<UIButtonMessageProp>().enabled);
 			Tap(Panel + ":OnSaveProgress");
 			Tap(Panel + ":OnConfirmOnSaveProgress");
 			Assert.Equal(Language.Get("SaveToCloudFailed_msg"), TitleTests.DialogText());
