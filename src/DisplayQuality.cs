@@ -1,8 +1,9 @@
 using UnityEngine;
 
 /// <summary>
-/// The display quality: 0 fastest, 1 fair, 2 normal, kept in PlayerPrefs DISPLAY_QUALITY (the
-/// options panel writes it). Detect picks one for the device; Set applies the stored one.
+/// The display quality: 0 fastest, 1 fair, 2 normal, 3 good, 4 best, kept in PlayerPrefs
+/// DISPLAY_QUALITY (the options panel writes it). Detect picks one for the device; Set applies the
+/// stored one.
 /// </summary>
 public static class DisplayQuality
 {
@@ -30,7 +31,7 @@ public static class DisplayQuality
 		int quality = PlayerPrefs.GetInt("DISPLAY_QUALITY", 2);
 		QualitySettings.SetQualityLevel(quality);
 		Constant.isFastestMachine = quality == 0;
-		Constant.isHighQualityDevice = quality == 2;
-		Constant.useMetallicMaterial = quality == 2;
+		Constant.isHighQualityDevice = quality >= 2;
+		Constant.useMetallicMaterial = quality >= 2;
 	}
 }

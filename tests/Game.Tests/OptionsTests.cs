@@ -66,9 +66,10 @@ namespace Game.Tests
 			Tap("OnOption");
 			Tap(Panel + ":OnJoystickFloating");
 			Tap(Panel + "/Sensitivity:OnKey:RightArrow");
-			Tap(Panel + ":OnSetDisplayQuality");
-			Tap(Panel + ":OnAssignDisplayQualityBest");
-			Tap(Panel + ":OnSetDisplayQualityOK");
+			Press(GameObject.Find(Panel + "/Button Display Quality"));
+			Press(GameObject.Find(Panel + "/Display Quality/Best"));
+			Press(GameObject.Find(Panel + "/Display Quality/Button OK"));
+			Assert.True(Constant.isHighQualityDevice && Constant.useMetallicMaterial);
 			Tap("OnOptionOK");
 			Assert.Equal(1, PlayerPrefs.GetInt("Is Joystick"));
 			Assert.Equal(0, PlayerPrefs.GetInt("JoystickFixed"));
