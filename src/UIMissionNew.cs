@@ -486,6 +486,8 @@ public class UIMissionNew : MonoBehaviour
 
                 sceneManager.SendMessage("UpdateCargoHold");
                 UIDialogController.MessageDialog(Language.Get("Notice"), Language.Get("MISSION_ASSIGNED_TO_YOU"), sceneManager, transform, "OnOK");
+
+                LoadCurrentMission();
             }
         }
         else
