@@ -7,6 +7,7 @@ namespace Game.Tests
 	/// <summary>Fleet and fitting (J11), buying equipment and slots (J12), warehouse and recycling (J13).</summary>
 	public class FittingTests : EngineTest
 	{
+		const string Center = "UI Root StarportOut/Camera/AnchorCenter/UI AdjustPosition/";
 		static SavedDataManager Saved { get { return SavedDataManager.Instance; } }
 		static Ship Flagship { get { return (Ship)Saved.ships[0]; } }
 
@@ -22,7 +23,7 @@ namespace Game.Tests
 			if (!openFitting)
 				return;
 			Tap("UI Root StarportOut/Camera/AnchorTop/UI AdjustPosition/TopBar/ButtonBar/Button Fleet:OnClick");
-			Tap("UI Root StarportOut/Camera/AnchorCenter/UI AdjustPosition/Panel FleetNInventory_New(Clone)/Button Ship1:OnClick");
+			Tap(Center + "Panel FleetNInventory_New(Clone)/Button Ship1:OnClick");
 		}
 
 		static string Message()
@@ -65,6 +66,23 @@ namespace Game.Tests
 			Tap("OnLeave");
 			typeof(SavedDataManager).GetField("instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
 			Assert.Equal(6, Flagship.facilityId[0]);
+		}
+
+		[Fact]
+		public void ACrewMemberHiredForTheLaserSlotIsFittedByPressingItsTileAndTheLaserDrawsPower()
+		{
+			StartInPort();
+			Assert.Equal(21, Flagship.powerFree);
+			Tap(Center + "Panel Fitting(Clone)/Panel SlotLaser(Clone):OnClick");
+			Tap(Center + "Panel Fitting(Clone)/Button ChangeCrew:OnClick");
+			Tap(Center + "Panel FittingCrew(Clone)/Button Buy:OnClick");
+			Tap(Center + "Panel SelectEquipment(Clone)/Items/Item0:OnClick");
+			Tap("OnOK");
+			Assert.Equal(20000 - 1200, Saved.myData.money);
+			Tap(Center + "Panel FittingCrew(Clone)/Tiles/Tile0:OnClick");
+			Assert.Equal(3, Flagship.crew[1]);
+			Assert.Equal(15, Flagship.powerFree);
+			Assert.Equal("15/30", GameObject.Find(Center + "Panel FittingCrew(Clone)/Detail/CPU").GetComponent<UILabel>().text);
 		}
 
 		[Fact]
