@@ -145,14 +145,19 @@ namespace Game.Tests
 		public void ASlotCostsCreditAndWithoutItTheCreditShopIsOffered()
 		{
 			StartInPort(false);
-			Tap("OnBuySlot:" + (int)FittingType.Weapon);
+			// The weapons list's last page offers the slots.
+			Tap("OnWarehouseWeapons");
+			Tap(Center + "Panel WarehouseEquipment(Clone)/Button Next:OnClick");
+			string buySlot = Center + "Panel WarehouseEquipment(Clone)/Panel BuySlot/Button BuySlot:OnClick";
+			Tap(buySlot);
 			Assert.Equal(new[] { 50, 16 }, new[] { Saved.myData.credit, Saved.myData.weaponSlot });
 			UIMessageBoxNew box = GameObject.Find("ConfirmBox(Clone)").GetComponent<UIMessageBoxNew>();
 			Assert.Equal("OnShopCredit", box.buttons[0].functionName);
+			Tap("OnCancel");
 
-			Saved.myData.credit = 150;
-			Tap("OnBuySlot:" + (int)FittingType.Part);
-			Assert.Equal(new[] { 50, 32 }, new[] { Saved.myData.credit, Saved.myData.partSlot });
+			Saved.myData.credit = 250;
+			Tap(buySlot);
+			Assert.Equal(new[] { 150, 32 }, new[] { Saved.myData.credit, Saved.myData.weaponSlot });
 		}
 	}
 }
