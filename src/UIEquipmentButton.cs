@@ -10,7 +10,7 @@ public class UIEquipmentButton : MonoBehaviour {
 	public Texture2D pressedTexture;
 	public Texture2D emptyTexture;
 	
-	public string commandToSend = "OnEquipPart";
+	public string commandToSend = "OnEquipmentChosen";
 	public int commandParam;
 	private GameObject sceneManager;
 	

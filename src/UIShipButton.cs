@@ -13,8 +13,8 @@ public class UIShipButton : MonoBehaviour {
 	public Texture2D pressedTexture;
 	public string commandText1 = "SWAP";
 	public string commandText2 = "DETAIL";
-	public string commandToSend1 = "OnSwap";
-	public string commandToSend2 = "OnShipDetail";
+	public string commandToSend1 = "OnMyShipPressed";
+	public string commandToSend2 = "OnMyShipPressed";
 	public string commandParam1 = string.Empty;
 	public string commandParam2 = string.Empty;
 	public float childAppearTime = 0.3f;
