@@ -38,5 +38,13 @@ namespace Game.Tests
 			Scenes.Tap(tap);
 			Engine.Run(seconds);
 		}
+
+		/// <summary>Presses and releases a button as the player's finger does.</summary>
+		protected static void Press(GameObject _button, float seconds = 2.5f)
+		{
+			_button.SendMessage("OnPress", true);
+			_button.SendMessage("OnPress", false);
+			Engine.Run(seconds);
+		}
 	}
 }

@@ -43,13 +43,6 @@ namespace Game.Tests
 			Tap(IA + ":OnInvestConfirm", 0.1f);
 		}
 
-		/// <summary>Presses a button that sends on release, as a finger does.</summary>
-		static void Press(string _button)
-		{
-			Tap(_button + ":OnPress:true", 0f);
-			Tap(_button + ":OnPress:false", 0.5f);
-		}
-
 		static string ShowMission(UIMissionNew _ia, string _title)
 		{
 			for (int i = 0; i < 4 && _ia.missionDialog.guiTitle.text != _title; i++)
@@ -119,7 +112,7 @@ namespace Game.Tests
 			Assert.Equal("Electronics", ia.uiRewardDialog.guiMessages[14].text);
 			Assert.False(ia.missionDialog.gameObject.activeSelf);
 			Tap(IA + ":OnMissionRewardOK", 0.1f);
-			Press(IA + "/Mission/Dialog/Button OK");
+			Press(GameObject.Find(IA + "/Mission/Dialog/Button OK"));
 			Assert.Equal(1, saved.mission.id);
 			Assert.Equal(StepType.Smuggling, saved.missionStep.type);
 			ItemBought cargo = (ItemBought)saved.items[2];
@@ -131,7 +124,7 @@ namespace Game.Tests
 			// The current mission shows, with no paging to a second one, and its button gives it up.
 			Assert.Equal("Medical Run", ia.missionDialog.guiTitle.text);
 			Assert.Null(GameObject.Find(IA + "/Mission/Dialog/Button Next"));
-			Press(IA + "/Mission/Dialog/Button OK");
+			Press(GameObject.Find(IA + "/Mission/Dialog/Button OK"));
 			Assert.Equal("The mission was abandoned.", Message());
 			Assert.Null(saved.mission);
 			Assert.Null(saved.missionStep);

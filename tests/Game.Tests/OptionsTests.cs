@@ -24,14 +24,6 @@ namespace Game.Tests
 			return GameObject.Find("ConfirmBox2(Clone)") != null;
 		}
 
-		/// <summary>Presses a button that sends on release, as a finger does.</summary>
-		static void Press(GameObject _button)
-		{
-			_button.SendMessage("OnPress", true);
-			_button.SendMessage("OnPress", false);
-			Engine.Run(2.5f);
-		}
-
 		/// <summary>A button of the three-button dialog (the reminder, or the options' sign-in question).</summary>
 		static GameObject Box2(string _button)
 		{

@@ -20,14 +20,6 @@ namespace Game.Tests
 			Tap("OnDock" + _building);
 		}
 
-		/// <summary>Presses and releases a button as the player's finger does.</summary>
-		static void Press(GameObject _button)
-		{
-			_button.SendMessage("OnPress", true);
-			_button.SendMessage("OnPress", false);
-			Engine.Run(0.1f);
-		}
-
 		static string Text(string _path)
 		{
 			return GameObject.Find(_path).GetComponent<UILabel>().text;
