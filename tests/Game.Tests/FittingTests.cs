@@ -8,7 +8,6 @@ namespace Game.Tests
 	public class FittingTests : EngineTest
 	{
 		const string Center = "UI Root StarportOut/Camera/AnchorCenter/UI AdjustPosition/";
-
 		static SavedDataManager Saved { get { return SavedDataManager.Instance; } }
 		static Ship Flagship { get { return (Ship)Saved.ships[0]; } }
 
@@ -23,8 +22,8 @@ namespace Game.Tests
 			LoadScene("StarportOutScene");
 			if (!openFitting)
 				return;
-			Tap("OnFleetNInventory");
-			Tap("OnFittingWithInstanceId:0");
+			Tap("UI Root StarportOut/Camera/AnchorTop/UI AdjustPosition/TopBar/ButtonBar/Button Fleet:OnClick");
+			Tap(Center + "Panel FleetNInventory_New(Clone)/Button Ship1:OnClick");
 		}
 
 		static string Message()
@@ -67,6 +66,23 @@ namespace Game.Tests
 			Tap("OnLeave");
 			typeof(SavedDataManager).GetField("instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
 			Assert.Equal(6, Flagship.facilityId[0]);
+		}
+
+		[Fact]
+		public void ACrewMemberHiredForTheLaserSlotIsFittedByPressingItsTileAndTheLaserDrawsPower()
+		{
+			StartInPort();
+			Assert.Equal(21, Flagship.powerFree);
+			Tap(Center + "Panel Fitting(Clone)/Panel SlotLaser(Clone):OnClick");
+			Tap(Center + "Panel Fitting(Clone)/Button ChangeCrew:OnClick");
+			Tap(Center + "Panel FittingCrew(Clone)/Button Buy:OnClick");
+			Tap(Center + "Panel SelectEquipment(Clone)/Items/Item0:OnClick");
+			Tap("OnOK");
+			Assert.Equal(20000 - 1200, Saved.myData.money);
+			Tap(Center + "Panel FittingCrew(Clone)/Tiles/Tile0:OnClick");
+			Assert.Equal(3, Flagship.crew[1]);
+			Assert.Equal(15, Flagship.powerFree);
+			Assert.Equal("15/30", GameObject.Find(Center + "Panel FittingCrew(Clone)/Detail/CPU").GetComponent<UILabel>().text);
 		}
 
 		[Fact]
@@ -135,14 +151,19 @@ namespace Game.Tests
 		public void ASlotCostsCreditAndWithoutItTheCreditShopIsOffered()
 		{
 			StartInPort(false);
-			Tap("OnBuySlot:" + (int)FittingType.Weapon);
+			// The weapons list's last page offers the slots.
+			Tap("OnWarehouseWeapons");
+			Tap(Center + "Panel WarehouseEquipment(Clone)/Button Next:OnClick");
+			string buySlot = Center + "Panel WarehouseEquipment(Clone)/Panel BuySlot/Button BuySlot:OnClick";
+			Tap(buySlot);
 			Assert.Equal(new[] { 50, 16 }, new[] { Saved.myData.credit, Saved.myData.weaponSlot });
 			UIMessageBoxNew box = GameObject.Find("ConfirmBox(Clone)").GetComponent<UIMessageBoxNew>();
 			Assert.Equal("OnShopCredit", box.buttons[0].functionName);
+			Tap("OnCancel");
 
-			Saved.myData.credit = 150;
-			Tap("OnBuySlot:" + (int)FittingType.Part);
-			Assert.Equal(new[] { 50, 32 }, new[] { Saved.myData.credit, Saved.myData.partSlot });
+			Saved.myData.credit = 250;
+			Tap(buySlot);
+			Assert.Equal(new[] { 150, 32 }, new[] { Saved.myData.credit, Saved.myData.weaponSlot });
 		}
 	}
 }

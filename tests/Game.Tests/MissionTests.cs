@@ -112,7 +112,7 @@ namespace Game.Tests
 			Assert.Equal("Electronics", ia.uiRewardDialog.guiMessages[14].text);
 			Assert.False(ia.missionDialog.gameObject.activeSelf);
 			Tap(IA + ":OnMissionRewardOK", 0.1f);
-			Tap(IA + ":OnAcceptMission");
+			Press(GameObject.Find(IA + "/Mission/Dialog/Button OK"));
 			Assert.Equal(1, saved.mission.id);
 			Assert.Equal(StepType.Smuggling, saved.missionStep.type);
 			ItemBought cargo = (ItemBought)saved.items[2];
@@ -121,11 +121,10 @@ namespace Game.Tests
 			Assert.Equal(hold - 10, saved.myData.cargoHoldRemaining);
 			Tap("OnOK");
 
-			// Once the mission is received, the dialog's second button gives it up.
-			Tap(IA + ":OnMissionReceived", 0.1f);
-			ia.missionDialog.buttons[1].SendMessage("OnPress", true);
-			ia.missionDialog.buttons[1].SendMessage("OnPress", false);
-			Engine.Run(0.5f);
+			// The current mission shows, with no paging to a second one, and its button gives it up.
+			Assert.Equal("Medical Run", ia.missionDialog.guiTitle.text);
+			Assert.Null(GameObject.Find(IA + "/Mission/Dialog/Button Next"));
+			Press(GameObject.Find(IA + "/Mission/Dialog/Button OK"));
 			Assert.Equal("The mission was abandoned.", Message());
 			Assert.Null(saved.mission);
 			Assert.Null(saved.missionStep);
