@@ -117,7 +117,10 @@ public class GMManager : MonoBehaviour
 	GMNpc CreateNpc(int _npcId, int _roundId, int[] _route, V3 _position, V3 _euler, bool _forLooting)
 	{
 		GameObject go = new GameObject(string.Format("GMNpc {0}-{1}", _npcId, _roundId));
-		go.AddComponent<Rigidbody>();
+		// A map ship's body as its prefab sets it: drag holds its thrust and torque to a steady speed and turn.
+		Rigidbody body = go.AddComponent<Rigidbody>();
+		body.drag = 1;
+		body.angularDrag = 1;
 		GMNpc npc = go.AddComponent<GMNpc>();
 		npc.map = map;
 		npc.gmManager = this;

@@ -35,6 +35,32 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ATraderFliesItsRouteAndDocksAndAnAttackingPirateFliesToThePlayer()
+		{
+			StartMap();
+			GMNpc trader = (GMNpc)Manager.gmNpcs[2001];
+			GMNpc pirate = (GMNpc)Manager.gmNpcs[1001];
+			pirate.willAttackPlayer = true;
+			Vector3 newport = new Vector3(1500, 0, 0);
+			float far = Vector3.Distance(trader.transform.position, newport);
+			Engine.Run(4f);
+			// To Newport at its cruising speed: a tenth of its warp speed (260) over its mass (2), held by drag.
+			Assert.InRange(far - Vector3.Distance(trader.transform.position, newport), 40f, 60f);
+			Assert.False(Manager.loadingBattleScene);
+			Engine.Run(9f);
+			Assert.Equal("BattleScene", Application.loadedLevelName);
+			Assert.Equal(1, SavedDataManager.Instance.lastBattleNpcId);
+			Assert.Equal(Vector3.zero, SavedDataManager.Instance.lastPosition);
+
+			// Back on the map, the trader next to Newport flies in and docks there: its last round is over.
+			LoadScene("MapScene", 1f);
+			GMManager manager = Manager;
+			((GMNpc)manager.gmNpcs[2001]).transform.position = new Vector3(1430, 0, 0);
+			Engine.Run(3f);
+			Assert.False(manager.gmNpcs.ContainsKey(2001));
+		}
+
+		[Fact]
 		public void NearestLocationGivesItsLandingStatus()
 		{
 			StartMap();
