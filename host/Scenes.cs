@@ -63,6 +63,7 @@ public static class Scenes
 			"UI Root Map/Camera/AnchorCenter/UI AdjustPosition #Center",
 			"UI Root Map/Camera/AnchorBottomLeft #AnchorBottomLeft",
 			"UI Root Map/Camera/AnchorTopLeft/Panel Player | UIPlayerInMap > UIPlayerInMap.modeSprites=u14_mode_normal,u14_mode_pirate",
+			"UI Root Map/Camera/AnchorTopLeft/Panel Player/Button Mode | UIButton UIButtonMessageProp > UIButtonMessageProp.functionName=OnPirateMode",
 			"UI Root Map/Camera/AnchorBottomRight/Panel Landing | UILanding > GMMap.uiLanding",
 			"UI Root Map/Camera/AnchorBottomRight/Panel Landing/Button Dock | UIButton > UILanding.btnDock",
 			"UI Root Map/Camera/AnchorBottomRight/Panel Landing/Button Wander | UIButton > UILanding.btnWander",

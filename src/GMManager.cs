@@ -288,6 +288,18 @@ public class GMManager : MonoBehaviour
 	}
 
 	/// <summary>
+	/// The player panel's mode button turns pirate mode on or off and shows it there; the map's
+	/// traders see the change (GMNpc): they flee a pirate and take their routes again when it ends.
+	/// </summary>
+	void OnPirateMode()
+	{
+		SavedDataManager.Instance.isPirate = !SavedDataManager.Instance.isPirate;
+		Debug.Log(string.Format("Pirate mode {0}", SavedDataManager.Instance.isPirate ? "on" : "off"));
+		UIPlayerInMap panel = (UIPlayerInMap)FindObjectOfType(typeof(UIPlayerInMap));
+		panel.SetMode(SavedDataManager.Instance.isPirate ? UIPlayerMode.Pirate : UIPlayerMode.Normal);
+	}
+
+	/// <summary>
 	/// UIEscape's countdown has run out: the ship warps back to the location it last left.
 	/// </summary>
 	void OnEscape()

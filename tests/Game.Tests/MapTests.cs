@@ -20,7 +20,7 @@ namespace Game.Tests
 		public void FlyingEastDocksAtNewportSpendingFuelAndTime()
 		{
 			StartMap();
-			Assert.Equal(3, Manager.gmNpcs.Count);
+			Assert.Equal(4, Manager.gmNpcs.Count);
 			Input.axes["Horizontal"] = 1;
 			Engine.Run(5f);
 			Input.axes["Horizontal"] = 0;
@@ -58,6 +58,31 @@ namespace Game.Tests
 			((GMNpc)manager.gmNpcs[2001]).transform.position = new Vector3(1430, 0, 0);
 			Engine.Run(3f);
 			Assert.False(manager.gmNpcs.ContainsKey(2001));
+		}
+
+		[Fact]
+		public void PirateModeMakesALastRoundTraderFleeAndOffSendsTheOthersBackToTheirRoutes()
+		{
+			StartMap();
+			GMNpc trader = (GMNpc)Manager.gmNpcs[2001];
+			GMNpc freighter = (GMNpc)Manager.gmNpcs[5001];
+			UIPlayerInMap panel = (UIPlayerInMap)Object.FindObjectOfType(typeof(UIPlayerInMap));
+			Player.position = new Vector3(700, 0, 700);
+			trader.transform.position = new Vector3(1300, 0, 100);
+			string button = "UI Root Map/Camera/AnchorTopLeft/Panel Player/Button Mode:OnPress:";
+			Tap(button + "true", 0f);
+			Tap(button + "false", 0.1f);
+			Assert.True(SavedDataManager.Instance.isPirate);
+			Assert.Equal("PIRATE", panel.txtMode.text);
+			// The trader on its last round flees to the port nearest it; the freighter, a round left, comes to the pirate.
+			Assert.Equal(new Vector3(1500, 0, 0), trader.nextPosition);
+			Assert.Equal(Player.position, freighter.nextPosition);
+
+			Tap(button + "true", 0f);
+			Tap(button + "false", 0.1f);
+			Assert.False(SavedDataManager.Instance.isPirate);
+			Assert.Equal("NORMAL", panel.txtMode.text);
+			Assert.Equal(Vector3.zero, freighter.nextPosition);
 		}
 
 		[Fact]
