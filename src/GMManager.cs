@@ -54,10 +54,7 @@ public class GMManager : MonoBehaviour
 				npc.nextI = s.nextI;
 			}
 		}
-		else
-		{
-			PlaceNpcsFromData();
-		}
+		PlaceNpcsFromData(saved.Length == 0);
 		StartCoroutine(LogNpcPositions());
 		// The story's event for the map's start, as the star map screen sends it.
 		BroadcastMessage("OnEvent", "OnMapStarted", SendMessageOptions.DontRequireReceiver);
@@ -75,10 +72,11 @@ public class GMManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Traders, cargo ships and pirates of the npc data start their first round; story and mission
-	/// npcs appear while the story or mission step names them.
+	/// On a fresh map, traders, cargo ships and pirates of the npc data start their first round and
+	/// story npcs appear while the story step names them; mission npcs appear while the mission step
+	/// names them and the saved map doesn't have them yet (a contract taken since).
 	/// </summary>
-	void PlaceNpcsFromData()
+	void PlaceNpcsFromData(bool _fresh)
 	{
 		for (int id = 1; DataManager.Instance.GetNpc(id) != null; id++)
 		{
@@ -88,15 +86,16 @@ public class GMManager : MonoBehaviour
 			case NpcType.Trader:
 			case NpcType.Cargo:
 			case NpcType.Pirate:
-				CreateNpc(id, 1, GenerateRoute(npc.locationIndexFrom, npc.locationIndexTo, -1, 1), null, null, false);
+				if (_fresh)
+					CreateNpc(id, 1, GenerateRoute(npc.locationIndexFrom, npc.locationIndexTo, -1, 1), null, null, false);
 				break;
 			case NpcType.IdleBoss:
 			case NpcType.ActiveBoss:
-				if (StepHasNpc(SavedDataManager.Instance.storyMissionStep, id))
+				if (_fresh && StepHasNpc(SavedDataManager.Instance.storyMissionStep, id))
 					CreateNpc(id, 1, GenerateRoute(npc.locationIndexFrom, npc.locationIndexTo, -1, 1), NearLocation(npc.locationIndexFrom, npc.storyCoordinateX, npc.storyCoordinateY), null, false);
 				break;
 			default:
-				if (StepHasNpc(SavedDataManager.Instance.missionStep, id))
+				if (StepHasNpc(SavedDataManager.Instance.missionStep, id) && !gmNpcs.ContainsKey(id * 1000 + 1))
 					CreateNpc(id, 1, GenerateRoute(npc.locationIndexFrom, npc.locationIndexTo, -1, 1), NearLocation(npc.locationIndexFrom, npc.posRelativeToLocation.x, npc.posRelativeToLocation.y), null, false);
 				break;
 			}
@@ -209,7 +208,8 @@ public class GMManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// A mission step done pays its money and experience; done or failed, the step is over.
+	/// A mission step done pays its money and experience; done or failed, the step (a contract's
+	/// only one) and its mission are over.
 	/// </summary>
 	void EndMissionStep(bool _done, string _message)
 	{
@@ -221,6 +221,7 @@ public class GMManager : MonoBehaviour
 			SavedDataManager.Instance.myData.money += step.money;
 			SavedDataManager.Instance.myData.exp += step.exp;
 		}
+		SavedDataManager.Instance.mission = null;
 		SavedDataManager.Instance.missionStep = null;
 		Debug.Log(Language.Get(_message));
 	}

@@ -592,7 +592,8 @@ public class GMNpc : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// The search completes once, the first time the player comes within 75 units.
+	/// The search completes once, the first time the player comes within 75 units; the target then
+	/// leaves the map.
 	/// </summary>
 	private void SearchTargetLogic()
 	{
@@ -603,6 +604,7 @@ public class GMNpc : MonoBehaviour
 			{
 				playerReachedTarget = true;
 				gmManager.SearchCompleted();
+				DestroyMyself();
 			}
 		}
 	}
@@ -1050,8 +1052,8 @@ public class GMNpc : MonoBehaviour
 
     /// <summary>
     /// Follows the route point by point. Within 50 units of a point, it takes the next one. At the
-    /// end of the route, what happens depends on the role: ordinary ships are removed, and rob
-    /// targets count as a failed mission.
+    /// end of the route, what happens depends on the role: ordinary ships are removed, a followed
+    /// target completes the step and is removed, and rob targets count as a failed mission.
     /// </summary>
     private void MoveToNextPositionHelper()
     {
@@ -1086,6 +1088,7 @@ public class GMNpc : MonoBehaviour
 					break;
 				case NpcType.FollowTarget:
 					gmManager.FollowTargetFinished();
+					DestroyMyself();
 					break;
 				case NpcType.SearchTarget:
 					// A search target stays parked at its last point until the player reaches it.

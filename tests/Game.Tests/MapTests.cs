@@ -85,6 +85,65 @@ namespace Game.Tests
 			Assert.Equal(Vector3.zero, freighter.nextPosition);
 		}
 
+		/// <summary>A contract's step as the information center hands it over, then the map with its npc (no pirate attacks).</summary>
+		static GMNpc StartContract(int _step, int _npc)
+		{
+			SavedDataManager.Instance.Init("Data/Android/SavedData01", true);
+			SavedDataManager.Instance.mission = new Mission();
+			SavedDataManager.Instance.missionStep = DataManager.Instance.GetMissionStep(_step);
+			SavedDataManager.Instance.missionStep.GenerateDetails();
+			LoadScene("MapScene");
+			foreach (GMNpc n in Manager.gmNpcs.Values)
+				n.willAttackPlayer = false;
+			return (GMNpc)Manager.gmNpcs[_npc * 1000 + 1];
+		}
+
+		[Fact]
+		public void AContractsSearchTargetFoundPaysAndARobTargetReachingItsRouteEndEscapes()
+		{
+			GMNpc probe = StartContract(14, 8);
+			SavedData me = SavedDataManager.Instance.myData;
+			Assert.Equal(new Vector3(400, 0, 1200), probe.transform.position);
+			Player.position = probe.transform.position + new Vector3(60, 0, 0);
+			Engine.Run(0.5f);
+			Assert.Null(SavedDataManager.Instance.missionStep);
+			Assert.Equal(20000 + 2500, me.money);
+			Assert.Equal(100, me.exp);
+
+			// Docked at Freeport (the map saved), the player takes the next contract: the convoy is
+			// put on the saved map. It flies from Newport to Freeport; the player waits at Gate Alpha.
+			Player.position = Vector3.zero;
+			Engine.Run(0.1f);
+			Tap("OnDock");
+			StartContract(11, 6);
+			Player.position = new Vector3(0, 0, 1500);
+			Engine.Run(15f);
+			Assert.Null(SavedDataManager.Instance.missionStep);
+			Assert.False(Manager.gmNpcs.ContainsKey(6001));
+			Assert.Equal(20000, SavedDataManager.Instance.myData.money);
+		}
+
+		[Fact]
+		public void AFollowedTargetArrivingPaysAndOneLostFailsTheStep()
+		{
+			GMNpc target = StartContract(12, 7);
+			target.transform.position = new Vector3(1300, 0, 0);
+			Player.position = new Vector3(1150, 0, 0);
+			Engine.Run(15f);
+			Assert.Null(SavedDataManager.Instance.missionStep);
+			Assert.Equal(20000 + 6000, SavedDataManager.Instance.myData.money);
+
+			target = StartContract(12, 7);
+			target.transform.position = new Vector3(1000, 0, 0);
+			Player.position = new Vector3(850, 0, 0);
+			Engine.Run(1f);
+			Player.position = Vector3.zero;
+			Engine.Run(6f);
+			Assert.Null(SavedDataManager.Instance.missionStep);
+			Assert.Equal(20000, SavedDataManager.Instance.myData.money);
+			Assert.False(Manager.gmNpcs.ContainsKey(7001));
+		}
+
 		[Fact]
 		public void NearestLocationGivesItsLandingStatus()
 		{

@@ -134,6 +134,33 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ASmugglingContractsContactAndBuyerOnTheMapEndItWithItsReward()
+		{
+			UIMissionNew ia = DockAtIA(true);
+			Invest("5000");
+			Tap("OnOK");
+			Assert.Equal("Quiet Delivery", ShowMission(ia, "Quiet Delivery"));
+			Tap(IA + ":OnAcceptMission");
+			Tap("OnOK");
+			Tap("OnUndockIA", 4f);
+			Tap("OnLeave");
+
+			GMManager map = GameObject.FindWithTag("GameController").GetComponent<GMManager>();
+			Transform player = GameObject.FindWithTag("Player").transform;
+			SavedData me = SavedDataManager.Instance.myData;
+			int money = me.money;
+			player.position = ((GMNpc)map.gmNpcs[9001]).transform.position;
+			Engine.Run(0.5f);
+			Assert.Equal(1, SavedDataManager.Instance.missionStep.status);
+			player.position = ((GMNpc)map.gmNpcs[10001]).transform.position;
+			Engine.Run(0.5f);
+			Assert.Null(SavedDataManager.Instance.missionStep);
+			Assert.Null(SavedDataManager.Instance.mission);
+			Assert.Equal(money + 4000, me.money);
+			Assert.Equal(90, me.exp);
+		}
+
+		[Fact]
 		public void AMissionWhoseCargoDoesNotFitIsRefused()
 		{
 			UIMissionNew ia = DockAtIA();
