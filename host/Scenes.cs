@@ -52,6 +52,7 @@ public static class Scenes
 		{ "MapScene", WithLoadingPanels("UI Root Map/Camera", new[] {
 			"GameController #GameController | GMManager LoadScene StoryController FuelCalculator UIDateCalculator > FuelCalculator.autoUpdate=true > StoryController.currentScene=MapScene",
 			"- StoryController.uiSubTitle StoryController.uiMissionObjective",
+			"GameController | UIDialogController",
 			"Main Camera #FreeCamera | Camera MapSceneCamera",
 			"Player #Player | GMControl Rigidbody > GMMap.player > MapSceneCamera.player",
 			"Galaxy Map #GM_position | GMMap > GMMap.names=Freeport,Gate Alpha,Newport,Ironhold",

@@ -261,8 +261,9 @@ public class GMManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Docks at the starport the landing prompt shows: the location keys name it and the port
-	/// scene loads. At a stargate (JUMP) the ship jumps to the location the gate links to.
+	/// Docks at the starport the landing prompt shows, if the player's level is high enough for it
+	/// (else a message says so): the location keys name it and the port scene loads. At a stargate
+	/// (JUMP) the ship jumps to the location the gate links to.
 	/// </summary>
 	void OnDock()
 	{
@@ -278,6 +279,15 @@ public class GMManager : MonoBehaviour
 		}
 		if (map.uiLanding.status != UILandingStatus.Starport)
 			return;
+		// A port admits ships from its minimum level (the galaxy map data) up.
+		int minimum = map.GetMinimumAccessLevel();
+		if (DataManager.Instance.GetLevel(SavedDataManager.Instance.myData.exp).name < minimum)
+		{
+			string message = string.Format(Language.Get("LEVEL_TOO_LOW_TO_DOCK"), minimum);
+			Debug.Log(message);
+			UIDialogController.MessageDialog(Language.Get("Notice"), message, gameObject, GameObject.FindWithTag("Center").transform);
+			return;
+		}
 		docking = true;
 		map.SaveLocationName();
 		SavedDataManager.Instance.myData.currentLocation = PlayerPrefs.GetString("CurrentLocation");

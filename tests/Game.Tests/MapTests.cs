@@ -17,13 +17,23 @@ namespace Game.Tests
 		static GMManager Manager { get { return GameObject.FindWithTag("GameController").GetComponent<GMManager>(); } }
 
 		[Fact]
-		public void FlyingEastDocksAtNewportSpendingFuelAndTime()
+		public void FlyingEastDocksAtNewportFromLevelTwoSpendingFuelAndTime()
 		{
 			StartMap();
 			Assert.Equal(4, Manager.gmNpcs.Count);
 			Input.axes["Horizontal"] = 1;
 			Engine.Run(5f);
 			Input.axes["Horizontal"] = 0;
+			// Newport admits level 2 and up: the level-01 ship is refused with a message, which OK closes.
+			Tap("OnDock", 0.1f);
+			GameObject box = GameObject.Find("MessageBox(Clone)");
+			Assert.Equal("This port admits ships of level 2 and above.", box.GetComponent<UIMessageBoxNew>().guiMessages[0].text);
+			Assert.Equal("MapScene", Application.loadedLevelName);
+			string ok = "UI Root Map/Camera/AnchorCenter/UI AdjustPosition/MessageBox(Clone)/Dialog/Button OK:OnPress:";
+			Tap(ok + "true", 0f);
+			Tap(ok + "false", 0.1f);
+			Assert.Null(GameObject.Find("MessageBox(Clone)"));
+			SavedDataManager.Instance.myData.exp = 100;
 			Tap("OnDock");
 			Assert.Equal("Newport", PlayerPrefs.GetString("CurrentLocation"));
 			Assert.Equal("Space_Newport", PlayerPrefs.GetString("StarportOutScene"));
