@@ -195,7 +195,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void AStargateJumpsToItsLinkAndEscapeWarpsBackToThePort()
+		public void AStargateJumpsToItsLinkInAnotherSystemAndEscapeWarpsBackToThePort()
 		{
 			StartMap();
 			GMMap map = (GMMap)Object.FindObjectOfType(typeof(GMMap));
@@ -206,12 +206,17 @@ namespace Game.Tests
 			Assert.Equal(new Vector3(3000, 0, 3000), Player.position);
 			Assert.Equal("Ironhold", map.uiLanding.textStarport.text);
 			Assert.Equal("MapScene", Application.loadedLevelName);
+			// Ironhold is in the second system (Vega's): its object is loaded, Freeport's system's are gone.
+			Assert.Equal(2, map.playerCurrentSystem);
+			Assert.NotNull(GameObject.Find("Galaxy Map/GM_Object_004_p(Clone)"));
+			Assert.Null(GameObject.Find("Galaxy Map/GM_Object_001_p(Clone)"));
 
 			Tap("UI Root Map/Camera/AnchorBottomRight/Panel Escape:OnEscape", 9.5f);
 			Assert.Equal(new Vector3(3000, 0, 3000), Player.position);
 			Engine.Run(1f);
 			Assert.Equal(Vector3.zero, Player.position);
 			Assert.Equal(UILandingStatus.Starport, map.uiLanding.status);
+			Assert.Equal(1, map.playerCurrentSystem);
 		}
 
 		[Fact]
