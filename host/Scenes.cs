@@ -66,6 +66,8 @@ public static class Scenes
 			"UI Root Map/Camera/AnchorCenter #AnchorCenter",
 			"UI Root Map/Camera/AnchorCenter/UI AdjustPosition #Center",
 			"UI Root Map/Camera/AnchorBottomLeft #AnchorBottomLeft",
+			"UI Root Map/Camera/AnchorCenter > GMMap.mapParent",
+			"UI Root Map/Camera/AnchorBottomLeft > GMMap.uiParent",
 			"UI Root Map/Camera/AnchorTopLeft/Panel Player | UIPlayerInMap > UIPlayerInMap.modeSprites=u14_mode_normal,u14_mode_pirate",
 			"UI Root Map/Camera/AnchorTopLeft/Panel Player/Button Mode | UIButton UIButtonMessageProp > UIButtonMessageProp.functionName=OnPirateMode",
 			"UI Root Map/Camera/AnchorBottomRight/Panel Landing | UILanding > GMMap.uiLanding",

@@ -117,6 +117,7 @@ namespace Game.Tests
 			Player.position = probe.transform.position + new Vector3(60, 0, 0);
 			Engine.Run(0.5f);
 			Assert.Null(SavedDataManager.Instance.missionStep);
+			Assert.False(Manager.gmNpcs.ContainsKey(8001));
 			Assert.Equal(20000 + 2500, me.money);
 			Assert.Equal(100, me.exp);
 
@@ -209,6 +210,7 @@ namespace Game.Tests
 			// Ironhold is in the second system (Vega's): its object is loaded, Freeport's system's are gone.
 			Assert.Equal(2, map.playerCurrentSystem);
 			Assert.NotNull(GameObject.Find("Galaxy Map/GM_Object_004_p(Clone)"));
+			Assert.Equal("Ironhold", GameObject.Find("UI Root Map/Camera/AnchorBottomLeft/Panel PlanetIndicator(Clone)").GetComponentInChildren<UILabel>().text);
 			Assert.Null(GameObject.Find("Galaxy Map/GM_Object_001_p(Clone)"));
 
 			Tap("UI Root Map/Camera/AnchorBottomRight/Panel Escape:OnEscape", 9.5f);
