@@ -54,10 +54,7 @@ public class GMManager : MonoBehaviour
 				npc.nextI = s.nextI;
 			}
 		}
-		else
-		{
-			PlaceNpcsFromData();
-		}
+		PlaceNpcsFromData(saved.Length == 0);
 		StartCoroutine(LogNpcPositions());
 		// The story's event for the map's start, as the star map screen sends it.
 		BroadcastMessage("OnEvent", "OnMapStarted", SendMessageOptions.DontRequireReceiver);
@@ -75,10 +72,11 @@ public class GMManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Traders, cargo ships and pirates of the npc data start their first round; story and mission
-	/// npcs appear while the story or mission step names them.
+	/// On a fresh map, traders, cargo ships and pirates of the npc data start their first round and
+	/// story npcs appear while the story step names them; mission npcs appear while the mission step
+	/// names them and the saved map doesn't have them yet (a contract taken since).
 	/// </summary>
-	void PlaceNpcsFromData()
+	void PlaceNpcsFromData(bool _fresh)
 	{
 		for (int id = 1; DataManager.Instance.GetNpc(id) != null; id++)
 		{
@@ -88,15 +86,16 @@ public class GMManager : MonoBehaviour
 			case NpcType.Trader:
 			case NpcType.Cargo:
 			case NpcType.Pirate:
-				CreateNpc(id, 1, GenerateRoute(npc.locationIndexFrom, npc.locationIndexTo, -1, 1), null, null, false);
+				if (_fresh)
+					CreateNpc(id, 1, GenerateRoute(npc.locationIndexFrom, npc.locationIndexTo, -1, 1), null, null, false);
 				break;
 			case NpcType.IdleBoss:
 			case NpcType.ActiveBoss:
-				if (StepHasNpc(SavedDataManager.Instance.storyMissionStep, id))
+				if (_fresh && StepHasNpc(SavedDataManager.Instance.storyMissionStep, id))
 					CreateNpc(id, 1, GenerateRoute(npc.locationIndexFrom, npc.locationIndexTo, -1, 1), NearLocation(npc.locationIndexFrom, npc.storyCoordinateX, npc.storyCoordinateY), null, false);
 				break;
 			default:
-				if (StepHasNpc(SavedDataManager.Instance.missionStep, id))
+				if (StepHasNpc(SavedDataManager.Instance.missionStep, id) && !gmNpcs.ContainsKey(id * 1000 + 1))
 					CreateNpc(id, 1, GenerateRoute(npc.locationIndexFrom, npc.locationIndexTo, -1, 1), NearLocation(npc.locationIndexFrom, npc.posRelativeToLocation.x, npc.posRelativeToLocation.y), null, false);
 				break;
 			}
@@ -117,7 +116,10 @@ public class GMManager : MonoBehaviour
 	GMNpc CreateNpc(int _npcId, int _roundId, int[] _route, V3 _position, V3 _euler, bool _forLooting)
 	{
 		GameObject go = new GameObject(string.Format("GMNpc {0}-{1}", _npcId, _roundId));
-		go.AddComponent<Rigidbody>();
+		// A map ship's body as its prefab sets it: drag holds its thrust and torque to a steady speed and turn.
+		Rigidbody body = go.AddComponent<Rigidbody>();
+		body.drag = 1;
+		body.angularDrag = 1;
 		GMNpc npc = go.AddComponent<GMNpc>();
 		npc.map = map;
 		npc.gmManager = this;
@@ -206,7 +208,8 @@ public class GMManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// A mission step done pays its money and experience; done or failed, the step is over.
+	/// A mission step done pays its money and experience; done or failed, the step (a contract's
+	/// only one) and its mission are over.
 	/// </summary>
 	void EndMissionStep(bool _done, string _message)
 	{
@@ -218,6 +221,7 @@ public class GMManager : MonoBehaviour
 			SavedDataManager.Instance.myData.money += step.money;
 			SavedDataManager.Instance.myData.exp += step.exp;
 		}
+		SavedDataManager.Instance.mission = null;
 		SavedDataManager.Instance.missionStep = null;
 		Debug.Log(Language.Get(_message));
 	}
@@ -257,8 +261,9 @@ public class GMManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Docks at the starport the landing prompt shows: the location keys name it and the port
-	/// scene loads. At a stargate (JUMP) the ship jumps to the location the gate links to.
+	/// Docks at the starport the landing prompt shows, if the player's level is high enough for it
+	/// (else a message says so): the location keys name it and the port scene loads. At a stargate
+	/// (JUMP) the ship jumps to the location the gate links to.
 	/// </summary>
 	void OnDock()
 	{
@@ -274,6 +279,15 @@ public class GMManager : MonoBehaviour
 		}
 		if (map.uiLanding.status != UILandingStatus.Starport)
 			return;
+		// A port admits ships from its minimum level (the galaxy map data) up.
+		int minimum = map.GetMinimumAccessLevel();
+		if (DataManager.Instance.GetLevel(SavedDataManager.Instance.myData.exp).name < minimum)
+		{
+			string message = string.Format(Language.Get("LEVEL_TOO_LOW_TO_DOCK"), minimum);
+			Debug.Log(message);
+			UIDialogController.MessageDialog(Language.Get("Notice"), message, gameObject, GameObject.FindWithTag("Center").transform);
+			return;
+		}
 		docking = true;
 		map.SaveLocationName();
 		SavedDataManager.Instance.myData.currentLocation = PlayerPrefs.GetString("CurrentLocation");
@@ -282,6 +296,18 @@ public class GMManager : MonoBehaviour
 		SavedDataManager.Instance.Save(SaveOption.ToRepo);
 		BroadcastMessage("FadeOutOnQuit", false);
 		BroadcastMessage("AsyncLoad", "StarportOutScene");
+	}
+
+	/// <summary>
+	/// The player panel's mode button turns pirate mode on or off and shows it there; the map's
+	/// traders see the change (GMNpc): they flee a pirate and take their routes again when it ends.
+	/// </summary>
+	void OnPirateMode()
+	{
+		SavedDataManager.Instance.isPirate = !SavedDataManager.Instance.isPirate;
+		Debug.Log(string.Format("Pirate mode {0}", SavedDataManager.Instance.isPirate ? "on" : "off"));
+		UIPlayerInMap panel = (UIPlayerInMap)FindObjectOfType(typeof(UIPlayerInMap));
+		panel.SetMode(SavedDataManager.Instance.isPirate ? UIPlayerMode.Pirate : UIPlayerMode.Normal);
 	}
 
 	/// <summary>

@@ -20,13 +20,23 @@ namespace Game.Tests
 		static GMManager Manager { get { return GameObject.FindWithTag("GameController").GetComponent<GMManager>(); } }
 
 		[Fact]
-		public void FlyingEastDocksAtNewportSpendingFuelAndTime()
+		public void FlyingEastDocksAtNewportFromLevelTwoSpendingFuelAndTime()
 		{
 			StartMap();
-			Assert.Equal(3, Manager.gmNpcs.Count);
+			Assert.Equal(4, Manager.gmNpcs.Count);
 			Input.axes["Horizontal"] = 1;
 			Engine.Run(5f);
 			Input.axes["Horizontal"] = 0;
+			// Newport admits level 2 and up: the level-01 ship is refused with a message, which OK closes.
+			Tap("OnDock", 0.1f);
+			GameObject box = GameObject.Find("MessageBox(Clone)");
+			Assert.Equal("This port admits ships of level 2 and above.", box.GetComponent<UIMessageBoxNew>().guiMessages[0].text);
+			Assert.Equal("MapScene", Application.loadedLevelName);
+			string ok = "UI Root Map/Camera/AnchorCenter/UI AdjustPosition/MessageBox(Clone)/Dialog/Button OK:OnPress:";
+			Tap(ok + "true", 0f);
+			Tap(ok + "false", 0.1f);
+			Assert.Null(GameObject.Find("MessageBox(Clone)"));
+			SavedDataManager.Instance.myData.exp = 100;
 			Tap("OnDock");
 			Assert.Equal("Newport", PlayerPrefs.GetString("CurrentLocation"));
 			Assert.Equal("Space_Newport", PlayerPrefs.GetString("StarportOutScene"));
@@ -35,6 +45,117 @@ namespace Game.Tests
 			float week = SavedDataManager.Instance.myData.week;
 			Assert.InRange(week, 7.5f / 8, 9f / 8);
 			Assert.InRange(SavedDataManager.Instance.myData.food, (int)(500 - week * 8) - 1, (int)(500 - week * 8) + 1);
+		}
+
+		[Fact]
+		public void ATraderFliesItsRouteAndDocksAndAnAttackingPirateFliesToThePlayer()
+		{
+			StartMap();
+			GMNpc trader = (GMNpc)Manager.gmNpcs[2001];
+			GMNpc pirate = (GMNpc)Manager.gmNpcs[1001];
+			pirate.willAttackPlayer = true;
+			Vector3 newport = new Vector3(1500, 0, 0);
+			float far = Vector3.Distance(trader.transform.position, newport);
+			Engine.Run(4f);
+			// To Newport at its cruising speed: a tenth of its warp speed (260) over its mass (2), held by drag.
+			Assert.InRange(far - Vector3.Distance(trader.transform.position, newport), 40f, 60f);
+			Assert.False(Manager.loadingBattleScene);
+			Engine.Run(9f);
+			Assert.Equal("BattleScene", Application.loadedLevelName);
+			Assert.Equal(1, SavedDataManager.Instance.lastBattleNpcId);
+			Assert.Equal(Vector3.zero, SavedDataManager.Instance.lastPosition);
+
+			// Back on the map, the trader next to Newport flies in and docks there: its last round is over.
+			LoadScene("MapScene", 1f);
+			GMManager manager = Manager;
+			((GMNpc)manager.gmNpcs[2001]).transform.position = new Vector3(1430, 0, 0);
+			Engine.Run(3f);
+			Assert.False(manager.gmNpcs.ContainsKey(2001));
+		}
+
+		[Fact]
+		public void PirateModeMakesALastRoundTraderFleeAndOffSendsTheOthersBackToTheirRoutes()
+		{
+			StartMap();
+			GMNpc trader = (GMNpc)Manager.gmNpcs[2001];
+			GMNpc freighter = (GMNpc)Manager.gmNpcs[5001];
+			UIPlayerInMap panel = (UIPlayerInMap)Object.FindObjectOfType(typeof(UIPlayerInMap));
+			Player.position = new Vector3(700, 0, 700);
+			trader.transform.position = new Vector3(1300, 0, 100);
+			string button = "UI Root Map/Camera/AnchorTopLeft/Panel Player/Button Mode:OnPress:";
+			Tap(button + "true", 0f);
+			Tap(button + "false", 0.1f);
+			Assert.True(SavedDataManager.Instance.isPirate);
+			Assert.Equal("PIRATE", panel.txtMode.text);
+			// The trader on its last round flees to the port nearest it; the freighter, a round left, comes to the pirate.
+			Assert.Equal(new Vector3(1500, 0, 0), trader.nextPosition);
+			Assert.Equal(Player.position, freighter.nextPosition);
+
+			Tap(button + "true", 0f);
+			Tap(button + "false", 0.1f);
+			Assert.False(SavedDataManager.Instance.isPirate);
+			Assert.Equal("NORMAL", panel.txtMode.text);
+			Assert.Equal(Vector3.zero, freighter.nextPosition);
+		}
+
+		/// <summary>A contract's step as the information center hands it over, then the map with its npc (no pirate attacks).</summary>
+		static GMNpc StartContract(int _step, int _npc)
+		{
+			SavedDataManager.Instance.Init("Data/Android/SavedData01", true);
+			SavedDataManager.Instance.mission = new Mission();
+			SavedDataManager.Instance.missionStep = DataManager.Instance.GetMissionStep(_step);
+			SavedDataManager.Instance.missionStep.GenerateDetails();
+			LoadScene("MapScene");
+			foreach (GMNpc n in Manager.gmNpcs.Values)
+				n.willAttackPlayer = false;
+			return (GMNpc)Manager.gmNpcs[_npc * 1000 + 1];
+		}
+
+		[Fact]
+		public void AContractsSearchTargetFoundPaysAndARobTargetReachingItsRouteEndEscapes()
+		{
+			GMNpc probe = StartContract(14, 8);
+			SavedData me = SavedDataManager.Instance.myData;
+			Assert.Equal(new Vector3(400, 0, 1200), probe.transform.position);
+			Player.position = probe.transform.position + new Vector3(60, 0, 0);
+			Engine.Run(0.5f);
+			Assert.Null(SavedDataManager.Instance.missionStep);
+			Assert.False(Manager.gmNpcs.ContainsKey(8001));
+			Assert.Equal(20000 + 2500, me.money);
+			Assert.Equal(100, me.exp);
+
+			// Docked at Freeport (the map saved), the player takes the next contract: the convoy is
+			// put on the saved map. It flies from Newport to Freeport; the player waits at Gate Alpha.
+			Player.position = Vector3.zero;
+			Engine.Run(0.1f);
+			Tap("OnDock");
+			StartContract(11, 6);
+			Player.position = new Vector3(0, 0, 1500);
+			Engine.Run(15f);
+			Assert.Null(SavedDataManager.Instance.missionStep);
+			Assert.False(Manager.gmNpcs.ContainsKey(6001));
+			Assert.Equal(20000, SavedDataManager.Instance.myData.money);
+		}
+
+		[Fact]
+		public void AFollowedTargetArrivingPaysAndOneLostFailsTheStep()
+		{
+			GMNpc target = StartContract(12, 7);
+			target.transform.position = new Vector3(1300, 0, 0);
+			Player.position = new Vector3(1150, 0, 0);
+			Engine.Run(15f);
+			Assert.Null(SavedDataManager.Instance.missionStep);
+			Assert.Equal(20000 + 6000, SavedDataManager.Instance.myData.money);
+
+			target = StartContract(12, 7);
+			target.transform.position = new Vector3(1000, 0, 0);
+			Player.position = new Vector3(850, 0, 0);
+			Engine.Run(1f);
+			Player.position = Vector3.zero;
+			Engine.Run(6f);
+			Assert.Null(SavedDataManager.Instance.missionStep);
+			Assert.Equal(20000, SavedDataManager.Instance.myData.money);
+			Assert.False(Manager.gmNpcs.ContainsKey(7001));
 		}
 
 		[Fact]
@@ -80,7 +201,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void AStargateJumpsToItsLinkAndEscapeWarpsBackToThePort()
+		public void AStargateJumpsToItsLinkInAnotherSystemAndEscapeWarpsBackToThePort()
 		{
 			StartMap();
 			GMMap map = (GMMap)Object.FindObjectOfType(typeof(GMMap));
@@ -91,6 +212,11 @@ namespace Game.Tests
 			Assert.Equal(new Vector3(3000, 0, 3000), Player.position);
 			Assert.Equal("Ironhold", map.uiLanding.textStarport.text);
 			Assert.Equal("MapScene", Application.loadedLevelName);
+			// Ironhold is in the second system (Vega's): its object is loaded, Freeport's system's are gone.
+			Assert.Equal(2, map.playerCurrentSystem);
+			Assert.NotNull(GameObject.Find("Galaxy Map/GM_Object_004_p(Clone)"));
+			Assert.Equal("Ironhold", GameObject.Find("UI Root Map/Camera/AnchorBottomLeft/Panel PlanetIndicator(Clone)").GetComponentInChildren<UILabel>().text);
+			Assert.Null(GameObject.Find("Galaxy Map/GM_Object_001_p(Clone)"));
 
 			Tap(Escape + ":OnEscape", 9.5f);
 			Assert.Equal(new Vector3(3000, 0, 3000), Player.position);
@@ -99,6 +225,7 @@ namespace Game.Tests
 			Engine.Run(1f);
 			Assert.Equal(Vector3.zero, Player.position);
 			Assert.Equal(UILandingStatus.Starport, map.uiLanding.status);
+			Assert.Equal(1, map.playerCurrentSystem);
 		}
 
 		[Fact]
