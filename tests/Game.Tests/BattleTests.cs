@@ -106,23 +106,29 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void ThePlayerShipAtNoHpLosesTheBattleWithNoReward()
+		public void SittingUnderAPiratesFireLosesTheBattleAndWarpsBackToThePortAt1Hp()
 		{
 			SavedDataManager.Instance.Init("Data/Android/SavedData01", true);
 			SavedDataManager.Instance.ClearGMMap();
 			LoadScene("MapScene");
-			Map.TriggerBattleFromPirate((GMNpc)Map.gmNpcs[1001]);
+			GMNpc marauder = (GMNpc)Map.gmNpcs[4001];
+			GameObject.FindWithTag("Player").transform.position = marauder.transform.position + new Vector3(20, 0, 0);
+			Map.TriggerBattleFromPirate(marauder);
 			Engine.Run(3f);
-			Player.BreakShield();
-			Player.DeductHp(5000f, 0, Vector3.zero);
-			Engine.Run(1f);
+			Player.currentHp = 300f;
+			for (int i = 0; i < 90 && Player.currentHp > 1; i++)
+				Engine.Run(1f);
+			Assert.Equal(1f, Player.currentHp);
 			Assert.Null(GameObject.Find("Panel BattleResult(Clone)"));
 			Engine.Run(6f);
+			Assert.Equal("MapScene", Application.loadedLevelName);
+			Assert.Equal(Vector3.zero, GameObject.FindWithTag("Player").transform.position);
+			Engine.Run(10f);
 			Assert.Equal("MapScene", Application.loadedLevelName);
 			SavedDataManager.Instance.Init("Data/Android/SavedData01", false);
 			Assert.Equal(0, SavedDataManager.Instance.myData.exp);
 			Assert.Equal(1, SavedDataManager.Instance.GetShip(0).currentHp);
-			Assert.False(((GMNpc)Map.gmNpcs[1001]).forLooting);
+			Assert.False(((GMNpc)Map.gmNpcs[4001]).forLooting);
 		}
 	}
 }

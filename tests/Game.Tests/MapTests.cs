@@ -111,34 +111,24 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void PirateReachingThePlayerAsksForTheBattleAndLeavesItsLoot()
+		public void APiratesCrateDropsItsLootByItsRatesAndIsGone()
 		{
+			// A pirate left as a crate, as a won battle leaves it (the battle's win test takes that
+			// path and the crate's money): reaching it drops each loot by its rate.
 			StartMap();
-			GMNpc pirate = (GMNpc)Manager.gmNpcs[1001];
-			pirate.willAttackPlayer = true;
-			pirate.accumulatedTimeOverall = 9f;
-			Player.position = pirate.transform.position + new Vector3(20, 0, 0);
-			Engine.Run(0.5f);
-			Assert.True(Manager.loadingBattleScene);
-			Assert.Equal(1, SavedDataManager.Instance.lastBattleNpcId);
-			Assert.Equal(1, SavedDataManager.Instance.lastBattleNpcRound);
-			Engine.Run(1f);
-			Assert.Equal("BattleScene", Application.loadedLevelName);
-
-			// Back on the map after the battle, the pirate is a crate: reaching it loots it.
+			((GMNpc)Manager.gmNpcs[1001]).forLooting = true;
+			Manager.SaveMapImmediately();
 			Npc npc = DataManager.Instance.GetNpc(1);
 			float[] rates = npc.lootDropRate;
 			npc.lootDropRate = new float[] { 1f, 0f };
 			try
 			{
-				int money = SavedDataManager.Instance.myData.money;
 				int missiles = SavedDataManager.Instance.missiles.Count;
 				LoadScene("MapScene", 1f);
 				GMNpc crate = (GMNpc)Manager.gmNpcs[1001];
 				Assert.True(crate.forLooting);
 				Player.position = crate.transform.position;
 				Engine.Run(7.5f);
-				Assert.Equal(money + 800, SavedDataManager.Instance.myData.money);
 				Assert.Equal(missiles + 1, SavedDataManager.Instance.missiles.Count);
 				Assert.False(SavedDataManager.Instance.items.ContainsKey(3));
 				Assert.False(Manager.gmNpcs.ContainsKey(1001));
