@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// Runs the battle scene: loads the player's flagship (the ship in slot 1) on BattleControlNew and
 /// the ship of the npc met (SavedDataManager.lastBattleNpcId) on each ComputerControlNew, and
-/// starts the battle (with a battle tutorial open, when the help dialog sends StartBattle). When the
+/// starts the battle (in a campaign's first battle, when its tutorial sends StartBattle). When the
 /// player's ship or every enemy is destroyed, a won battle shows UIBattleResult with the npc's
 /// experience (its totalHp, added to the save) and money (paid when its loot crate is taken on the
 /// map, GMNpc.ReceiveLoot), and raises the story's OnStoryBattleWin for a story npc; a lost one
@@ -43,11 +43,19 @@ public class BattleSceneManager : SceneController
 		battleControl.SetEnemies(enemies);
 		battleControl.FindEnemy();
 
-		HelpDialog help = (HelpDialog)FindObjectOfType(typeof(HelpDialog));
-		if (help != null)
-			help.CreateBattleTutorial(0);
-		else
+		if (!OpenTutorial(0, "BattleTutorial1"))
 			StartBattle();
+	}
+
+	/// <summary>Opens battle tutorial _i in the battle's UI the first time of a campaign (its flag
+	/// set as it shows); its end sends StartBattle or ResumeBattle. False when shown before.</summary>
+	bool OpenTutorial(int _i, string _flag)
+	{
+		if (PlayerPrefs.GetInt(_flag, 0) > 0)
+			return false;
+		PlayerPrefs.SetInt(_flag, 1);
+		InstantiateObject("UI/Widgets/Panel HelpNoBG", uiParent, Vector3.zero, Vector3.zero, Vector3.one).GetComponent<HelpDialog>().CreateBattleTutorial(_i);
+		return true;
 	}
 
 	public void StartBattle()
@@ -106,16 +114,14 @@ public class BattleSceneManager : SceneController
 		BroadcastMessage("AsyncLoad", "MapScene");
 	}
 
-	/// <summary>While a battle tutorial is open, an empty missile rack holds the enemies' attacks and
-	/// shows the reloading tutorial, whose end sends ResumeBattle.</summary>
+	/// <summary>The campaign's first empty missile rack holds the enemies' attacks and shows the
+	/// reloading tutorial, whose end sends ResumeBattle.</summary>
 	void OnMissileEmpty()
 	{
-		HelpDialog help = (HelpDialog)FindObjectOfType(typeof(HelpDialog));
-		if (help == null)
+		if (!OpenTutorial(2, "BattleTutorial2"))
 			return;
 		for (int i = 0; i < enemyControls.Length; i++)
 			enemyControls[i].FreezeAttack(true);
-		help.CreateBattleTutorial(2);
 	}
 
 	public void ResumeBattle()

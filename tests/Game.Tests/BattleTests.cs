@@ -12,17 +12,38 @@ namespace Game.Tests
 		static ComputerControlNew Enemy { get { return (ComputerControlNew)Object.FindObjectOfType(typeof(ComputerControlNew)); } }
 		static GMManager Map { get { return GameObject.FindWithTag("GameController").GetComponent<GMManager>(); } }
 
-		static void StartBattle(int npcId)
+		const string Help = "UI Root Battle/Camera/AnchorCenter/UI AdjustPosition/Panel HelpNoBG(Clone)";
+
+		/// <summary>A new game past its battle tutorials.</summary>
+		static void NewGamePastTheTutorials()
 		{
 			SavedDataManager.Instance.Init("Data/Android/SavedData01", true);
+			PlayerPrefs.SetInt("BattleTutorial1", 1);
+			PlayerPrefs.SetInt("BattleTutorial2", 1);
+		}
+
+		static void StartBattle(int npcId)
+		{
+			NewGamePastTheTutorials();
 			SavedDataManager.Instance.lastBattleNpcId = npcId;
 			LoadScene("BattleScene");
+		}
+
+		/// <summary>Presses the tutorial's OK button (Next on its earlier pages) through its 9 pages.</summary>
+		static void PageThroughTheTutorial()
+		{
+			for (int page = 0; page < 9; page++)
+			{
+				Tap(Help + "/Dialog/Button OK:OnPress:true", 0f);
+				Tap(Help + "/Dialog/Button OK:OnPress:false", 0.1f);
+			}
+			Assert.Null(GameObject.Find(Help));
 		}
 
 		[Fact]
 		public void FiringAtAWeakPirateWinsItsExperienceAndTheCrateItsMoney()
 		{
-			SavedDataManager.Instance.Init("Data/Android/SavedData01", true);
+			NewGamePastTheTutorials();
 			SavedDataManager.Instance.ClearGMMap();
 			LoadScene("MapScene");
 			GMNpc pirate = (GMNpc)Map.gmNpcs[1001];
@@ -108,7 +129,7 @@ namespace Game.Tests
 		[Fact]
 		public void SittingUnderAPiratesFireLosesTheBattleAndWarpsBackToThePortAt1Hp()
 		{
-			SavedDataManager.Instance.Init("Data/Android/SavedData01", true);
+			NewGamePastTheTutorials();
 			SavedDataManager.Instance.ClearGMMap();
 			LoadScene("MapScene");
 			GMNpc marauder = (GMNpc)Map.gmNpcs[4001];
@@ -129,6 +150,39 @@ namespace Game.Tests
 			Assert.Equal(0, SavedDataManager.Instance.myData.exp);
 			Assert.Equal(1, SavedDataManager.Instance.GetShip(0).currentHp);
 			Assert.False(((GMNpc)Map.gmNpcs[4001]).forLooting);
+		}
+
+		[Fact]
+		public void TheFirstBattleAndItsFirstEmptyRackOpenTheirTutorialsOnce()
+		{
+			SavedDataManager.Instance.Init("Data/Android/SavedData01", true);
+			SavedDataManager.Instance.lastBattleNpcId = 1;
+			LoadScene("BattleScene");
+			Assert.Equal(Language.Get("Tutorial 0.0"), GameObject.Find(Help + "/Dialog/Content").GetComponent<UILabel>().text);
+			Assert.Null(Enemy.enemy);
+			PageThroughTheTutorial();
+			Assert.Equal(1, PlayerPrefs.GetInt("BattleTutorial1"));
+			Assert.NotNull(Enemy.enemy);
+
+			Tap(Weapon1 + ":SetPress:true", 0f);
+			for (int i = 0; i < 30 && GameObject.Find(Help) == null; i++)
+				Engine.Run(1f);
+			Tap(Weapon1 + ":SetPress:false", 0f);
+			Assert.Equal(0, Player.eqAmmo[0]);
+			Assert.Equal(Language.Get("Tutorial 2.0"), GameObject.Find(Help + "/Dialog/Content").GetComponent<UILabel>().text);
+			Assert.True(Enemy.attackFreezed);
+			PageThroughTheTutorial();
+			Assert.False(Enemy.attackFreezed);
+			Assert.Equal(1, PlayerPrefs.GetInt("BattleTutorial2"));
+
+			// A second battle shows neither.
+			LoadScene("BattleScene");
+			Assert.Null(GameObject.Find(Help));
+			Tap(Weapon1 + ":SetPress:true", 0f);
+			for (int i = 0; i < 30 && Player.eqAmmo[0] > 0; i++)
+				Engine.Run(1f);
+			Assert.Equal(0, Player.eqAmmo[0]);
+			Assert.Null(GameObject.Find(Help));
 		}
 	}
 }
