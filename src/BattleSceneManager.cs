@@ -7,8 +7,8 @@ using UnityEngine;
 /// player's ship or every enemy is destroyed, a won battle shows UIBattleResult with the npc's
 /// experience (its totalHp, added to the save) and money (paid when its loot crate is taken on the
 /// map, GMNpc.ReceiveLoot), and raises the story's OnStoryBattleWin for a story npc; a lost one
-/// leaves the ship with 1 hp, back at the port it came from (as an escape puts it), and the npc a
-/// ship on the map. Then it saves and returns to the map.
+/// leaves the ship with 1 hp (the enemies hold their fire), back at the port it came from (as an
+/// escape puts it), and the npc a ship on the map. Then it saves and returns to the map.
 /// </summary>
 public class BattleSceneManager : SceneController
 {
@@ -92,6 +92,8 @@ public class BattleSceneManager : SceneController
 		{
 			Debug.Log("Battle lost");
 			battleControl.SetMinHp();
+			for (int i = 0; i < enemyControls.Length; i++)
+				enemyControls[i].FreezeAttack(true);
 			SavedDataManager.Instance.lastPosition = Vector3.zero;
 			// The npc met stays a ship on the map (GMManager left it there as loot for a win).
 			Sqo.Siaqodb db = new Sqo.Siaqodb(SavedDataManager.SavePath);

@@ -139,6 +139,7 @@ namespace Game.Tests
 			Player.currentHp = 300f;
 			for (int i = 0; i < 90 && Player.currentHp > 1; i++)
 				Engine.Run(1f);
+			Engine.Run(1f);
 			Assert.Equal(1f, Player.currentHp);
 			Assert.Null(GameObject.Find("Panel BattleResult(Clone)"));
 			Engine.Run(6f);
@@ -146,6 +147,7 @@ namespace Game.Tests
 			Assert.Equal(Vector3.zero, GameObject.FindWithTag("Player").transform.position);
 			Engine.Run(10f);
 			Assert.Equal("MapScene", Application.loadedLevelName);
+			Assert.Equal(1, SavedDataManager.Instance.GetShip(0).currentHp);
 			SavedDataManager.Instance.Init("Data/Android/SavedData01", false);
 			Assert.Equal(0, SavedDataManager.Instance.myData.exp);
 			Assert.Equal(1, SavedDataManager.Instance.GetShip(0).currentHp);
