@@ -12,17 +12,38 @@ namespace Game.Tests
 		static ComputerControlNew Enemy { get { return (ComputerControlNew)Object.FindObjectOfType(typeof(ComputerControlNew)); } }
 		static GMManager Map { get { return GameObject.FindWithTag("GameController").GetComponent<GMManager>(); } }
 
-		static void StartBattle(int npcId)
+		const string Help = "UI Root Battle/Camera/AnchorCenter/UI AdjustPosition/Panel HelpNoBG(Clone)";
+
+		/// <summary>A new game past its battle tutorials.</summary>
+		static void NewGamePastTheTutorials()
 		{
 			SavedDataManager.Instance.Init("Data/Android/SavedData01", true);
+			PlayerPrefs.SetInt("BattleTutorial1", 1);
+			PlayerPrefs.SetInt("BattleTutorial2", 1);
+		}
+
+		static void StartBattle(int npcId)
+		{
+			NewGamePastTheTutorials();
 			SavedDataManager.Instance.lastBattleNpcId = npcId;
 			LoadScene("BattleScene");
+		}
+
+		/// <summary>Presses the tutorial's OK button (Next on its earlier pages) through its 9 pages.</summary>
+		static void PageThroughTheTutorial()
+		{
+			for (int page = 0; page < 9; page++)
+			{
+				Tap(Help + "/Dialog/Button OK:OnPress:true", 0f);
+				Tap(Help + "/Dialog/Button OK:OnPress:false", 0.1f);
+			}
+			Assert.Null(GameObject.Find(Help));
 		}
 
 		[Fact]
 		public void FiringAtAWeakPirateWinsItsExperienceAndTheCrateItsMoney()
 		{
-			SavedDataManager.Instance.Init("Data/Android/SavedData01", true);
+			NewGamePastTheTutorials();
 			SavedDataManager.Instance.ClearGMMap();
 			LoadScene("MapScene");
 			GMNpc pirate = (GMNpc)Map.gmNpcs[1001];
@@ -106,23 +127,64 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void ThePlayerShipAtNoHpLosesTheBattleWithNoReward()
+		public void SittingUnderAPiratesFireLosesTheBattleAndWarpsBackToThePortAt1Hp()
 		{
-			SavedDataManager.Instance.Init("Data/Android/SavedData01", true);
+			NewGamePastTheTutorials();
 			SavedDataManager.Instance.ClearGMMap();
 			LoadScene("MapScene");
-			Map.TriggerBattleFromPirate((GMNpc)Map.gmNpcs[1001]);
+			GMNpc marauder = (GMNpc)Map.gmNpcs[4001];
+			GameObject.FindWithTag("Player").transform.position = marauder.transform.position + new Vector3(20, 0, 0);
+			Map.TriggerBattleFromPirate(marauder);
 			Engine.Run(3f);
-			Player.BreakShield();
-			Player.DeductHp(5000f, 0, Vector3.zero);
+			Player.currentHp = 300f;
+			for (int i = 0; i < 90 && Player.currentHp > 1; i++)
+				Engine.Run(1f);
 			Engine.Run(1f);
+			Assert.Equal(1f, Player.currentHp);
 			Assert.Null(GameObject.Find("Panel BattleResult(Clone)"));
 			Engine.Run(6f);
 			Assert.Equal("MapScene", Application.loadedLevelName);
+			Assert.Equal(Vector3.zero, GameObject.FindWithTag("Player").transform.position);
+			Engine.Run(10f);
+			Assert.Equal("MapScene", Application.loadedLevelName);
+			Assert.Equal(1, SavedDataManager.Instance.GetShip(0).currentHp);
 			SavedDataManager.Instance.Init("Data/Android/SavedData01", false);
 			Assert.Equal(0, SavedDataManager.Instance.myData.exp);
 			Assert.Equal(1, SavedDataManager.Instance.GetShip(0).currentHp);
-			Assert.False(((GMNpc)Map.gmNpcs[1001]).forLooting);
+			Assert.False(((GMNpc)Map.gmNpcs[4001]).forLooting);
+		}
+
+		[Fact]
+		public void TheFirstBattleAndItsFirstEmptyRackOpenTheirTutorialsOnce()
+		{
+			SavedDataManager.Instance.Init("Data/Android/SavedData01", true);
+			SavedDataManager.Instance.lastBattleNpcId = 1;
+			LoadScene("BattleScene");
+			Assert.Equal(Language.Get("Tutorial 0.0"), GameObject.Find(Help + "/Dialog/Content").GetComponent<UILabel>().text);
+			Assert.Null(Enemy.enemy);
+			PageThroughTheTutorial();
+			Assert.Equal(1, PlayerPrefs.GetInt("BattleTutorial1"));
+			Assert.NotNull(Enemy.enemy);
+
+			Tap(Weapon1 + ":SetPress:true", 0f);
+			for (int i = 0; i < 30 && GameObject.Find(Help) == null; i++)
+				Engine.Run(1f);
+			Tap(Weapon1 + ":SetPress:false", 0f);
+			Assert.Equal(0, Player.eqAmmo[0]);
+			Assert.Equal(Language.Get("Tutorial 2.0"), GameObject.Find(Help + "/Dialog/Content").GetComponent<UILabel>().text);
+			Assert.True(Enemy.attackFreezed);
+			PageThroughTheTutorial();
+			Assert.False(Enemy.attackFreezed);
+			Assert.Equal(1, PlayerPrefs.GetInt("BattleTutorial2"));
+
+			// A second battle shows neither.
+			LoadScene("BattleScene");
+			Assert.Null(GameObject.Find(Help));
+			Tap(Weapon1 + ":SetPress:true", 0f);
+			for (int i = 0; i < 30 && Player.eqAmmo[0] > 0; i++)
+				Engine.Run(1f);
+			Assert.Equal(0, Player.eqAmmo[0]);
+			Assert.Null(GameObject.Find(Help));
 		}
 	}
 }
