@@ -6,7 +6,8 @@ using UnityEngine;
 /// starts the battle (in a campaign's first battle, when its tutorial sends StartBattle). When the
 /// player's ship or every enemy is destroyed, a won battle shows UIBattleResult with the npc's
 /// experience (its totalHp, added to the save) and money (paid when its loot crate is taken on the
-/// map, GMNpc.ReceiveLoot), and raises the story's OnStoryBattleWin for a story npc; a lost one
+/// map, GMNpc.ReceiveLoot), raises the story's OnStoryBattleWin for a story npc and ends a robbing
+/// contract's step with its reward for its rob target; a lost one
 /// leaves the ship with 1 hp (the enemies hold their fire), back at the port it came from (as an
 /// escape puts it), and the npc a ship on the map. Then it saves and returns to the map.
 /// </summary>
@@ -87,6 +88,8 @@ public class BattleSceneManager : SceneController
 			SavedDataManager.Instance.myData.exp += npc.totalHp;
 			if (npc.type == NpcType.IdleBoss || npc.type == NpcType.ActiveBoss)
 				BroadcastMessage("OnEvent", "OnStoryBattleWin");
+			if (npc.type == NpcType.RobTargetTrader || npc.type == NpcType.RobTargetCargo || npc.type == NpcType.RobTargetPirate)
+				GMManager.EndMissionStep(true, "The target is robbed");
 		}
 		else
 		{

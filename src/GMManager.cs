@@ -209,9 +209,9 @@ public class GMManager : MonoBehaviour
 
 	/// <summary>
 	/// A mission step done pays its money and experience; done or failed, the step (a contract's
-	/// only one) and its mission are over.
+	/// only one) and its mission are over. A rob target beaten in battle ends it there.
 	/// </summary>
-	void EndMissionStep(bool _done, string _message)
+	public static void EndMissionStep(bool _done, string _message)
 	{
 		MissionStep step = SavedDataManager.Instance.missionStep;
 		if (step == null)

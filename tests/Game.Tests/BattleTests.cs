@@ -79,6 +79,25 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void BeatingAContractsRobTargetEndsItsStepWithItsReward()
+		{
+			NewGamePastTheTutorials();
+			SavedDataManager.Instance.mission = new Mission();
+			SavedDataManager.Instance.missionStep = DataManager.Instance.GetMissionStep(11);
+			SavedDataManager.Instance.lastBattleNpcId = 6;
+			LoadScene("BattleScene");
+			ComputerControlNew enemy = Enemy;
+			enemy.currentHp = 150f;
+			Tap(Weapon1 + ":SetPress:true", 0f);
+			for (int i = 0; i < 60 && !enemy.killed; i++)
+				Engine.Run(1f);
+			Engine.Run(1f);
+			Assert.Null(SavedDataManager.Instance.missionStep);
+			Assert.Equal(20000 + 5000, SavedDataManager.Instance.myData.money);
+			Assert.Equal(1600 + 120, SavedDataManager.Instance.myData.exp);
+		}
+
+		[Fact]
 		public void ShieldTakesDamageFirstAndAMatrixHalvesItsKind()
 		{
 			StartBattle(1);
