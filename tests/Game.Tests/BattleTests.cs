@@ -79,6 +79,19 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ACruisersLaserHeldOnItsButtonHitsTheEnemysShield()
+		{
+			NewGamePastTheTutorials();
+			Ship flagship = (Ship)SavedDataManager.Instance.ships[0];
+			flagship.id = 3; // a Bastion: only cruisers and up lock lasers
+			flagship.crew[1] = 1;
+			SavedDataManager.Instance.lastBattleNpcId = 1;
+			LoadScene("BattleScene");
+			Tap(Weapon1.Replace("1", "2") + ":SetPress:true", 1f);
+			Assert.Equal(330f - 99f, Enemy.currentDm, 1);
+		}
+
+		[Fact]
 		public void ShieldTakesDamageFirstAndAMatrixHalvesItsKind()
 		{
 			StartBattle(1);
