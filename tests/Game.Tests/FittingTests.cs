@@ -63,7 +63,10 @@ namespace Game.Tests
 			Assert.True(fitted.fitted && fitted.shipSlot == 0);
 
 			// Leaving the port saves; a new run reads the save.
-			Tap("OnLeave");
+			Tap(Center + "Panel Fitting(Clone)/Button Back:OnClick");
+			Tap(Center + "Panel FleetNInventory_New(Clone)/Button Close:OnClick");
+			Tap("OnLeaveStarport", 4f);
+			Tap(LeaveButton);
 			typeof(SavedDataManager).GetField("instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
 			Assert.Equal(6, Flagship.facilityId[0]);
 		}

@@ -13,6 +13,12 @@ namespace Game.Tests
 	{
 		protected readonly string dataFolder = Directory.CreateTempSubdirectory("game-data-").FullName;
 
+		/// <summary>The space HUD's Dock and Leave buttons, the dock dialog, and the map's landing Dock button.</summary>
+		protected const string DockButton = "UI Root StarportOut/Camera/AnchorBottomRight/UI AdjustPosition/Panel/Button Dock:OnClick";
+		protected const string LeaveButton = "UI Root StarportOut/Camera/AnchorBottomRight/UI AdjustPosition/Panel/Button Leave:OnClick";
+		protected const string DockPanel = "UI Root StarportOut/Camera/AnchorBottomRight/UI AdjustPosition/Panel/Dock Panel";
+		protected const string MapDockButton = "UI Root Map/Camera/AnchorBottomRight/Panel Landing/Button Dock:OnClick";
+
 		protected EngineTest()
 		{
 			Engine.Reset();

@@ -28,7 +28,7 @@ namespace Game.Tests
 			Engine.Run(5f);
 			Input.axes["Horizontal"] = 0;
 			// Newport admits level 2 and up: the level-01 ship is refused with a message, which OK closes.
-			Tap("OnDock", 0.1f);
+			Tap(MapDockButton, 0.1f);
 			GameObject box = GameObject.Find("MessageBox(Clone)");
 			Assert.Equal("This port admits ships of level 2 and above.", box.GetComponent<UIMessageBoxNew>().guiMessages[0].text);
 			Assert.Equal("MapScene", Application.loadedLevelName);
@@ -37,7 +37,7 @@ namespace Game.Tests
 			Tap(ok + "false", 0.1f);
 			Assert.Null(GameObject.Find("MessageBox(Clone)"));
 			SavedDataManager.Instance.myData.exp = 100;
-			Tap("OnDock");
+			Tap(MapDockButton);
 			Assert.Equal("Newport", PlayerPrefs.GetString("CurrentLocation"));
 			Assert.Equal("Space_Newport", PlayerPrefs.GetString("StarportOutScene"));
 			Assert.Equal("StarportOutScene", Application.loadedLevelName);
@@ -128,7 +128,7 @@ namespace Game.Tests
 			// put on the saved map. It flies from Newport to Freeport; the player waits at Gate Alpha.
 			Player.position = Vector3.zero;
 			Engine.Run(0.1f);
-			Tap("OnDock");
+			Tap(MapDockButton);
 			StartContract(11, 6);
 			Player.position = new Vector3(0, 0, 1500);
 			Engine.Run(15f);
@@ -176,7 +176,7 @@ namespace Game.Tests
 			Engine.Run(0.1f);
 			Assert.Equal(UILandingStatus.None, map.uiLanding.status);
 			Assert.Null(GameObject.Find(Landing + "/Button Dock"));
-			Tap("OnDock");
+			Tap(MapDockButton);
 			Assert.Equal("MapScene", Application.loadedLevelName);
 		}
 
@@ -208,7 +208,7 @@ namespace Game.Tests
 			Player.position = new Vector3(0, 0, 1500);
 			Engine.Run(0.1f);
 			Assert.Equal("JUMP", map.uiLanding.textDock.text);
-			Tap("OnDock", 0.1f);
+			Tap(MapDockButton, 0.1f);
 			Assert.Equal(new Vector3(3000, 0, 3000), Player.position);
 			Assert.Equal("Ironhold", map.uiLanding.textStarport.text);
 			Assert.Equal("MapScene", Application.loadedLevelName);

@@ -183,7 +183,7 @@ namespace Game.Tests
 			list.backPanel.SendMessage("OnPress", false);
 			Engine.Run(2.5f);
 			Assert.Null(Object.FindObjectOfType<UIGoldenRoute>());
-			Tap("OnDock");
+			Tap(DockButton);
 			DockAtMarket();
 			Assert.NotNull(GameObject.Find(ScenePath));
 			SavedDataManager.Instance.Init("Data/Android/SavedData01", false);

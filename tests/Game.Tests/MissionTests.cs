@@ -23,7 +23,7 @@ namespace Game.Tests
 				Tap("OnEvent:OnEquipEquipment", 7f);
 			}
 			Tap("OnLeaveStarport", 4f);
-			Tap("OnDock");
+			Tap(DockButton);
 			Tap("OnDockIA");
 			return GameObject.Find(IA).GetComponent<UIMissionNew>();
 		}
@@ -142,7 +142,7 @@ namespace Game.Tests
 			Tap(IA + ":OnAcceptMission");
 			Tap("OnOK");
 			Tap("OnUndockIA", 4f);
-			Tap("OnLeave");
+			Tap(LeaveButton);
 
 			GMManager map = GameObject.FindWithTag("GameController").GetComponent<GMManager>();
 			Transform player = GameObject.FindWithTag("Player").transform;
@@ -181,7 +181,7 @@ namespace Game.Tests
 			Tap(IA + ":OnAcceptMission");
 			Tap("OnOK");
 			Tap("OnUndockIA", 4f);
-			Tap("OnLeave");
+			Tap(LeaveButton);
 
 			Sqo.Siaqodb db = new Sqo.Siaqodb(Path.Combine(dataFolder, "SavedGame"));
 			SavedGame save = db.LoadAll<SavedGame>().Single();

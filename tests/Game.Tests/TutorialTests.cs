@@ -16,8 +16,8 @@ namespace Game.Tests
 			LoadScene("NewTitleScene");
 			Tap("OnNewGame", 5f);
 			Tap("OnLeaveStarport", 4f);
-			Tap("OnDock");
-			Tap("OnDock" + _building);
+			Tap(DockButton);
+			Tap(DockPanel + "/Button " + _building + ":OnClick");
 		}
 
 		static string Text(string _path)
@@ -50,7 +50,7 @@ namespace Game.Tests
 			Assert.Equal(1f, Time.timeScale);
 
 			Tap("OnUndockMarket", 4f);
-			Tap("OnDock");
+			Tap(DockButton);
 			Tap("OnDockMarket");
 			Assert.NotNull(GameObject.Find(Center + "Panel Market(Clone)/Panel Bottom Market/Help"));
 			Assert.True(SceneController.helpArrow == null);
@@ -88,7 +88,7 @@ namespace Game.Tests
 			NewGameDockAt("Factory");
 			Assert.Equal(1, PlayerPrefs.GetInt("ShipyardTutorial", 0));
 			HelpTutorialAndBack(Center + "Panel Factory(Clone)/Panel Bottom Factory", 9);
-			Tap("OnDock");
+			Tap(DockButton);
 			Tap("OnDockMinePlant");
 			HelpTutorialAndBack(Center + "Panel MinePlant(Clone)/Panel Bottom MinePlant", 3);
 		}
@@ -101,12 +101,12 @@ namespace Game.Tests
 			SavedDataManager.Instance.myData.exp = 6600;
 			PlayerPrefs.SetInt("MinePlantTutorial", 1);
 			Tap("OnLeaveStarport", 4f);
-			Tap("OnDock");
+			Tap(DockButton);
 			Tap("OnDockMarket");
 			Assert.True(SceneController.helpArrow == null);
 			Assert.Equal(0, PlayerPrefs.GetInt("MarketTutorial", 0));
 			Tap("OnUndockMarket", 4f);
-			Tap("OnDock");
+			Tap(DockButton);
 			Tap("OnDockMinePlant");
 			Assert.Equal(0, PlayerPrefs.GetInt("MinePlantTutorial", 1));
 		}
