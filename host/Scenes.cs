@@ -75,9 +75,10 @@ public static class Scenes
 			"UI Root Map/Camera/AnchorBottomRight/Panel Landing/Button Wander | UIButton > UILanding.btnWander",
 			"UI Root Map/Camera/AnchorBottomRight/Panel Escape | UIEscape",
 			"UI Root Map/Camera/AnchorBottomRight/Panel Escape/Button Escape | UICheckboxControlledObject > UIEscape.guiButtonEscape",
-			"UI Root Map/Camera/AnchorBottomRight/Panel Escape/Button Escape/Background | UISlicedSprite",
+			"UI Root Map/Camera/AnchorBottomRight/Panel Escape/Button Escape/Button | UISlicedSprite UIButton UIButtonMessageProp > UIButtonMessageProp.triggerMethod=OnClick > UIButtonMessageProp.functionName=OnEscape > UIButtonMessageProp.target=@UI Root Map/Camera/AnchorBottomRight/Panel Escape",
 			"UI Root Map/Camera/AnchorBottomRight/Panel Escape/Panel Cancel | UIPanel UICheckboxControlledObject > UIEscape.guiPanelCancel",
-			"UI Root Map/Camera/AnchorBottomRight/Panel Escape/Panel Cancel/Count Down | UILabel > UIEscape.guiCountDown",
+			"UI Root Map/Camera/AnchorBottomRight/Panel Escape/Panel Cancel/Count Down | UILabel > UIEscape.guiCountDown > GameObject.active=false",
+			"UI Root Map/Camera/AnchorBottomRight/Panel Escape/Panel Cancel/Button Cancel | UIButton UIButtonMessageProp > UIButtonMessageProp.triggerMethod=OnClick > UIButtonMessageProp.functionName=OnCancel > UIButtonMessageProp.target=@UI Root Map/Camera/AnchorBottomRight/Panel Escape > GameObject.active=false",
 		}) },
 		{ "BattleScene", WithLoadingPanels("UI Root Battle/Camera", new[] {
 			"GameController #GameController | BattleSceneManager LoadScene StoryController > StoryController.currentScene=MapScene",
@@ -253,7 +254,7 @@ public static class Scenes
 				binds.Add(new KeyValuePair<GameObject, string>(go, bind[b].Trim()));
 		}
 		foreach (var b in binds)
-			Bind(b.Key, b.Value, controllers);
+			Bind(b.Key, b.Value, controllers, roots, additive);
 		foreach (Component c in controllers)
 			FillInspectorFields(c, empty);
 		foreach (GameObject root in roots)
@@ -266,11 +267,11 @@ public static class Scenes
 		return Type.GetType(name + ", Game") ?? Type.GetType(name + ", Stubs") ?? Type.GetType("UnityEngine." + name + ", Stubs", true);
 	}
 
-	static void Bind(GameObject go, string target, List<Component> controllers)
+	static void Bind(GameObject go, string target, List<Component> controllers, List<GameObject> roots, bool additive)
 	{
 		if (target.Contains("="))
 		{
-			SetValue(go, target);
+			SetValue(go, target, roots, additive);
 			return;
 		}
 		string[] names = target.Split('.');
@@ -301,14 +302,18 @@ public static class Scenes
 
 	/// <summary>
 	/// "> Component.field=value" sets an inspector value of this object's component (or Transform),
-	/// written as in a view.
+	/// written as in a view; "=@path" sets it to the scene's object at that path.
 	/// </summary>
-	static void SetValue(GameObject go, string target)
+	static void SetValue(GameObject go, string target, List<GameObject> roots, bool additive)
 	{
 		int eq = target.IndexOf('=');
 		string[] names = target.Substring(0, eq).Trim().Split('.');
-		object component = names[0] == "Transform" ? go.transform : (object)go.GetComponent(FindType(names[0]));
-		ViewReader.Set(component, names[1], target.Substring(eq + 1).Trim());
+		object component = names[0] == "Transform" ? go.transform : names[0] == "GameObject" ? go : (object)go.GetComponent(FindType(names[0]));
+		string value = target.Substring(eq + 1).Trim();
+		if (value.StartsWith("@"))
+			component.GetType().GetField(names[1]).SetValue(component, Node(value.Substring(1), roots, additive));
+		else
+			ViewReader.Set(component, names[1], value);
 	}
 
 	static GameObject Node(string path, List<GameObject> roots, bool additive)

@@ -218,10 +218,11 @@ namespace Game.Tests
 			Assert.Equal("Ironhold", GameObject.Find("UI Root Map/Camera/AnchorBottomLeft/Panel PlanetIndicator(Clone)").GetComponentInChildren<UILabel>().text);
 			Assert.Null(GameObject.Find("Galaxy Map/GM_Object_001_p(Clone)"));
 
-			Tap(Escape + ":OnEscape", 9.5f);
+			Assert.Null(GameObject.Find(Escape + "/Panel Cancel/Button Cancel"));
+			Tap(Escape + "/Button Escape/Button:OnClick", 9.5f);
 			Assert.Equal(new Vector3(3000, 0, 3000), Player.position);
-			Assert.Null(GameObject.Find(Escape + "/Button Escape/Background"));
-			Assert.NotNull(GameObject.Find(Escape + "/Panel Cancel/Count Down"));
+			Assert.Null(GameObject.Find(Escape + "/Button Escape/Button"));
+			Assert.NotNull(GameObject.Find(Escape + "/Panel Cancel/Button Cancel"));
 			Engine.Run(1f);
 			Assert.Equal(Vector3.zero, Player.position);
 			Assert.Equal(UILandingStatus.Starport, map.uiLanding.status);
