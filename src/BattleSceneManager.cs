@@ -7,7 +7,7 @@ using UnityEngine;
 /// player's ship or every enemy is destroyed, a won battle shows UIBattleResult with the npc's
 /// experience (its totalHp, added to the save) and money (paid when its loot crate is taken on the
 /// map, GMNpc.ReceiveLoot), raises the story's OnStoryBattleWin for a story npc and ends a robbing
-/// contract's step with its reward for its rob target; a lost one
+/// contract's step with its reward for its rob target; a lost one (a robbing contract failed)
 /// leaves the ship with 1 hp (the enemies hold their fire), back at the port it came from (as an
 /// escape puts it), and the npc a ship on the map. Then it saves and returns to the map.
 /// </summary>
@@ -98,6 +98,8 @@ public class BattleSceneManager : SceneController
 			for (int i = 0; i < enemyControls.Length; i++)
 				enemyControls[i].FreezeAttack(true);
 			SavedDataManager.Instance.lastPosition = Vector3.zero;
+			if (npc.type == NpcType.RobTargetTrader || npc.type == NpcType.RobTargetCargo || npc.type == NpcType.RobTargetPirate)
+				GMManager.EndMissionStep(false, "The target has escaped");
 			// The npc met stays a ship on the map (GMManager left it there as loot for a win).
 			Sqo.Siaqodb db = new Sqo.Siaqodb(SavedDataManager.SavePath);
 			foreach (NpcSave s in new System.Collections.Generic.List<NpcSave>(db.LoadAll<NpcSave>()))

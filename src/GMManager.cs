@@ -44,6 +44,10 @@ public class GMManager : MonoBehaviour
 		{
 			foreach (NpcSave s in saved)
 			{
+				// A contract's npc leaves the map with its contract (ended or abandoned).
+				NpcType type = DataManager.Instance.GetNpc(s.npcId).type;
+				if (type >= NpcType.RobTargetPirate && type <= NpcType.SmugglingTo && !StepHasNpc(SavedDataManager.Instance.missionStep, s.npcId))
+					continue;
 				GMNpc npc = CreateNpc(s.npcId, s.roundId, s.route, s.lastPosition, s.eulerAngles, s.forLooting);
 				npc.system = s.system;
 				npc.speedMultiple = s.speedMultiple;
@@ -95,8 +99,9 @@ public class GMManager : MonoBehaviour
 					CreateNpc(id, 1, GenerateRoute(npc.locationIndexFrom, npc.locationIndexTo, -1, 1), NearLocation(npc.locationIndexFrom, npc.storyCoordinateX, npc.storyCoordinateY), null, false);
 				break;
 			default:
+				// A contract's rob target waits where it is placed until the player comes near.
 				if (StepHasNpc(SavedDataManager.Instance.missionStep, id) && !gmNpcs.ContainsKey(id * 1000 + 1))
-					CreateNpc(id, 1, GenerateRoute(npc.locationIndexFrom, npc.locationIndexTo, -1, 1), NearLocation(npc.locationIndexFrom, npc.posRelativeToLocation.x, npc.posRelativeToLocation.y), null, false);
+					CreateNpc(id, 1, GenerateRoute(npc.locationIndexFrom, npc.locationIndexTo, -1, 1), NearLocation(npc.locationIndexFrom, npc.posRelativeToLocation.x, npc.posRelativeToLocation.y), null, false).robbingWaitForPlayer = true;
 				break;
 			}
 		}

@@ -29,6 +29,16 @@ namespace Game.Tests
 			LoadScene("BattleScene");
 		}
 
+		/// <summary>Starts the battle with a map npc and, with the ship's hp set, sits under its fire until lost.</summary>
+		static void SitUnderFireUntilLost(GMNpc _npc, float _hp)
+		{
+			Map.TriggerBattleFromPirate(_npc);
+			Engine.Run(3f);
+			Player.currentHp = _hp;
+			for (int i = 0; i < 90 && Player.currentHp > 1; i++)
+				Engine.Run(1f);
+		}
+
 		/// <summary>Presses the tutorial's OK button (Next on its earlier pages) through its 9 pages.</summary>
 		static void PageThroughTheTutorial()
 		{
@@ -95,6 +105,22 @@ namespace Game.Tests
 			Assert.Null(SavedDataManager.Instance.missionStep);
 			Assert.Equal(20000 + 5000, SavedDataManager.Instance.myData.money);
 			Assert.Equal(1600 + 120, SavedDataManager.Instance.myData.exp);
+		}
+
+		[Fact]
+		public void LosingToAContractsRobTargetFailsItsStepAndTheTargetLeavesTheMap()
+		{
+			NewGamePastTheTutorials();
+			SavedDataManager.Instance.mission = new Mission();
+			SavedDataManager.Instance.missionStep = DataManager.Instance.GetMissionStep(11);
+			LoadScene("MapScene");
+			SitUnderFireUntilLost((GMNpc)Map.gmNpcs[6001], 100f);
+			Engine.Run(7f);
+			Assert.Equal("MapScene", Application.loadedLevelName);
+			Assert.Null(SavedDataManager.Instance.missionStep);
+			Assert.False(Map.gmNpcs.ContainsKey(6001));
+			Engine.Run(10f);
+			Assert.Equal("MapScene", Application.loadedLevelName);
 		}
 
 		[Fact]
@@ -166,11 +192,7 @@ namespace Game.Tests
 			LoadScene("MapScene");
 			GMNpc marauder = (GMNpc)Map.gmNpcs[4001];
 			GameObject.FindWithTag("Player").transform.position = marauder.transform.position + new Vector3(20, 0, 0);
-			Map.TriggerBattleFromPirate(marauder);
-			Engine.Run(3f);
-			Player.currentHp = 300f;
-			for (int i = 0; i < 90 && Player.currentHp > 1; i++)
-				Engine.Run(1f);
+			SitUnderFireUntilLost(marauder, 300f);
 			Engine.Run(1f);
 			Assert.Equal(1f, Player.currentHp);
 			Assert.Null(GameObject.Find("Panel BattleResult(Clone)"));

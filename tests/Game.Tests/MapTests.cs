@@ -125,13 +125,18 @@ namespace Game.Tests
 			Assert.Equal(100, me.exp);
 
 			// Docked at Freeport (the map saved), the player takes the next contract: the convoy is
-			// put on the saved map. It flies from Newport to Freeport; the player waits at Gate Alpha.
+			// put on the saved map, where it waits for the player. Once he comes near it flies from
+			// Newport to Freeport; he doesn't catch it.
 			Player.position = Vector3.zero;
 			Engine.Run(0.1f);
 			Tap(MapDockButton);
-			StartContract(11, 6);
-			Player.position = new Vector3(0, 0, 1500);
-			Engine.Run(15f);
+			GMNpc convoy = StartContract(11, 6);
+			Vector3 waiting = convoy.transform.position;
+			Engine.Run(5f);
+			Assert.Equal(waiting, convoy.transform.position);
+			Player.position = waiting + new Vector3(150, 0, 0);
+			for (int i = 0; i < 60 && SavedDataManager.Instance.missionStep != null; i++)
+				Engine.Run(1f);
 			Assert.Null(SavedDataManager.Instance.missionStep);
 			Assert.False(Manager.gmNpcs.ContainsKey(6001));
 			Assert.Equal(20000, SavedDataManager.Instance.myData.money);
