@@ -76,6 +76,7 @@ public class BattleSceneManager : SceneController
 			return;
 
 		battleEnded = true;
+		bool robTarget = npc.type == NpcType.RobTargetTrader || npc.type == NpcType.RobTargetCargo || npc.type == NpcType.RobTargetPirate;
 		battleControl.BattleFinished();
 		if (battleControl.currentHp > 0)
 		{
@@ -88,7 +89,7 @@ public class BattleSceneManager : SceneController
 			SavedDataManager.Instance.myData.exp += npc.totalHp;
 			if (npc.type == NpcType.IdleBoss || npc.type == NpcType.ActiveBoss)
 				BroadcastMessage("OnEvent", "OnStoryBattleWin");
-			if (npc.type == NpcType.RobTargetTrader || npc.type == NpcType.RobTargetCargo || npc.type == NpcType.RobTargetPirate)
+			if (robTarget)
 				GMManager.EndMissionStep(true, "The target is robbed");
 		}
 		else
@@ -98,7 +99,7 @@ public class BattleSceneManager : SceneController
 			for (int i = 0; i < enemyControls.Length; i++)
 				enemyControls[i].FreezeAttack(true);
 			SavedDataManager.Instance.lastPosition = Vector3.zero;
-			if (npc.type == NpcType.RobTargetTrader || npc.type == NpcType.RobTargetCargo || npc.type == NpcType.RobTargetPirate)
+			if (robTarget)
 				GMManager.EndMissionStep(false, "The target has escaped");
 			// The npc met stays a ship on the map (GMManager left it there as loot for a win).
 			Sqo.Siaqodb db = new Sqo.Siaqodb(SavedDataManager.SavePath);
