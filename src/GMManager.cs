@@ -99,7 +99,8 @@ public class GMManager : MonoBehaviour
 					CreateNpc(id, 1, GenerateRoute(npc.locationIndexFrom, npc.locationIndexTo, -1, 1), NearLocation(npc.locationIndexFrom, npc.storyCoordinateX, npc.storyCoordinateY), null, false);
 				break;
 			default:
-				// A contract's rob target waits where it is placed until the player comes near.
+				// A contract's npc is placed waiting for the player (only a rob target reads it: it waits
+				// where it is until the player comes near).
 				if (StepHasNpc(SavedDataManager.Instance.missionStep, id) && !gmNpcs.ContainsKey(id * 1000 + 1))
 					CreateNpc(id, 1, GenerateRoute(npc.locationIndexFrom, npc.locationIndexTo, -1, 1), NearLocation(npc.locationIndexFrom, npc.posRelativeToLocation.x, npc.posRelativeToLocation.y), null, false).robbingWaitForPlayer = true;
 				break;

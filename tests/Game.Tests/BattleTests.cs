@@ -89,26 +89,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void BeatingAContractsRobTargetEndsItsStepWithItsReward()
-		{
-			NewGamePastTheTutorials();
-			SavedDataManager.Instance.mission = new Mission();
-			SavedDataManager.Instance.missionStep = DataManager.Instance.GetMissionStep(11);
-			SavedDataManager.Instance.lastBattleNpcId = 6;
-			LoadScene("BattleScene");
-			ComputerControlNew enemy = Enemy;
-			enemy.currentHp = 150f;
-			Tap(Weapon1 + ":SetPress:true", 0f);
-			for (int i = 0; i < 60 && !enemy.killed; i++)
-				Engine.Run(1f);
-			Engine.Run(1f);
-			Assert.Null(SavedDataManager.Instance.missionStep);
-			Assert.Equal(20000 + 5000, SavedDataManager.Instance.myData.money);
-			Assert.Equal(1600 + 120, SavedDataManager.Instance.myData.exp);
-		}
-
-		[Fact]
-		public void LosingToAContractsRobTargetFailsItsStepAndTheTargetLeavesTheMap()
+		public void ARobbingContractFailsWhenItsConvoyWinsAndPaysWhenItIsBeaten()
 		{
 			NewGamePastTheTutorials();
 			SavedDataManager.Instance.mission = new Mission();
@@ -121,6 +102,22 @@ namespace Game.Tests
 			Assert.False(Map.gmNpcs.ContainsKey(6001));
 			Engine.Run(10f);
 			Assert.Equal("MapScene", Application.loadedLevelName);
+
+			// Taken again, the contract pays when its convoy is beaten.
+			SavedDataManager.Instance.mission = new Mission();
+			SavedDataManager.Instance.missionStep = DataManager.Instance.GetMissionStep(11);
+			SavedDataManager.Instance.lastBattleNpcId = 6;
+			LoadScene("BattleScene");
+			Player.currentHp = 1000f;
+			ComputerControlNew enemy = Enemy;
+			enemy.currentHp = 150f;
+			Tap(Weapon1 + ":SetPress:true", 0f);
+			for (int i = 0; i < 60 && !enemy.killed; i++)
+				Engine.Run(1f);
+			Engine.Run(1f);
+			Assert.Null(SavedDataManager.Instance.missionStep);
+			Assert.Equal(20000 + 5000, SavedDataManager.Instance.myData.money);
+			Assert.Equal(1600 + 120, SavedDataManager.Instance.myData.exp);
 		}
 
 		[Fact]

@@ -172,16 +172,14 @@ namespace Game.Tests
 
 			Tap("OnOK");
 			Tap("OnGoldenRouteResultFinished");
-			Tap("OnUndockMarket", 4f);
+			Press(GameObject.Find(ScenePath + "/Panel Bottom Market/Back"), 4f);
 			Tap("UI Root StarportOut/Camera/AnchorTop/UI AdjustPosition/TopBar/ButtonBar/Button GoldenRoutes:OnClick");
 			UIGoldenRoute list = Object.FindObjectOfType<UIGoldenRoute>();
 			Assert.Equal("Medical Supplies", list.names[0].text);
 			Assert.Equal("Newport", list.tos[0].text);
 			Assert.False(list.cover1s[0].enabled);
 			Assert.False(list.entries[1].activeSelf);
-			list.backPanel.SendMessage("OnPress", true);
-			list.backPanel.SendMessage("OnPress", false);
-			Engine.Run(2.5f);
+			Press(list.backPanel);
 			Assert.Null(Object.FindObjectOfType<UIGoldenRoute>());
 			Tap(DockButton);
 			DockAtMarket();

@@ -24,7 +24,7 @@ namespace Game.Tests
 			}
 			Tap("OnLeaveStarport", 4f);
 			Tap(DockButton);
-			Tap("OnDockIA");
+			Tap(DockPanel + "/Button IA:OnClick");
 			return GameObject.Find(IA).GetComponent<UIMissionNew>();
 		}
 
@@ -71,7 +71,7 @@ namespace Game.Tests
 			Assert.Contains("level 2", Message());
 
 			Tap("OnOK");
-			Tap("OnUndockIA", 4f);
+			Press(GameObject.Find(IA + "/Panel Bottom IA/Button Undock"), 4f);
 			StarportOutManager port = (StarportOutManager)Object.FindObjectOfType(typeof(StarportOutManager));
 			Assert.Equal("IA Lv.2", ((GameObject)port.buildingLabels["Building0"]).GetComponentInChildren<UILabel>().text);
 		}
@@ -138,10 +138,11 @@ namespace Game.Tests
 			UIMissionNew ia = DockAtIA(true);
 			Invest("5000");
 			Tap("OnOK");
+			Press(GameObject.Find(IA + "/Tabs/Button Missions"));
 			Assert.Equal("Quiet Delivery", ShowMission(ia, "Quiet Delivery"));
-			Tap(IA + ":OnAcceptMission");
+			Press(GameObject.Find(IA + "/Mission/Dialog/Button OK"));
 			Tap("OnOK");
-			Tap("OnUndockIA", 4f);
+			Press(GameObject.Find(IA + "/Panel Bottom IA/Button Undock"), 4f);
 			Tap(LeaveButton);
 
 			GMManager map = GameObject.FindWithTag("GameController").GetComponent<GMManager>();
@@ -166,7 +167,7 @@ namespace Game.Tests
 			int hold = SavedDataManager.Instance.myData.cargoHoldRemaining;
 			// 80 units of ore, 50 free.
 			Assert.Equal("Ore Haul", ShowMission(ia, "Ore Haul"));
-			Tap(IA + ":OnAcceptMission");
+			Press(GameObject.Find(IA + "/Mission/Dialog/Button OK"));
 			Assert.Equal("Not enough cargo hold for this mission.", Message());
 			Assert.Null(SavedDataManager.Instance.mission);
 			Assert.Empty(SavedDataManager.Instance.items);
@@ -178,9 +179,9 @@ namespace Game.Tests
 		{
 			UIMissionNew ia = DockAtIA(true);
 			ShowMission(ia, "Medical Run");
-			Tap(IA + ":OnAcceptMission");
+			Press(GameObject.Find(IA + "/Mission/Dialog/Button OK"));
 			Tap("OnOK");
-			Tap("OnUndockIA", 4f);
+			Press(GameObject.Find(IA + "/Panel Bottom IA/Button Undock"), 4f);
 			Tap(LeaveButton);
 
 			Sqo.Siaqodb db = new Sqo.Siaqodb(Path.Combine(dataFolder, "SavedGame"));
@@ -201,9 +202,9 @@ namespace Game.Tests
 			SavedDataManager saved = SavedDataManager.Instance;
 			int hold = saved.myData.cargoHoldRemaining;
 			ShowMission(ia, "Medical Run");
-			Tap(IA + ":OnAcceptMission");
+			Press(GameObject.Find(IA + "/Mission/Dialog/Button OK"));
 			Tap("OnOK");
-			Tap("OnUndockIA", 4f);
+			Press(GameObject.Find(IA + "/Panel Bottom IA/Button Undock"), 4f);
 
 			Tap("OnCheckMission");
 			GameObject panel = GameObject.Find(Center + "Panel CurrentMission(Clone)");

@@ -49,9 +49,9 @@ namespace Game.Tests
 			Assert.Null(GameObject.Find(Help));
 			Assert.Equal(1f, Time.timeScale);
 
-			Tap("OnUndockMarket", 4f);
+			Press(GameObject.Find(Center + "Panel Market(Clone)/Panel Bottom Market/Back"), 4f);
 			Tap(DockButton);
-			Tap("OnDockMarket");
+			Tap(DockPanel + "/Button Market:OnClick");
 			Assert.NotNull(GameObject.Find(Center + "Panel Market(Clone)/Panel Bottom Market/Help"));
 			Assert.True(SceneController.helpArrow == null);
 		}
@@ -89,7 +89,7 @@ namespace Game.Tests
 			Assert.Equal(1, PlayerPrefs.GetInt("ShipyardTutorial", 0));
 			HelpTutorialAndBack(Center + "Panel Factory(Clone)/Panel Bottom Factory", 9);
 			Tap(DockButton);
-			Tap("OnDockMinePlant");
+			Tap(DockPanel + "/Button MinePlant:OnClick");
 			HelpTutorialAndBack(Center + "Panel MinePlant(Clone)/Panel Bottom MinePlant", 3);
 		}
 
@@ -102,12 +102,12 @@ namespace Game.Tests
 			PlayerPrefs.SetInt("MinePlantTutorial", 1);
 			Tap("OnLeaveStarport", 4f);
 			Tap(DockButton);
-			Tap("OnDockMarket");
+			Tap(DockPanel + "/Button Market:OnClick");
 			Assert.True(SceneController.helpArrow == null);
 			Assert.Equal(0, PlayerPrefs.GetInt("MarketTutorial", 0));
-			Tap("OnUndockMarket", 4f);
+			Press(GameObject.Find(Center + "Panel Market(Clone)/Panel Bottom Market/Back"), 4f);
 			Tap(DockButton);
-			Tap("OnDockMinePlant");
+			Tap(DockPanel + "/Button MinePlant:OnClick");
 			Assert.Equal(0, PlayerPrefs.GetInt("MinePlantTutorial", 1));
 		}
 
