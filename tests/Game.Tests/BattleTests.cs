@@ -29,6 +29,16 @@ namespace Game.Tests
 			LoadScene("BattleScene");
 		}
 
+		/// <summary>Holds the first weapon's button on the enemy, its hp lowered to 150, until it is killed.</summary>
+		static void FireAtTheWeakenedEnemyUntilKilled()
+		{
+			ComputerControlNew enemy = Enemy;
+			enemy.currentHp = 150f;
+			Tap(Weapon1 + ":SetPress:true", 0f);
+			for (int i = 0; i < 60 && !enemy.killed; i++)
+				Engine.Run(1f);
+		}
+
 		/// <summary>Starts the battle with a map npc and, with the ship's hp set, sits under its fire until lost.</summary>
 		static void SitUnderFireUntilLost(GMNpc _npc, float _hp)
 		{
@@ -63,11 +73,7 @@ namespace Game.Tests
 			Engine.Run(3f);
 			Assert.Equal("BattleScene", Application.loadedLevelName);
 
-			ComputerControlNew enemy = Enemy;
-			enemy.currentHp = 150f;
-			Tap(Weapon1 + ":SetPress:true", 0f);
-			for (int i = 0; i < 60 && !enemy.killed; i++)
-				Engine.Run(1f);
+			FireAtTheWeakenedEnemyUntilKilled();
 			Assert.True(Player.currentHp > 0);
 			Engine.Run(3f);
 			Transform result = GameObject.Find("Panel BattleResult(Clone)").transform;
@@ -109,11 +115,7 @@ namespace Game.Tests
 			SavedDataManager.Instance.lastBattleNpcId = 6;
 			LoadScene("BattleScene");
 			Player.currentHp = 1000f;
-			ComputerControlNew enemy = Enemy;
-			enemy.currentHp = 150f;
-			Tap(Weapon1 + ":SetPress:true", 0f);
-			for (int i = 0; i < 60 && !enemy.killed; i++)
-				Engine.Run(1f);
+			FireAtTheWeakenedEnemyUntilKilled();
 			Engine.Run(1f);
 			Assert.Null(SavedDataManager.Instance.missionStep);
 			Assert.Equal(20000 + 5000, SavedDataManager.Instance.myData.money);
