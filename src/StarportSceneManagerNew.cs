@@ -51,15 +51,13 @@ public class StarportSceneManagerNew : SceneController
 	}
 
 	/// <summary>
-	/// The interior keeps the top bar (without the fleet and golden routes buttons, which are for
-	/// space).
+	/// The interior keeps the top bar (without the fleet button, which is for space).
 	/// </summary>
 	void OnDocked()
 	{
 		docked = true;
 		SetWidgetActive("UI Root StarportOut/Camera/AnchorTop/UI AdjustPosition/TopBar", true);
 		SetWidgetActive("UI Root StarportOut/Camera/AnchorTop/UI AdjustPosition/TopBar/ButtonBar/Button Fleet", false);
-		SetWidgetActive("UI Root StarportOut/Camera/AnchorTop/UI AdjustPosition/TopBar/ButtonBar/Button GoldenRoutes", false);
 		LogTopBar("Docked at");
 	}
 

@@ -173,7 +173,9 @@ namespace Game.Tests
 			Tap("OnOK");
 			Tap("OnGoldenRouteResultFinished");
 			Press(GameObject.Find(ScenePath + "/Panel Bottom Market/Back"), 4f);
-			Tap("UI Root StarportOut/Camera/AnchorTop/UI AdjustPosition/TopBar/ButtonBar/Button GoldenRoutes:OnClick");
+			Tap("UI Root StarportOut/Camera/AnchorTop/UI AdjustPosition/TopBar/ButtonBar/Button Fleet:OnClick");
+			Tap("UI Root StarportOut/Camera/AnchorCenter/UI AdjustPosition/Panel FleetNInventory_New(Clone)/Button GoldenRoutes:OnClick");
+			Assert.Null(GameObject.Find(DockButton.Split(':')[0]));
 			UIGoldenRoute list = Object.FindObjectOfType<UIGoldenRoute>();
 			Assert.Equal("Medical Supplies", list.names[0].text);
 			Assert.Equal("Newport", list.tos[0].text);
@@ -181,8 +183,9 @@ namespace Game.Tests
 			Assert.False(list.entries[1].activeSelf);
 			Press(list.backPanel);
 			Assert.Null(Object.FindObjectOfType<UIGoldenRoute>());
+			Assert.True(GameObject.Find("Fleet/Player").GetComponent<ShipMoveSpace>().enabled);
 			Tap(DockButton);
-			DockAtMarket();
+			Tap(DockPanel + "/Button Market:OnClick", 4f);
 			Assert.NotNull(GameObject.Find(ScenePath));
 			SavedDataManager.Instance.Init("Data/Android/SavedData01", false);
 			Assert.True(((GoldenTradeRoute)SavedDataManager.Instance.goldenTradeRoutes[0]).discovered);
