@@ -9,7 +9,8 @@ using UnityEngine;
 /// map, GMNpc.ReceiveLoot), raises the story's OnStoryBattleWin for a story npc and ends a robbing
 /// contract's step with its reward for its rob target; a lost one (a robbing contract failed)
 /// leaves the ship with 1 hp (the enemies hold their fire), back at the port it came from (as an
-/// escape puts it), and the npc a ship on the map. Then it saves and returns to the map.
+/// escape puts it), and the npc a ship on the map; a won one leaves it a loot crate there. Then it
+/// saves and returns to the map.
 /// </summary>
 public class BattleSceneManager : SceneController
 {
@@ -78,7 +79,8 @@ public class BattleSceneManager : SceneController
 		battleEnded = true;
 		bool robTarget = npc.type == NpcType.RobTargetTrader || npc.type == NpcType.RobTargetCargo || npc.type == NpcType.RobTargetPirate;
 		battleControl.BattleFinished();
-		if (battleControl.currentHp > 0)
+		bool won = battleControl.currentHp > 0;
+		if (won)
 		{
 			Debug.Log(string.Format("Battle won: exp {0}, money {1}", npc.totalHp, npc.money));
 			GameObject result = InstantiateObject("UI/Widgets/Panel BattleResult", uiParent, Vector3.zero, Vector3.zero, Vector3.one);
@@ -101,17 +103,21 @@ public class BattleSceneManager : SceneController
 			SavedDataManager.Instance.lastPosition = Vector3.zero;
 			if (robTarget)
 				GMManager.EndMissionStep(false, "The target has escaped");
-			// The npc met stays a ship on the map (GMManager left it there as loot for a win).
-			Sqo.Siaqodb db = new Sqo.Siaqodb(SavedDataManager.SavePath);
-			foreach (NpcSave s in new System.Collections.Generic.List<NpcSave>(db.LoadAll<NpcSave>()))
-				if (s.npcId == SavedDataManager.Instance.lastBattleNpcId && s.roundId == SavedDataManager.Instance.lastBattleNpcRound)
-				{
-					s.forLooting = false;
-					s.mode = PirateMode.Normal;
-					db.StoreObject(s);
-				}
-			db.Close();
 		}
+		// The npc met (as GMManager saved the map) becomes its loot crate for a win, the crate's 40 s
+		// from now; after a loss it stays a ship, back to its route at a map ship's cruise (GMNpc's 0.1).
+		Sqo.Siaqodb db = new Sqo.Siaqodb(SavedDataManager.SavePath);
+		foreach (NpcSave s in new System.Collections.Generic.List<NpcSave>(db.LoadAll<NpcSave>()))
+			if (s.npcId == SavedDataManager.Instance.lastBattleNpcId && s.roundId == SavedDataManager.Instance.lastBattleNpcRound)
+			{
+				s.forLooting = won;
+				if (s.forLooting)
+					s.accumulatedTimeOverall = 0f;
+				s.mode = PirateMode.Normal;
+				s.speedMultiple = 0.1f;
+				db.StoreObject(s);
+			}
+		db.Close();
 		SavedDataManager.Instance.Save(SaveOption.ToRepo);
 		Invoke("ReturnToMap", timeToLeave);
 	}

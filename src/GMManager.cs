@@ -44,9 +44,9 @@ public class GMManager : MonoBehaviour
 		{
 			foreach (NpcSave s in saved)
 			{
-				// A contract's npc leaves the map with its contract (ended or abandoned).
+				// A contract's npc leaves the map with its contract (ended or abandoned); its crate stays until looted.
 				NpcType type = DataManager.Instance.GetNpc(s.npcId).type;
-				if (type >= NpcType.RobTargetPirate && type <= NpcType.SmugglingTo && !StepHasNpc(SavedDataManager.Instance.missionStep, s.npcId))
+				if (type >= NpcType.RobTargetPirate && type <= NpcType.SmugglingTo && !StepHasNpc(SavedDataManager.Instance.missionStep, s.npcId) && !s.forLooting)
 					continue;
 				GMNpc npc = CreateNpc(s.npcId, s.roundId, s.route, s.lastPosition, s.eulerAngles, s.forLooting);
 				npc.system = s.system;
@@ -154,18 +154,18 @@ public class GMManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// A pirate (or a rob target or boss) has reached the player: the map is saved with that npc
-	/// left as its loot, the battle is set to it and the battle scene loads.
+	/// A pirate (or a rob target or boss) has reached the player: the map is saved (the npc becomes
+	/// its loot only when the battle is won, BattleSceneManager), the battle is set to it and the
+	/// battle scene loads. Once docking has begun, no battle starts.
 	/// </summary>
 	public void TriggerBattleFromPirate(GMNpc _npc)
 	{
-		if (loadingBattleScene)
+		if (loadingBattleScene || docking)
 			return;
 		loadingBattleScene = true;
 		Debug.Log(string.Format("Battle with {0} (npc {1}, round {2})", _npc.npc.name, _npc.npcId, _npc.roundId));
 		SavedDataManager.Instance.lastBattleNpcId = _npc.npcId;
 		SavedDataManager.Instance.lastBattleNpcRound = _npc.roundId;
-		_npc.forLooting = true;
 		SaveMapImmediately();
 		SavedDataManager.Instance.Save(SaveOption.ToRepo);
 		BroadcastMessage("FadeOutOnQuit", false);

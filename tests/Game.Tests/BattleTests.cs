@@ -60,18 +60,31 @@ namespace Game.Tests
 			Assert.Null(GameObject.Find(Help));
 		}
 
+		/// <summary>The map's pirate, set to attack, 20 units from the ship and on the map past a crate's
+		/// 40 s (its crate's time starts when it becomes one), starts its battle.</summary>
+		static void MeetTheAttackingPirate()
+		{
+			GMNpc pirate = (GMNpc)Map.gmNpcs[1001];
+			pirate.willAttackPlayer = true;
+			pirate.accumulatedTimeOverall = 45f;
+			GameObject.FindWithTag("Player").transform.position = pirate.transform.position + new Vector3(20, 0, 0);
+			Engine.Run(3f);
+			Assert.Equal("BattleScene", Application.loadedLevelName);
+		}
+
 		[Fact]
 		public void FiringAtAWeakPirateWinsItsExperienceAndTheCrateItsMoney()
 		{
 			NewGamePastTheTutorials();
 			SavedDataManager.Instance.ClearGMMap();
 			LoadScene("MapScene");
-			GMNpc pirate = (GMNpc)Map.gmNpcs[1001];
-			pirate.willAttackPlayer = true;
-			pirate.accumulatedTimeOverall = 9f;
-			GameObject.FindWithTag("Player").transform.position = pirate.transform.position + new Vector3(20, 0, 0);
-			Engine.Run(3f);
-			Assert.Equal("BattleScene", Application.loadedLevelName);
+			MeetTheAttackingPirate();
+
+			// A run ended here: the next run finds the pirate a ship, no crate; it attacks again.
+			SavedDataManager.Instance.Init("Data/Android/SavedData01", false);
+			LoadScene("MapScene");
+			Assert.False(((GMNpc)Map.gmNpcs[1001]).forLooting);
+			MeetTheAttackingPirate();
 
 			FireAtTheWeakenedEnemyUntilKilled();
 			Assert.True(Player.currentHp > 0);
@@ -86,7 +99,10 @@ namespace Game.Tests
 			SavedDataManager.Instance.Init("Data/Android/SavedData01", false);
 			Assert.Equal(1000, SavedDataManager.Instance.myData.exp);
 			Assert.Equal(20000, SavedDataManager.Instance.myData.money);
+			// Left a moment, the crate waits: its 40 s began when it became a crate.
 			GMNpc crate = (GMNpc)Map.gmNpcs[1001];
+			GameObject.FindWithTag("Player").transform.position = crate.transform.position + new Vector3(200, 0, 0);
+			Engine.Run(1f);
 			GameObject.FindWithTag("Player").transform.position = crate.transform.position;
 			Engine.Run(7.5f);
 			SavedDataManager.Instance.Save(SaveOption.ToRepo);
@@ -109,17 +125,24 @@ namespace Game.Tests
 			Engine.Run(10f);
 			Assert.Equal("MapScene", Application.loadedLevelName);
 
-			// Taken again, the contract pays when its convoy is beaten.
+			// Taken again, the contract pays when its convoy is beaten, and its crate its loot.
 			SavedDataManager.Instance.mission = new Mission();
 			SavedDataManager.Instance.missionStep = DataManager.Instance.GetMissionStep(11);
-			SavedDataManager.Instance.lastBattleNpcId = 6;
-			LoadScene("BattleScene");
+			LoadScene("MapScene");
+			Map.TriggerBattleFromPirate((GMNpc)Map.gmNpcs[6001]);
+			Engine.Run(3f);
 			Player.currentHp = 1000f;
 			FireAtTheWeakenedEnemyUntilKilled();
 			Engine.Run(1f);
 			Assert.Null(SavedDataManager.Instance.missionStep);
 			Assert.Equal(20000 + 5000, SavedDataManager.Instance.myData.money);
 			Assert.Equal(1600 + 120, SavedDataManager.Instance.myData.exp);
+			Engine.Run(7f);
+			GMNpc crate = (GMNpc)Map.gmNpcs[6001];
+			GameObject.FindWithTag("Player").transform.position = crate.transform.position;
+			Engine.Run(7.5f);
+			Assert.Equal(20000 + 5000 + 2000, SavedDataManager.Instance.myData.money);
+			Assert.False(Map.gmNpcs.ContainsKey(6001));
 		}
 
 		[Fact]
@@ -190,11 +213,20 @@ namespace Game.Tests
 			SavedDataManager.Instance.ClearGMMap();
 			LoadScene("MapScene");
 			GMNpc marauder = (GMNpc)Map.gmNpcs[4001];
+			marauder.willAttackPlayer = true;
+			marauder.accumulatedTimeOverall = 9f;
 			GameObject.FindWithTag("Player").transform.position = marauder.transform.position + new Vector3(20, 0, 0);
+			Engine.Run(0.1f);
+			Assert.Equal(1.4f, marauder.speedMultiple);
 			SitUnderFireUntilLost(marauder, 300f);
 			Engine.Run(1f);
 			Assert.Equal(1f, Player.currentHp);
 			Assert.Null(GameObject.Find("Panel BattleResult(Clone)"));
+			// The winner is saved a ship again, back to a map ship's cruise with its chase over.
+			Sqo.Siaqodb db = new Sqo.Siaqodb(SavedDataManager.SavePath);
+			NpcSave winner = System.Linq.Enumerable.Single(db.LoadAll<NpcSave>(), n => n.npcId == 4);
+			db.Close();
+			Assert.Equal(new object[] { PirateMode.Normal, 0.1f }, new object[] { winner.mode, winner.speedMultiple });
 			Engine.Run(6f);
 			Assert.Equal("MapScene", Application.loadedLevelName);
 			Assert.Equal(Vector3.zero, GameObject.FindWithTag("Player").transform.position);

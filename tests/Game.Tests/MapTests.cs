@@ -71,6 +71,14 @@ namespace Game.Tests
 			((GMNpc)manager.gmNpcs[2001]).transform.position = new Vector3(1430, 0, 0);
 			Engine.Run(3f);
 			Assert.False(manager.gmNpcs.ContainsKey(2001));
+
+			// Docking at Freeport as the pirate comes within reach: the port loads and no battle starts.
+			pirate = (GMNpc)manager.gmNpcs[1001];
+			pirate.willAttackPlayer = true;
+			pirate.transform.position = Player.position + new Vector3(20, 0, 0);
+			Tap(MapDockButton, 5f);
+			Assert.False(manager.loadingBattleScene);
+			Assert.Equal("StarportOutScene", Application.loadedLevelName);
 		}
 
 		[Fact]
