@@ -148,13 +148,27 @@ namespace Game.Tests
 		[Fact]
 		public void ACruisersLaserHeldOnItsButtonHitsTheEnemysShield()
 		{
+			// At level 2 at Newport, the Bastion built and made the flagship: only cruisers and up lock lasers.
 			NewGamePastTheTutorials();
-			Ship flagship = (Ship)SavedDataManager.Instance.ships[0];
-			flagship.id = 3; // a Bastion: only cruisers and up lock lasers
-			flagship.crew[1] = 1;
+			SavedDataManager.Instance.myData.exp = 100;
+			SavedDataManager.Instance.myData.money = 90000;
+			SavedDataManager.Instance.items[3] = new ItemBought(3, 0, 20, false, false, 2);
+			PlayerPrefs.SetString("Destination", "Newport");
+			PlayerPrefs.SetString("StarportScene", "StarPort_Newport");
+			LoadScene("StarportOutScene");
+			Tap(DockButton);
+			Tap(DockPanel + "/Button Factory:OnClick");
+			Tap("UI Root StarportOut/Camera/AnchorCenter/UI AdjustPosition/Panel Factory(Clone)/Ship1/Build:OnClick");
+			Tap("OnConfirmSwapShip:1");
+			Ship bastion = SavedDataManager.Instance.GetShip(1);
+			Assert.Equal(new[] { 3, 1, 0 }, new[] { bastion.id, bastion.slot, SavedDataManager.Instance.myData.money });
+			// A laser and its gunner in its laser slot, as the fitting puts them (FittingTests press it).
+			bastion.facilityType[1] = 11;
+			bastion.facilityId[1] = 3;
+			bastion.crew[1] = 1;
 			SavedDataManager.Instance.lastBattleNpcId = 1;
 			LoadScene("BattleScene");
-			Tap(Weapon1.Replace("Weapon1", "Weapon2") + ":SetPress:true", 1f);
+			Tap(Weapon1 + ":SetPress:true", 1f);
 			Assert.Equal(330f - 99f, Enemy.currentDm, 1);
 		}
 
