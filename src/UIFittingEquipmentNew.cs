@@ -378,9 +378,9 @@ public class UIFittingEquipmentNew : SceneController
 		btnChangeCrew.GetComponent<UIButtonMessageProp>().functionName = "OnFittingCrew";
 		btnChangeCrew.GetComponent<UIButtonMessageProp>().commandParam = currentSlot;
 		
-		// The slot ranges match LoadCrew: slots below 2 are weapons (missile if the ship carries
-		// any, else laser), below 5 support, and the rest parts.
-		if (currentSlot < 2 && currentShipProperty.missileCount > 0)
+		// The slot ranges match LoadCrew: slots below 2 are weapons (the first missileCount missiles,
+		// then lasers, as UIShipFittingNew lays them out), below 5 support, and the rest parts.
+		if (currentSlot < 2 && currentShipProperty.missileCount > currentSlot)
 			btnChangeEquipment.GetComponent<UIButtonMessageProp>().functionName = "OnFittingMissile";
 		else if (currentSlot < 2 && currentShipProperty.laserCount > 0)
 			btnChangeEquipment.GetComponent<UIButtonMessageProp>().functionName = "OnFittingLaser";

@@ -72,6 +72,19 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ALaserTakenOffItsSlotIsFittedBackThroughTheSlotsChangeButton()
+		{
+			StartInPort();
+			Tap(Center + "Panel Fitting(Clone)/Panel SlotLaser(Clone):OnClick");
+			Tap(Center + "Panel Fitting(Clone)/Button RemoveEquipment:OnClick");
+			Assert.Equal(-1, Flagship.facilityId[1]);
+			Tap(Center + "Panel Fitting(Clone)/Button ChangeEquipment:OnClick");
+			Tap(Center + "Panel FittingEquipment(Clone)/Tiles/Tile1:OnClick");
+			Tap(Center + "Panel FittingEquipment(Clone)/Button Action:OnClick");
+			Assert.Equal(new[] { 11, 3 }, new[] { Flagship.facilityType[1], Flagship.facilityId[1] });
+		}
+
+		[Fact]
 		public void ACrewMemberHiredForTheLaserSlotIsFittedByPressingItsTileAndTheLaserDrawsPower()
 		{
 			StartInPort();
