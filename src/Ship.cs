@@ -96,7 +96,7 @@ public class Ship
 		battleSpeed = property.battleSpeed;
 		warpSpeed = property.warpSpeed;
 		turningSpeed = property.turningSpeed;
-		warpTurningSpeed = property.turningSpeed;
+		warpTurningSpeed = property.warpTurningSpeed;
 		cameraTurningSpeed = property.turningSpeed;
 		targetAngle = property.targetAngle;
 		coolDownIncrease = 0;

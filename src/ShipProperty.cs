@@ -3,7 +3,9 @@
 /// the ship class 0..5 (Constant.ShipType), which indexes the equipment's forShip flags. Slots:
 /// missileCount and laserCount weapon slots (0 and 1), specialCount support slots (2..4),
 /// partCount part slots (5..12). food is the fuel the ship carries; moveModeChance weighs the
-/// battle manoeuvres (MoveMode).
+/// battle manoeuvres (MoveMode). turningSpeed is the torque that turns the ship in battle,
+/// warpTurningSpeed the one that turns it on the galaxy map, against its inertia there (its mass
+/// and model scaled by sizeFactorInMap) and the map's angular drag (8 for a mass above 1).
 /// </summary>
 public class ShipProperty
 {
@@ -19,6 +21,7 @@ public class ShipProperty
 	public float battleSpeed;
 	public float warpSpeed;
 	public float turningSpeed;
+	public float warpTurningSpeed;
 	public float normalTurningFactor;
 	public float targetAngle;
 	public float armorRadius;
