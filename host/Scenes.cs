@@ -407,6 +407,21 @@ public static class Scenes
 				Show(label, label.text);
 			return;
 		}
+		// "Where:Path/To/Object" prints where the object is on the screen, through the main camera.
+		if (parts[0] == "Where" && parts.Length == 2)
+		{
+			GameObject seen = GameObject.Find(parts[1]);
+			if (seen == null)
+			{
+				Debug.LogError("Where " + parts[1] + ": no such object");
+				return;
+			}
+			Vector3 p = Where(seen.transform);
+			Debug.Log(string.Format(CultureInfo.InvariantCulture, "[Where {0}] {1}, {2:0} px {3}, {4:0} px {5} of the centre, {6:0} away", seen.name,
+				p.z < 0 ? "behind" : "in front", Mathf.Abs(p.x), p.x < 0 ? "left" : "right", Mathf.Abs(p.y), p.y < 0 ? "down" : "up",
+				Vector3.Distance(Camera.main.transform.position, seen.transform.position)));
+			return;
+		}
 		string target = null;
 		if (parts.Length == 3 || (parts.Length == 2 && parts[0].Contains("/")))
 		{
@@ -424,6 +439,17 @@ public static class Scenes
 			receiver.SendMessage(parts[0], SendMessageOptions.DontRequireReceiver);
 		else
 			receiver.SendMessage(parts[0], Argument(parts[1]), SendMessageOptions.DontRequireReceiver);
+	}
+
+	/// <summary>
+	/// Where an object is on the screen through the main camera: pixels right (x) and up (y) of the
+	/// centre, and its depth (z, below 0 behind the camera); behind, the side is the way to turn to it,
+	/// as the HUD's marker for an enemy off the screen shows it.
+	/// </summary>
+	public static Vector3 Where(Transform _object)
+	{
+		Vector3 p = Camera.main.WorldToScreenPoint(_object.position) - new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
+		return p.z < 0 ? new Vector3(-p.x, -p.y, p.z) : p;
 	}
 
 	static void Show(Component label, string text)

@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 using Xunit;
 
@@ -29,23 +30,36 @@ namespace Game.Tests
 			LoadScene("BattleScene");
 		}
 
-		/// <summary>Holds the first weapon's button on the enemy, its hp lowered to 150, until it is killed.</summary>
-		static void FireAtTheWeakenedEnemyUntilKilled()
+		/// <summary>
+		/// Holds the first weapon's button and steers at the enemy as a player does by the screen: where
+		/// it is against the aim (the host's Where), a short tap of the stick toward it (the options'
+		/// default Y axis: pushing up pitches the nose down), until one side is beaten; then lets go of the
+		/// stick.
+		/// </summary>
+		static void SteerAndFireUntilOneIsBeaten()
 		{
 			ComputerControlNew enemy = Enemy;
-			enemy.currentHp = 150f;
+			Transform aim = GameObject.Find("Target Mark").transform;
 			Tap(Weapon1 + ":SetPress:true", 0f);
-			for (int i = 0; i < 60 && !enemy.killed; i++)
-				Engine.Run(1f);
+			for (int i = 0; i < 400 && !enemy.killed && Player.currentHp > 1; i++)
+			{
+				Vector3 seen = Scenes.Where(enemy.transform);
+				if (seen.z > 0)
+					seen = (seen - Scenes.Where(aim)) / 50f;
+				float stick = Mathf.Max(1f, Mathf.Abs(seen.x) + Mathf.Abs(seen.y));
+				Tap("Input:Horizontal:" + (seen.x / stick).ToString(CultureInfo.InvariantCulture), 0f);
+				Tap("Input:Vertical:" + (-seen.y / stick).ToString(CultureInfo.InvariantCulture), 0.2f);
+			}
+			Tap("Input:Horizontal:0", 0f);
+			Tap("Input:Vertical:0", 0f);
 		}
 
-		/// <summary>Starts the battle with a map npc and, with the ship's hp set, sits under its fire until lost.</summary>
-		static void SitUnderFireUntilLost(GMNpc _npc, float _hp)
+		/// <summary>Starts the battle with a map npc and sits under its fire until lost.</summary>
+		static void SitUnderFireUntilLost(GMNpc _npc)
 		{
 			Map.TriggerBattleFromPirate(_npc);
 			Engine.Run(3f);
-			Player.currentHp = _hp;
-			for (int i = 0; i < 90 && Player.currentHp > 1; i++)
+			for (int i = 0; i < 150 && Player.currentHp > 1; i++)
 				Engine.Run(1f);
 		}
 
@@ -61,65 +75,68 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void FiringAtAWeakPirateWinsItsExperienceAndTheCrateItsMoney()
+		public void SteeringAtTheMarauderAndFiringWinsItsExperienceAndTheCrateItsMoney()
 		{
 			NewGamePastTheTutorials();
 			SavedDataManager.Instance.ClearGMMap();
 			LoadScene("MapScene");
-			GMNpc pirate = (GMNpc)Map.gmNpcs[1001];
+			GMNpc pirate = (GMNpc)Map.gmNpcs[4001];
 			pirate.willAttackPlayer = true;
 			pirate.accumulatedTimeOverall = 9f;
 			GameObject.FindWithTag("Player").transform.position = pirate.transform.position + new Vector3(20, 0, 0);
 			Engine.Run(3f);
 			Assert.Equal("BattleScene", Application.loadedLevelName);
 
-			FireAtTheWeakenedEnemyUntilKilled();
-			Assert.True(Player.currentHp > 0);
+			SteerAndFireUntilOneIsBeaten();
+			Assert.True(Enemy.killed);
 			Engine.Run(3f);
 			Transform result = GameObject.Find("Panel BattleResult(Clone)").transform;
-			Assert.Equal("1,000", result.Find("ExpAcquired").GetComponent<UILabel>().text);
-			Assert.Equal("800", result.Find("Money").GetComponent<UILabel>().text);
+			Assert.Equal("1,600", result.Find("ExpAcquired").GetComponent<UILabel>().text);
+			Assert.Equal("1,500", result.Find("Money").GetComponent<UILabel>().text);
 			Engine.Run(8f);
 			Assert.Equal("MapScene", Application.loadedLevelName);
 
 			// The money is in the pirate's crate: taken once, on the map.
 			SavedDataManager.Instance.Init("Data/Android/SavedData01", false);
-			Assert.Equal(1000, SavedDataManager.Instance.myData.exp);
+			Assert.Equal(1600, SavedDataManager.Instance.myData.exp);
 			Assert.Equal(20000, SavedDataManager.Instance.myData.money);
-			GMNpc crate = (GMNpc)Map.gmNpcs[1001];
+			GMNpc crate = (GMNpc)Map.gmNpcs[4001];
 			GameObject.FindWithTag("Player").transform.position = crate.transform.position;
 			Engine.Run(7.5f);
 			SavedDataManager.Instance.Save(SaveOption.ToRepo);
 			SavedDataManager.Instance.Init("Data/Android/SavedData01", false);
-			Assert.Equal(20800, SavedDataManager.Instance.myData.money);
+			Assert.Equal(21500, SavedDataManager.Instance.myData.money);
+		}
+
+		static void TakeTheRobbingContract()
+		{
+			SavedDataManager.Instance.mission = new Mission();
+			SavedDataManager.Instance.missionStep = DataManager.Instance.GetMissionStep(11);
 		}
 
 		[Fact]
-		public void ARobbingContractFailsWhenItsConvoyWinsAndPaysWhenItIsBeaten()
+		public void ARobbingContractPaysWhenItsConvoyIsBeatenAndFailsWhenItWins()
 		{
 			NewGamePastTheTutorials();
-			SavedDataManager.Instance.mission = new Mission();
-			SavedDataManager.Instance.missionStep = DataManager.Instance.GetMissionStep(11);
+			TakeTheRobbingContract();
+			SavedDataManager.Instance.lastBattleNpcId = 6;
+			LoadScene("BattleScene");
+			SteerAndFireUntilOneIsBeaten();
+			Engine.Run(1f);
+			Assert.Null(SavedDataManager.Instance.missionStep);
+			Assert.Equal(20000 + 5000, SavedDataManager.Instance.myData.money);
+			Assert.Equal(1600 + 120, SavedDataManager.Instance.myData.exp);
+
+			// Taken again, the contract fails when its convoy wins.
+			TakeTheRobbingContract();
 			LoadScene("MapScene");
-			SitUnderFireUntilLost((GMNpc)Map.gmNpcs[6001], 100f);
+			SitUnderFireUntilLost((GMNpc)Map.gmNpcs[6001]);
 			Engine.Run(7f);
 			Assert.Equal("MapScene", Application.loadedLevelName);
 			Assert.Null(SavedDataManager.Instance.missionStep);
 			Assert.False(Map.gmNpcs.ContainsKey(6001));
 			Engine.Run(10f);
 			Assert.Equal("MapScene", Application.loadedLevelName);
-
-			// Taken again, the contract pays when its convoy is beaten.
-			SavedDataManager.Instance.mission = new Mission();
-			SavedDataManager.Instance.missionStep = DataManager.Instance.GetMissionStep(11);
-			SavedDataManager.Instance.lastBattleNpcId = 6;
-			LoadScene("BattleScene");
-			Player.currentHp = 1000f;
-			FireAtTheWeakenedEnemyUntilKilled();
-			Engine.Run(1f);
-			Assert.Null(SavedDataManager.Instance.missionStep);
-			Assert.Equal(20000 + 5000, SavedDataManager.Instance.myData.money);
-			Assert.Equal(1600 + 120, SavedDataManager.Instance.myData.exp);
 		}
 
 		[Fact]
@@ -191,7 +208,7 @@ namespace Game.Tests
 			LoadScene("MapScene");
 			GMNpc marauder = (GMNpc)Map.gmNpcs[4001];
 			GameObject.FindWithTag("Player").transform.position = marauder.transform.position + new Vector3(20, 0, 0);
-			SitUnderFireUntilLost(marauder, 300f);
+			SitUnderFireUntilLost(marauder);
 			Engine.Run(1f);
 			Assert.Equal(1f, Player.currentHp);
 			Assert.Null(GameObject.Find("Panel BattleResult(Clone)"));
