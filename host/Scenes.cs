@@ -411,9 +411,9 @@ public static class Scenes
 		if (parts[0] == "Where" && parts.Length == 2)
 		{
 			GameObject seen = GameObject.Find(parts[1]);
-			if (seen == null)
+			if (seen == null || Camera.main == null)
 			{
-				Debug.LogError("Where " + parts[1] + ": no such object");
+				Debug.LogError("Where " + parts[1] + (seen == null ? ": no such object" : ": no camera"));
 				return;
 			}
 			Vector3 p = Where(seen.transform);
