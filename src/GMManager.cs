@@ -56,6 +56,8 @@ public class GMManager : MonoBehaviour
 				npc.accumulatedTimeOverall = s.accumulatedTimeOverall;
 				npc.mode = s.mode;
 				npc.nextI = s.nextI;
+				// A rob target saved in Normal mode, not a crate, has not seen the player yet: it still waits.
+				npc.robbingWaitForPlayer = type >= NpcType.RobTargetPirate && type <= NpcType.RobTargetCargo && s.mode == PirateMode.Normal && !s.forLooting;
 			}
 		}
 		PlaceNpcsFromData(saved.Length == 0);
@@ -298,6 +300,14 @@ public class GMManager : MonoBehaviour
 		map.SaveLocationName();
 		SavedDataManager.Instance.myData.currentLocation = PlayerPrefs.GetString("CurrentLocation");
 		Debug.Log(string.Format("Dock at {0}", SavedDataManager.Instance.myData.currentLocation));
+		// A cargo contract (a smuggling step with no npc) is delivered at its destination's port.
+		MissionStep step = SavedDataManager.Instance.missionStep;
+		if (step != null && step.type == StepType.Smuggling && step.npcs[0] <= 0 && DataManager.Instance.mapNames[step.end] == SavedDataManager.Instance.myData.currentLocation)
+		{
+			SavedDataManager.Instance.items.Remove((int)step.parameter1);
+			SavedDataManager.Instance.myData.cargoHoldRemaining += (int)step.parameter2;
+			EndMissionStep(true, "Smuggled goods delivered");
+		}
 		SaveMapImmediately();
 		SavedDataManager.Instance.Save(SaveOption.ToRepo);
 		BroadcastMessage("FadeOutOnQuit", false);

@@ -113,6 +113,11 @@ namespace Game.Tests
 			SavedDataManager.Instance.mission = new Mission();
 			SavedDataManager.Instance.missionStep = DataManager.Instance.GetMissionStep(_step);
 			SavedDataManager.Instance.missionStep.GenerateDetails();
+			return LoadMapWithNoAttacks(_npc);
+		}
+
+		static GMNpc LoadMapWithNoAttacks(int _npc)
+		{
 			LoadScene("MapScene");
 			foreach (GMNpc n in Manager.gmNpcs.Values)
 				n.willAttackPlayer = false;
@@ -133,8 +138,8 @@ namespace Game.Tests
 			Assert.Equal(100, me.exp);
 
 			// Docked at Freeport (the map saved), the player takes the next contract: the convoy is
-			// put on the saved map, where it waits for the player. Once he comes near it flies from
-			// Newport to Freeport; he doesn't catch it.
+			// put on the saved map, where it waits for the player, also once the map is saved by
+			// another docking. Once he comes near it flies from Newport to Freeport; he doesn't catch it.
 			Player.position = Vector3.zero;
 			Engine.Run(0.1f);
 			Tap(MapDockButton);
@@ -142,7 +147,14 @@ namespace Game.Tests
 			Vector3 waiting = convoy.transform.position;
 			Engine.Run(5f);
 			Assert.Equal(waiting, convoy.transform.position);
+			Tap(MapDockButton);
+			convoy = LoadMapWithNoAttacks(6);
+			Engine.Run(5f);
+			Assert.Equal(waiting, convoy.transform.position);
+			Assert.Equal(PirateMode.Normal, convoy.mode);
 			Player.position = waiting + new Vector3(150, 0, 0);
+			Engine.Run(0.1f);
+			Assert.Equal(PirateMode.Chasing, convoy.mode);
 			for (int i = 0; i < 60 && SavedDataManager.Instance.missionStep != null; i++)
 				Engine.Run(1f);
 			Assert.Null(SavedDataManager.Instance.missionStep);

@@ -133,6 +133,34 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ACargoContractIsDeliveredByDockingAtItsDestinationOnly()
+		{
+			UIMissionNew ia = DockAtIA();
+			SavedDataManager saved = SavedDataManager.Instance;
+			int hold = saved.myData.cargoHoldRemaining;
+			int money = saved.myData.money;
+			ShowMission(ia, "Medical Run");
+			Press(GameObject.Find(IA + "/Mission/Dialog/Button OK"));
+			Tap("OnOK");
+			Press(GameObject.Find(IA + "/Panel Bottom IA/Button Undock"), 4f);
+			Tap(LeaveButton);
+			Tap(MapDockButton);
+			Assert.Equal("Freeport", saved.myData.currentLocation);
+			Assert.NotNull(saved.missionStep);
+			Assert.Equal(hold - 10, saved.myData.cargoHoldRemaining);
+
+			Tap(LeaveButton);
+			saved.myData.exp = 100;
+			GameObject.FindWithTag("Player").transform.position = new Vector3(1500, 0, 0);
+			Engine.Run(1f);
+			Tap(MapDockButton);
+			Assert.Equal("Newport", saved.myData.currentLocation);
+			Assert.Null(saved.missionStep);
+			Assert.Equal(new[] { money + 2000, 150, hold }, new[] { saved.myData.money, saved.myData.exp, saved.myData.cargoHoldRemaining });
+			Assert.False(saved.items.ContainsKey(2));
+		}
+
+		[Fact]
 		public void ASmugglingContractsContactAndBuyerOnTheMapEndItWithItsReward()
 		{
 			UIMissionNew ia = DockAtIA(true);
