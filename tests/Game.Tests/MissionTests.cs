@@ -158,6 +158,11 @@ namespace Game.Tests
 			Assert.Null(saved.missionStep);
 			Assert.Equal(new[] { money + 2000, 150, hold }, new[] { saved.myData.money, saved.myData.exp, saved.myData.cargoHoldRemaining });
 			Assert.False(saved.items.ContainsKey(2));
+			// Newport's information center offers its contracts.
+			Tap(DockButton);
+			Tap(DockPanel + "/Button IA:OnClick");
+			Press(GameObject.Find(IA + "/Mission/Dialog/Button Next"));
+			Assert.Equal("Convoy Raid", GameObject.Find(IA).GetComponent<UIMissionNew>().missionDialog.guiTitle.text);
 		}
 
 		[Fact]
