@@ -111,7 +111,7 @@ public class BattleSceneManager : SceneController
 			if (s.npcId == SavedDataManager.Instance.lastBattleNpcId && s.roundId == SavedDataManager.Instance.lastBattleNpcRound)
 			{
 				s.forLooting = won;
-				if (s.forLooting)
+				if (won)
 					s.accumulatedTimeOverall = 0f;
 				s.mode = PirateMode.Normal;
 				s.speedMultiple = 0.1f;
