@@ -25,6 +25,11 @@ public class StarportSceneManagerNew : SceneController
 	/// </summary>
 	int swapSlot = 1;
 
+	/// <summary>
+	/// The swap picker (UISwapShipNew) that OnSwap opens, listing the stored ships.
+	/// </summary>
+	GameObject swapShipPanel;
+
 	void Awake()
 	{
 		StarPortDataManager.Instance.Load(PlayerPrefs.GetString("StarportScene", "StarPort_Freeport"));
@@ -223,11 +228,22 @@ public class StarportSceneManagerNew : SceneController
 	}
 
 	/// <summary>
-	/// Picks the fleet slot ("1" to "3") that the ship chosen next will fill.
+	/// Picks the fleet slot ("1" to "3") that the ship chosen next will fill, and opens the picker
+	/// of the stored ships.
 	/// </summary>
 	void OnSwap(string _slot)
 	{
 		swapSlot = int.Parse(_slot);
+		swapShipPanel = InstantiateObject("UI/Widgets/Panel SwapShip", GameObject.FindWithTag("Center").transform, Vector3.zero, Vector3.zero, Vector3.one, false);
+	}
+
+	/// <summary>
+	/// The picker's Back: closes it (after a swap too).
+	/// </summary>
+	void OnSwapShipBack()
+	{
+		if (swapShipPanel != null)
+			Destroy(swapShipPanel);
 	}
 
 	/// <summary>
@@ -250,6 +266,7 @@ public class StarportSceneManagerNew : SceneController
 		chosen.Recalculate();
 		Debug.Log(string.Format("Ship {0} ({1}) in slot {2}", chosen.instanceId, chosen.name, swapSlot));
 		swapSlot = 1;
+		OnSwapShipBack();
 
 		SavedDataManager.Instance.Save(SaveOption.ToRepo);
 		SendMessage("UpdateCargoHold", SendMessageOptions.DontRequireReceiver);

@@ -20,7 +20,7 @@ namespace UnityEngine
 			{ "BGM/", "AudioClip" }, { "Voice/", "AudioClip" }, { "Sfx/", "AudioClip" },
 			{ "Physics/", "PhysicMaterial" }, { "Ships/Materials/", "Material" },
 			{ "Main Game UI/Icon/", "Texture2D" }, { "Main Game UI/u04 Fitting/", "Texture2D" },
-			{ "Main Game UI/Portrait/", "Texture2D" },
+			{ "Main Game UI/Portrait/", "Texture2D" }, { "Main Game UI/u11 Shipyard/", "Texture2D" },
 			{ "UI/Icons/", "Material" },
 			{ "StarportUI/", "Texture2D" },
 		};
