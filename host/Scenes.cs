@@ -139,6 +139,12 @@ public static class Scenes
 			"Enemy | Rigidbody ComputerControlNew ShipMoveCircleNew EngineFireControl > BattleSceneManager.enemyControls > Rigidbody.drag=1 > Transform.localPosition=0,0,1540 > Transform.localEulerAngles=0,180,0",
 			"Enemy/EnemyDummy > ShipMoveCircleNew.dummy",
 			"Enemy/Low Hp > ComputerControlNew.lowHpEffect",
+			"Wingman1 | Rigidbody ComputerControlNew ShipMoveCircleNew EngineFireControl > BattleSceneManager.wingmanControls > Rigidbody.drag=1 > Transform.localPosition=-300,0,0 > ComputerControlNew.explosionEffect=@Effects/Explosion > ComputerControlNew.explosionEffectSimple=@Effects/Explosion",
+			"Wingman1/EnemyDummy > ShipMoveCircleNew.dummy",
+			"Wingman1/Low Hp > ComputerControlNew.lowHpEffect",
+			"Wingman2 | Rigidbody ComputerControlNew ShipMoveCircleNew EngineFireControl > BattleSceneManager.wingmanControls > Rigidbody.drag=1 > Transform.localPosition=300,0,0 > ComputerControlNew.explosionEffect=@Effects/Explosion > ComputerControlNew.explosionEffectSimple=@Effects/Explosion",
+			"Wingman2/EnemyDummy > ShipMoveCircleNew.dummy",
+			"Wingman2/Low Hp > ComputerControlNew.lowHpEffect",
 			"Effects/Explosion > BattleControlNew.explosionEffect > BattleControlNew.explosionEffectSimple > ComputerControlNew.explosionEffect > ComputerControlNew.explosionEffectSimple",
 		}) },
 		{ "StarportOutScene", new[] {

@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Runs the battle scene: loads the player's flagship (the ship in slot 1) on BattleControlNew and
-/// the ship of the npc met (SavedDataManager.lastBattleNpcId) on each ComputerControlNew, and
+/// Runs the battle scene: loads the player's flagship (the ship in slot 1) on BattleControlNew, the
+/// wingmen (the ships in slots 2 and 3) on wingmanControls, and the ship of the npc met (SavedDataManager.lastBattleNpcId) on each ComputerControlNew, and
 /// starts the battle (in a campaign's first battle, when its tutorial sends StartBattle). When the
 /// player's ship or every enemy is destroyed, a won battle shows UIBattleResult with the npc's
 /// experience (its totalHp, added to the save) and money (paid when its loot crate is taken on the
@@ -16,6 +16,8 @@ public class BattleSceneManager : SceneController
 {
 	public BattleControlNew battleControl;
 	public ComputerControlNew[] enemyControls;
+	public ComputerControlNew[] wingmanControls;
+	System.Collections.Generic.List<ComputerControlNew> wingmen = new System.Collections.Generic.List<ComputerControlNew>();
 	public float timeToLeave = 5f;
 
 	LoadScene loadScene;
@@ -29,20 +31,35 @@ public class BattleSceneManager : SceneController
 		npc = DataManager.Instance.GetNpc(SavedDataManager.Instance.lastBattleNpcId);
 		Debug.Log(string.Format("Battle against {0}", npc.name));
 
+		// The wingmen (slots 2 and 3) fight on the player's side, tagged as the flagship so that
+		// the enemies take them for targets too; a wingman object with no ship stays out.
+		System.Collections.Generic.List<GameObject> players = new System.Collections.Generic.List<GameObject> { battleControl.gameObject };
+		for (int i = 0; i < wingmanControls.Length; i++)
+			wingmanControls[i].gameObject.SetActive(false);
 		foreach (System.Collections.DictionaryEntry entry in SavedDataManager.Instance.ships)
 		{
 			Ship ship = (Ship)entry.Value;
 			if (ship.slot == 1)
 				battleControl.LoadModel(ship.instanceId);
+			else if (ship.slot >= 2 && ship.slot - 2 < wingmanControls.Length)
+			{
+				ComputerControlNew wingman = wingmanControls[ship.slot - 2];
+				wingman.gameObject.SetActive(true);
+				wingman.LoadModel(ship.instanceId, Vector2.zero, 0, battleControl.gameObject.tag, false, ship.slot - 2, battleControl.targetAngle);
+				wingmen.Add(wingman);
+				players.Add(wingman.gameObject);
+			}
 		}
 		GameObject[] enemies = new GameObject[enemyControls.Length];
 		for (int i = 0; i < enemyControls.Length; i++)
 		{
 			enemyControls[i].LoadModel(npc.npcId, Vector2.zero, 1, "EnemyShip", true, i, battleControl.targetAngle);
-			enemyControls[i].SetEnemies(new GameObject[] { battleControl.gameObject });
+			enemyControls[i].SetEnemies(players.ToArray());
 			enemies[i] = enemyControls[i].gameObject;
 		}
 		battleControl.SetEnemies(enemies);
+		foreach (ComputerControlNew wingman in wingmen)
+			wingman.SetEnemies(enemies);
 		battleControl.FindEnemy();
 
 		if (!OpenTutorial(0, "BattleTutorial1"))
@@ -64,6 +81,8 @@ public class BattleSceneManager : SceneController
 	{
 		for (int i = 0; i < enemyControls.Length; i++)
 			enemyControls[i].StartBattle(battleControl.gameObject.tag);
+		foreach (ComputerControlNew wingman in wingmen)
+			wingman.StartBattle("EnemyShip");
 	}
 
 	void Update()
@@ -100,6 +119,8 @@ public class BattleSceneManager : SceneController
 			battleControl.SetMinHp();
 			for (int i = 0; i < enemyControls.Length; i++)
 				enemyControls[i].FreezeAttack(true);
+			foreach (ComputerControlNew wingman in wingmen)
+				wingman.FreezeAttack(true);
 			SavedDataManager.Instance.lastPosition = Vector3.zero;
 			if (robTarget)
 				GMManager.EndMissionStep(false, "The target has escaped");

@@ -191,6 +191,31 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AnArmedWingmanFightsBesideTheFlagship()
+		{
+			NewGamePastTheTutorials();
+			Ship falcon = SavedDataManager.Instance.GetShip(0);
+			Ship lancer = SavedDataManager.Instance.AddShip(2);
+			lancer.slot = 2;
+			lancer.inFleet = true;
+			// The Falcon's missile and the crew member who fires it, as the fitting moves them.
+			lancer.facilityType[0] = falcon.facilityType[0];
+			lancer.facilityId[0] = falcon.facilityId[0];
+			lancer.crew[0] = falcon.crew[0];
+			SavedDataManager.Instance.lastBattleNpcId = 4;
+			LoadScene("BattleScene");
+			ComputerControlNew wingman = GameObject.Find("Wingman1").GetComponent<ComputerControlNew>();
+			Assert.Equal(lancer.instanceId, wingman.shipId);
+			Assert.Equal("Player", wingman.tag);
+			Assert.Null(GameObject.Find("Wingman2"));
+
+			ComputerControlNew enemy = Enemy;
+			for (int i = 0; i < 60 && enemy.currentHp >= enemy.hpMax; i++)
+				Engine.Run(1f);
+			Assert.True(enemy.currentHp < enemy.hpMax);
+		}
+
+		[Fact]
 		public void ShieldTakesDamageFirstAndAMatrixHalvesItsKind()
 		{
 			StartBattle(1);
