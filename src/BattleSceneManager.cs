@@ -2,15 +2,16 @@ using UnityEngine;
 
 /// <summary>
 /// Runs the battle scene: loads the player's flagship (the ship in slot 1) on BattleControlNew, the
-/// wingmen (the ships in slots 2 and 3) on wingmanControls, and the ship of the npc met (SavedDataManager.lastBattleNpcId) on each ComputerControlNew, and
-/// starts the battle (in a campaign's first battle, when its tutorial sends StartBattle). When the
-/// player's ship or every enemy is destroyed, a won battle shows UIBattleResult with the npc's
-/// experience (its totalHp, added to the save) and money (paid when its loot crate is taken on the
-/// map, GMNpc.ReceiveLoot), raises the story's OnStoryBattleWin for a story npc and ends a robbing
-/// contract's step with its reward for its rob target; a lost one (a robbing contract failed)
-/// leaves the ship with 1 hp (the enemies hold their fire), back at the port it came from (as an
-/// escape puts it), and the npc a ship on the map; a won one leaves it a loot crate there. Then it
-/// saves and returns to the map.
+/// wingmen (the ships in slots 2 and 3) on wingmanControls, and the ship of the npc met
+/// (SavedDataManager.lastBattleNpcId) on each ComputerControlNew, and starts the battle (in a
+/// campaign's first battle, when its tutorial sends StartBattle). When the player's ship or every
+/// enemy is destroyed, a won battle shows UIBattleResult with the npc's experience (its totalHp,
+/// added to the save) and money (paid when its loot crate is taken on the map, GMNpc.ReceiveLoot),
+/// raises the story's OnStoryBattleWin for a story npc and ends a robbing contract's step with its
+/// reward for its rob target; a lost one (a robbing contract failed) leaves the ship with 1 hp (the
+/// enemies and wingmen hold their fire), back at the port it came from (as an escape puts it), and
+/// the npc a ship on the map; a won one leaves it a loot crate there. Then it saves and returns to
+/// the map.
 /// </summary>
 public class BattleSceneManager : SceneController
 {
