@@ -234,7 +234,7 @@ public class StarportSceneManagerNew : SceneController
 	void OnSwap(string _slot)
 	{
 		swapSlot = int.Parse(_slot);
-		swapShipPanel = InstantiateObject("UI/Widgets/Panel SwapShip", GameObject.FindWithTag("Center").transform, Vector3.zero, Vector3.zero, Vector3.one, false);
+		swapShipPanel = InstantiateObject("UI/Widgets/Panel SwapShip", uiParent, Vector3.zero, Vector3.zero, Vector3.one, false);
 	}
 
 	/// <summary>
