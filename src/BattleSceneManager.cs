@@ -35,8 +35,6 @@ public class BattleSceneManager : SceneController
 		// The wingmen (slots 2 and 3) fight on the player's side, tagged as the flagship so that
 		// the enemies take them for targets too; a wingman object with no ship stays out.
 		System.Collections.Generic.List<GameObject> players = new System.Collections.Generic.List<GameObject> { battleControl.gameObject };
-		for (int i = 0; i < wingmanControls.Length; i++)
-			wingmanControls[i].gameObject.SetActive(false);
 		foreach (System.Collections.DictionaryEntry entry in SavedDataManager.Instance.ships)
 		{
 			Ship ship = (Ship)entry.Value;
@@ -45,12 +43,13 @@ public class BattleSceneManager : SceneController
 			else if (ship.slot >= 2 && ship.slot - 2 < wingmanControls.Length)
 			{
 				ComputerControlNew wingman = wingmanControls[ship.slot - 2];
-				wingman.gameObject.SetActive(true);
 				wingman.LoadModel(ship.instanceId, Vector2.zero, 0, battleControl.gameObject.tag, false, ship.slot - 2, battleControl.targetAngle);
 				wingmen.Add(wingman);
 				players.Add(wingman.gameObject);
 			}
 		}
+		foreach (ComputerControlNew wingman in wingmanControls)
+			wingman.gameObject.SetActive(wingmen.Contains(wingman));
 		GameObject[] enemies = new GameObject[enemyControls.Length];
 		for (int i = 0; i < enemyControls.Length; i++)
 		{
