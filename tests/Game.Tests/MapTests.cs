@@ -53,7 +53,8 @@ namespace Game.Tests
 			StartMap();
 			GMNpc trader = (GMNpc)Manager.gmNpcs[2001];
 			GMNpc pirate = (GMNpc)Manager.gmNpcs[1001];
-			pirate.willAttackPlayer = true;
+			foreach (GMNpc n in Manager.gmNpcs.Values)
+				n.willAttackPlayer = n == pirate;
 			Vector3 newport = new Vector3(1500, 0, 0);
 			float far = Vector3.Distance(trader.transform.position, newport);
 			Engine.Run(4f);
@@ -74,7 +75,8 @@ namespace Game.Tests
 
 			// Docking at Freeport as the pirate comes within reach: the port loads and no battle starts.
 			pirate = (GMNpc)manager.gmNpcs[1001];
-			pirate.willAttackPlayer = true;
+			foreach (GMNpc n in manager.gmNpcs.Values)
+				n.willAttackPlayer = n == pirate;
 			pirate.transform.position = Player.position + new Vector3(20, 0, 0);
 			Tap(MapDockButton, 5f);
 			Assert.False(manager.loadingBattleScene);
