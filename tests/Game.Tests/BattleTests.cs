@@ -159,6 +159,8 @@ namespace Game.Tests
 			Assert.Equal("MapScene", Application.loadedLevelName);
 			Assert.Null(SavedDataManager.Instance.missionStep);
 			Assert.False(Map.gmNpcs.ContainsKey(6001));
+			foreach (GMNpc n in Map.gmNpcs.Values)
+				n.willAttackPlayer = false;
 			Engine.Run(10f);
 			Assert.Equal("MapScene", Application.loadedLevelName);
 		}
