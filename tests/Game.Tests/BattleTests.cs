@@ -160,7 +160,7 @@ namespace Game.Tests
 			Assert.Null(SavedDataManager.Instance.missionStep);
 			Assert.False(Map.gmNpcs.ContainsKey(6001));
 			foreach (GMNpc n in Map.gmNpcs.Values)
-				n.willAttackPlayer = false;
+				n.willAttackPlayer = n.attackingPlayer = false;
 			Engine.Run(10f);
 			Assert.Equal("MapScene", Application.loadedLevelName);
 		}
