@@ -159,8 +159,7 @@ namespace Game.Tests
 			Assert.Equal("MapScene", Application.loadedLevelName);
 			Assert.Null(SavedDataManager.Instance.missionStep);
 			Assert.False(Map.gmNpcs.ContainsKey(6001));
-			foreach (GMNpc n in Map.gmNpcs.Values)
-				n.willAttackPlayer = n.attackingPlayer = false;
+			LetOnlyThisNpcAttack(null);
 			Engine.Run(10f);
 			Assert.Equal("MapScene", Application.loadedLevelName);
 		}

@@ -52,5 +52,13 @@ namespace Game.Tests
 			_button.SendMessage("OnPress", false);
 			Engine.Run(seconds);
 		}
+
+		/// <summary>Holds every map npc but _attacker (none when null) back from the player, also
+		/// ending a chase that a pirate reloaded past its 8 s began at the map's load.</summary>
+		protected static void LetOnlyThisNpcAttack(GMNpc _attacker)
+		{
+			foreach (GMNpc n in GameObject.FindWithTag("GameController").GetComponent<GMManager>().gmNpcs.Values)
+				n.willAttackPlayer = n.attackingPlayer = n == _attacker;
+		}
 	}
 }

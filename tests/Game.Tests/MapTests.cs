@@ -53,8 +53,7 @@ namespace Game.Tests
 			StartMap();
 			GMNpc trader = (GMNpc)Manager.gmNpcs[2001];
 			GMNpc pirate = (GMNpc)Manager.gmNpcs[1001];
-			foreach (GMNpc n in Manager.gmNpcs.Values)
-				n.willAttackPlayer = n.attackingPlayer = n == pirate;
+			LetOnlyThisNpcAttack(pirate);
 			Vector3 newport = new Vector3(1500, 0, 0);
 			float far = Vector3.Distance(trader.transform.position, newport);
 			Engine.Run(4f);
@@ -75,8 +74,7 @@ namespace Game.Tests
 
 			// Docking at Freeport as the pirate comes within reach: the port loads and no battle starts.
 			pirate = (GMNpc)manager.gmNpcs[1001];
-			foreach (GMNpc n in manager.gmNpcs.Values)
-				n.willAttackPlayer = n.attackingPlayer = n == pirate;
+			LetOnlyThisNpcAttack(pirate);
 			pirate.transform.position = Player.position + new Vector3(20, 0, 0);
 			Tap(MapDockButton, 5f);
 			Assert.False(manager.loadingBattleScene);
@@ -121,8 +119,7 @@ namespace Game.Tests
 		static GMNpc LoadMapWithNoAttacks(int _npc)
 		{
 			LoadScene("MapScene");
-			foreach (GMNpc n in Manager.gmNpcs.Values)
-				n.willAttackPlayer = n.attackingPlayer = false;
+			LetOnlyThisNpcAttack(null);
 			return (GMNpc)Manager.gmNpcs[_npc * 1000 + 1];
 		}
 
