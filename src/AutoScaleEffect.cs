@@ -55,8 +55,9 @@ public class AutoScaleEffect : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-		if (Camera.current != null) {
-			float distance = Vector3.Distance(this.transform.position, Camera.current.transform.position);
+		Camera cam = Camera.main;
+		if (cam != null) {
+			float distance = Vector3.Distance(this.transform.position, cam.transform.position);
 			
 			// Recomputed each frame so inspector changes take effect.
 			this.scaleSlope = (this.scaleFar - this.scaleNear)/(this.distanceFar - this.distanceNear);
