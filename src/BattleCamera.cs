@@ -23,7 +23,7 @@ public class BattleCamera : MonoBehaviour
     void Update()
     {
    
-	    if( Camera.current != null) {
+	    if( Camera.main != null) {
 		    // _dummy supplies the frame for the offset, aimed from its own position at the enemy.
 		    _dummy.LookAt(_enemy.position);
    
