@@ -1016,6 +1016,7 @@ public class BattleControlNew : MonoBehaviour {
 					rangeAttackCount--;
 				}
 				
+				if(rangeAttackCount <= 0) CancelRangeAttack();
 				if(rangeAttackCount <= 0 && rangeAttackObject != null) {
 					rangeAttackInProgress = false;
 					Destroy(rangeAttackObject);
@@ -1560,6 +1561,7 @@ public class BattleControlNew : MonoBehaviour {
 				
 			// Range attack
 			case (int)EqType.D_Matrix:
+				eqAmmo[i]--;
 				RangeAttack(eqEffect1[i], eqEffect2[i], eqDuration[i]);
 				loadScene.PlaySfx(47);
 				break;
@@ -1686,9 +1688,9 @@ public class BattleControlNew : MonoBehaviour {
 			int currentEnemy = currentEnemyId == -1 ? 0 : currentEnemyId;
 			int selectedIndex = (currentEnemy + i) % enemies.Length;
 			
-			enemyControls[i] = enemies[selectedIndex].GetComponent<ComputerControlNew>();
+			enemyControls[selectedIndex] = enemies[selectedIndex].GetComponent<ComputerControlNew>();
 			
-			if(enemyControls[i] != null && enemyControls[i].currentHp > 0) {
+			if(enemyControls[selectedIndex] != null && enemyControls[selectedIndex].currentHp > 0) {
 				availableEnemy++;
 				
 				if(currentEnemyId != selectedIndex && !found) {
