@@ -479,12 +479,12 @@ public class ComputerControlNew : MonoBehaviour {
 						eqCoolDownTime[eqCount-1] = _eq.coolDownTime * (1 + ship.coolDownIncrease);
 						eqAmmo[eqCount-1] = _eq.count;
 						eqAmmoOri[eqCount-1] = _eq.count;
-						if(ship.facilityType[i] == 24 || ship.facilityType[i] == 25) {
-							// Lasers and stun missiles scale with ship type. For type 1 this gives
+						if(ship.facilityType[i] == 24 || ship.facilityType[i] == 26) {
+							// Laser equipment scales with ship type. For type 1 this gives
 							// 0 beams, and for type 3 it gives 2.
 							modelCount[eqCount-1] = shipProperty.type - 1;
 							laserMax += modelCount[eqCount-1];
-						}else if(ship.facilityType[i] == 23 || ship.facilityType[i] == 26) {
+						}else if(ship.facilityType[i] == 23 || ship.facilityType[i] == 25) {
 							modelCount[eqCount-1] = Mathf.Clamp(shipProperty.type + 1, 1, 4);
 						}
 					}
@@ -1170,6 +1170,7 @@ public class ComputerControlNew : MonoBehaviour {
 						_attackCount--;	
 					}
 					if(_attackCount <= 0) {
+						CancelRangeAttack();
 						if(rangeAttackObject != null) {
 							rangeAttackInProgress = false;
 							Destroy(rangeAttackObject);
@@ -1194,10 +1195,10 @@ public class ComputerControlNew : MonoBehaviour {
 					
 					for(int j = 0;  j < enemies.Length && _remainingTimes > 0; j++) {
 						//for laser, modelCount is different for different enemies
-						int _modelCount2 = (eqType[i] == 1 || eqType[i] == 24 || eqType[i] == 25) ?  laserLocked[j] : modelCount[i];
+						int _modelCount2 = (eqType[i] == 1 || eqType[i] == 24 || eqType[i] == 26) ?  laserLocked[j] : modelCount[i];
 						
 						if(enemyInActive[j]) {
-							if(( enemyInFocus[j] && eqType[i] == 0) || eqType[i] == 23 || eqType[i] == 26 || 
+							if(( enemyInFocus[j] && eqType[i] == 0) || eqType[i] == 23 || eqType[i] == 25 || 
 								(eqType[i] == 1 && laserLocked[j] >= 2)
 								||(eqType[i] == 24 && laserLocked[j] >= 2)
 								||(eqType[i] == 26  && laserLocked[j] >= 2)
@@ -1488,8 +1489,9 @@ public class ComputerControlNew : MonoBehaviour {
 			// Fires one beam per lock on this enemy, from cannon j, every 0.25 s, and uses up that
 			// lock and its energy cost. There must be no more locks than there are weaponStart
 			// cannons.
-			for(int j = 0;  j < laserLocked[_enemyIndex]; j++) {
-				if(_enemy == null) {
+			int _locks = laserLocked[_enemyIndex];
+			for(int j = 0;  j < _locks; j++) {
+				if(_enemy == null || laserLocked[_enemyIndex] <= 0) {
 					break;	
 				}
 				GameObject _object = (GameObject)Instantiate(prefab, weaponStart[j].position, transform.rotation);
