@@ -32,10 +32,11 @@ public class FadeoutEffect : MonoBehaviour {
 			Destroy(gameObject);
 		}
 		else{
-			// With no current camera, nothing turns or fades, but the timer still runs toward
+			// With no camera, nothing turns or fades, but the timer still runs toward
 			// destruction.
-			if (Camera.current != null){
-				transform.forward = (Camera.current.transform.position - transform.position).normalized;
+			Camera cam = Camera.current != null ? Camera.current : Camera.main;
+			if (cam != null){
+				transform.forward = (cam.transform.position - transform.position).normalized;
 				// Applied after facing the camera, so this rotation is relative to that facing.
 				transform.Rotate (rotate.x, rotate.y, rotate.z);
 				Color _c = oriTintColor;
