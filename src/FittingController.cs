@@ -2248,7 +2248,10 @@ public class FittingController : SceneController
                 if (item != null)
                 {
                     // Unfit current equipment.
+                    int savedFittingSlot = currentFittingSlot;
+                    currentFittingSlot = i;
                     SetCurrentEquipmentToUnfitted();
+                    currentFittingSlot = savedFittingSlot;
                 }
 
                 // (Db optimization) Updates the unfitted equipment data to the db directly.
