@@ -13,9 +13,9 @@ public class FollowAlpha : MonoBehaviour {
 		// Reads, edits and writes the tint back each frame; touching renderer.material gives this
 		// object its own material instance.
 		Color col = renderer.material.GetColor("_TintColor");
-		// Alpha is the x scale clamped to 0..1 times 255, e.g. scale 0.5 gives 127.5; Color alpha
-		// is normally 0..1, so any scale above about 0.004 already exceeds 1.
-		col.a = Mathf.Clamp(alphaControl.localScale.x, 0, 1) * 255;
+		// Alpha is the x scale clamped to 0..1, e.g. scale 0.5 gives 0.5; Color alpha
+		// is normally 0..1, so the scale maps straight onto it.
+		col.a = Mathf.Clamp(alphaControl.localScale.x, 0, 1);
 		renderer.material.SetColor("_TintColor", col);
 	}
 }
