@@ -213,8 +213,8 @@ public class FreeCameraNew : MonoBehaviour {
 		switch(cameraMode){
 		case CameraModes.Battle:
 		{
-			// Camera.current can be null outside rendering, which then skips placement in Battle.
-			if(Camera.current == null)
+			// Placement is skipped in Battle when there is no ship to follow.
+			if(player == null)
                 break;
 			Vector3 wantedPosition = player.position + player.forward * -distanceFromPlayer * 0.9f + player.up * distanceFromPlayer * 0.3f;
 			
