@@ -19,7 +19,7 @@ public class GMLoot : MonoBehaviour {
 			if (touch.phase == TouchPhase.Began) {
 				Ray ray = Camera.main.ScreenPointToRay(new Vector3(touch.position.x, touch.position.y));
 				RaycastHit hit;
-				if (Physics.Raycast(ray, out hit, Mathf.Infinity)) {
+				if (Physics.Raycast(ray, out hit, Mathf.Infinity) && hit.transform.IsChildOf(transform)) {
 					Debug.Log ("hitted");
 					// Any positive money value takes the money branch, and type and itemId are
 					// then ignored.
@@ -130,6 +130,7 @@ public class GMLoot : MonoBehaviour {
 						}
 						Destroy(gameObject);
 					}
+					return;
 				}
 			}
 		}
