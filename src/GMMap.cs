@@ -445,12 +445,16 @@ public class GMMap : MonoBehaviour {
 						
 						// The label is created even when the object prefab failed to load. In that
 						// case objects[i] stays null.
-						labels[i] = (GameObject)Instantiate(Resources.Load("UI/Widgets/Panel PlanetIndicator"), Vector3.zero, Quaternion.identity);
-						labels[i].transform.parent = uiParent;
-						labels[i].transform.localScale = Vector3.one;
+						if (labels[i] == null) {
+							labels[i] = (GameObject)Instantiate(Resources.Load("UI/Widgets/Panel PlanetIndicator"), Vector3.zero, Quaternion.identity);
+							labels[i].transform.parent = uiParent;
+							labels[i].transform.localScale = Vector3.one;
+						}
 	
 						var followObject = labels[i].GetComponent<UIFollowObject>();
-						followObject.target = objects[i].transform;
+						if (objects[i] != null) {
+							followObject.target = objects[i].transform;
+						}
 						
 						var uiLabel = labels[i].GetComponentInChildren<UILabel>();
 						if (uiLabel != null) {
