@@ -1129,6 +1129,12 @@ public class GMNpc : MonoBehaviour
 		UIFollowObject follow = shipLabel.GetComponentInChildren<UIFollowObject>();
 		follow.target = this.transform;
 		lootBar = shipLabel.GetComponentInChildren<UIFilledSprite>();
+		
+		mapItem = (GameObject)Instantiate(Resources.Load("UI/Widgets/LootInMap"), new Vector3(0,0,0), Quaternion.identity);
+		UIMapItem lootMapItem = mapItem.GetComponentInChildren<UIMapItem>();
+		lootMapItem.target = transform;
+		mapItem.transform.parent = GameObject.FindGameObjectWithTag("AnchorCenter").transform;
+		mapItem.transform.localScale = new Vector3(11f, 11f, 0f);
 		this.forLooting = true;
 		accumulatedTimeOverall = 0;
 	}
