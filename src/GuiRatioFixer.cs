@@ -12,6 +12,6 @@ public class GuiRatioFixer : MonoBehaviour
 		float scaleY=tempRect.y/640.0f;
 		
 		guiTexture.pixelInset=new Rect(0,0,tempRect.width,tempRect.height);
-		transform.localScale=new Vector3(scaleX,scaleY);
+		transform.position=new Vector3(scaleX,scaleY,transform.position.z);
 	}
 }
