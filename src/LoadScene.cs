@@ -225,8 +225,8 @@ public class LoadScene : SceneController {
 			}
 		} else {
 			// A cached source that already holds the wanted clip is only resumed if stopped, never
-			// restarted. A null clip also falls into the resume branch.
-			if (audioBject.clip != null && audioBject.clip.name != bgmSource) {
+			// restarted. A null clip is loaded like a different one.
+			if (audioBject.clip == null || audioBject.clip.name != bgmSource) {
 				audioBject.clip = Resources.Load(string.Format("BGM/{0}", bgmSource)) as AudioClip;
 				audioBject.Play();
 				audioBject.loop = true;
