@@ -69,7 +69,7 @@ public class MapCamera3D:MonoBehaviour {
 	}
 	
 	void LateUpdate () {
-		if(Camera.current != null){
+		if(player != null){
 				// Every touch adds its drag, so two fingers moving together orbit twice as fast.
 				// At touchFactor 0.22, a 100 pixel drag turns 22 degrees.
 				for (int i= Input.touchCount, j=0; j<i ; j++)
