@@ -189,6 +189,7 @@ public class Missile : MonoBehaviour {
 	/// at the end of the frame.
 	/// </summary>
 	void OnTriggerEnter(Collider other){
+		if(to==null) return;
 
 		// Any collider sharing the target's tag counts, but damage always goes to `to`.
 		if(other.gameObject.tag==to.gameObject.tag && !isTargetAnArmor && !hitted){
