@@ -55,6 +55,7 @@ public class Mission
 		currentStep = _currentStep;
 		
 		battleBGM = _battleBGM;
+		isStoryMission = _isStoryMission;
 	}
   
 	public void GenerateDetails()
