@@ -60,10 +60,11 @@ public class MoveStraight : MonoBehaviour {
 	    else
 	    {
 	    	
-	    	// Without warping, timeToDecelerate stays at 0, so the movement runs for 2 * duration
+	    	// Without warping, timeToDecelerate equals duration, so the movement runs for duration
 	    	// in total.
 	    	speed = ship.battleSpeed * speedUpOutsidePort;
 	    	duration = d / speed;
+	    	timeToDecelerate = duration;
 	    }
 	    
 		if(objectToFadeOut.Length > 0)
@@ -120,11 +121,11 @@ public class MoveStraight : MonoBehaviour {
 		      {
 		      	startShake = true;
 		      	
+		      	positionWhenDecelerate = transform.position;
 		      	if (myCamera != null)
 		        {
 		        	Debug.Log("startShake");
 		          	myCamera.BroadcastMessage("StartShaking", (duration - timeToDecelerate) * 2);
-		          	positionWhenDecelerate = transform.position;
 		        }
 		        
 		        gameObject.BroadcastMessage("MaxToMin");
