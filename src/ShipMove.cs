@@ -82,9 +82,9 @@ public class ShipMove : MonoBehaviour {
         float range = Vector3.Distance(transform.position, _position);
         float speed = _movingSpeed;
         // Turning by asin(battleDistance / range) aims along a tangent of a circle of that radius,
-        // e.g. 20 / 40 gives 30 degrees. Inside that radius the ratio exceeds 1, Asin gives NaN,
-        // and movement breaks.
-        _phi = Mathf.Asin(battleDistance / range) * Mathf.Rad2Deg;
+        // e.g. 20 / 40 gives 30 degrees. Inside that radius the ratio is held at 1, so the ship
+        // turns 90 degrees.
+        _phi = Mathf.Asin(Mathf.Clamp(battleDistance / range, -1f, 1f)) * Mathf.Rad2Deg;
         Vector3 direction = _position - transform.position;
         Vector3 dirTurned = (Quaternion.AngleAxis(_phi, _up) * direction).normalized;
 
