@@ -4,7 +4,7 @@ using UnityEngine;
 
 /// <summary>
 /// AI ship steering driven by moveMode: physics forces in FixedUpdate while an enemy is set,
-/// formation or straight flight in Update otherwise.
+/// formation flight in Update or straight flight in FixedUpdate otherwise.
 /// </summary>
 public class ShipMoveCircleNew : MonoBehaviour {
 
@@ -107,7 +107,8 @@ public class ShipMoveCircleNew : MonoBehaviour {
     }
 	
 	/// <summary>
-	/// Only runs with an enemy set; timeForEscape counts down here so the leave modes can switch
+	/// Steers with an enemy set, or flies straight with neither enemy nor leader; timeForEscape
+	/// counts down here so the leave modes can switch
 	/// back to attack once it reaches zero.
 	/// </summary>
 	void FixedUpdate () {
@@ -116,6 +117,10 @@ public class ShipMoveCircleNew : MonoBehaviour {
         {
             timeForEscape -= Time.deltaTime;
             UpdateMove(enemy);
+        }
+        else if (leader == null)
+        {
+            MoveStraight();
         }
 	}
     void Update(){
@@ -126,9 +131,6 @@ public class ShipMoveCircleNew : MonoBehaviour {
          }else if (leader != null)
          {
              MoveWithLeader();
-         }
-         else {
-            MoveStraight();
          }
     }
 
@@ -147,6 +149,7 @@ public class ShipMoveCircleNew : MonoBehaviour {
     
     private void TSplitS(Transform _target, Vector3 _vertAxis)
     {
+        if (ChangeToEscapeIfNecessary(_target)) { return; }
         // dummy is used as a scratch transform to get the unit direction toward the enemy.
         dummy.LookAt(enemy.position);
         Vector3 _forward = dummy.forward;
