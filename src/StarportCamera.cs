@@ -88,9 +88,9 @@ public class StarportCamera : MonoBehaviour {
         }
 		 
 		if(mode == StarportCamMode.Single){
-			// Eases 5% per frame from the parent toward a point on the parent-to-centre line at
+			// Eases 5% per frame from the current position toward a point on the parent-to-centre line at
 			// the zoomed distance.
-			transform.position = Vector3.Lerp(transform.parent.position, center.position + (transform.parent.position-center.position).normalized *targetDistanceFromCenter * zoomFactor, 0.05f);		
+			transform.position = Vector3.Lerp(transform.position, center.position + (transform.parent.position-center.position).normalized *targetDistanceFromCenter * zoomFactor, 0.05f);		
 			transform.LookAt(center.position);
 		}else{
 			if(distanceFromTarget>0){
