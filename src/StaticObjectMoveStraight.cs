@@ -93,9 +93,9 @@ public class StaticObjectMoveStraight : MonoBehaviour {
 		}
 		accumulatedTime += Time.deltaTime;
 		// The slowdown phase runs for twice (duration - timeToDecelerate), so the move ends at
-		// timeToDecelerate + 2*(duration - timeToDecelerate); without warping timeToDecelerate
-		// stays 0 and this limit is 2*duration.
-		if (accumulatedTime <= duration + (duration-timeToDecelerate))
+		// timeToDecelerate + 2*(duration - timeToDecelerate); without warping there is no
+		// slowdown phase and the move ends at duration.
+		if (accumulatedTime <= (beginWithWarping ? duration + (duration-timeToDecelerate) : duration))
 		{
 			if (beginWithWarping && accumulatedTime > timeToDecelerate)
 			{
