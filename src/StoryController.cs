@@ -324,6 +324,10 @@ public class StoryController : SceneController
 			if (_subTitle.missionId > SavedDataManager.Instance.myData.missionId)
 			{
 				loadScene.StopVl();
+				if (onStoryConversationEndEvent != null)
+				{
+					onStoryConversationEndEvent();
+				}
 				SavedDataManager.Instance.myData.nextSubTitleId++;
 				if (uiSubTitle != null)
 				{
