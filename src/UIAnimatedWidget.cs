@@ -114,11 +114,11 @@ public class UIAnimatedWidget : MonoBehaviour {
 						childTexturePixelInsetOffset[i] = childTextures[i].pixelInset;
 					}
 					else if(childWidget != null){
-						if(childWidget.sizeAdjusted)childWidget.AdjustSize();
+						if(!childWidget.sizeAdjusted)childWidget.AdjustSize();
 						childTexturePixelInsetOffset[i] = childTextures[i].pixelInset;
 					}
 					else{
-						if(childNewButton.sizeAdjusted)childNewButton.AdjustSize();
+						if(!childNewButton.sizeAdjusted)childNewButton.AdjustSize();
 						childTexturePixelInsetOffset[i] = childTextures[i].pixelInset;
 					}
 				}
