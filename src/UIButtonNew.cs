@@ -144,7 +144,7 @@ public class UIButtonNew : MonoBehaviour {
 						childTexturePixelInsetOffset[i] = childTextures[i].pixelInset;
 					}
 					else {
-						if(uiAnimatedWidget.sizeAdjusted) {
+						if(!uiAnimatedWidget.sizeAdjusted) {
 							uiAnimatedWidget.AdjustSize();
 						}
 						childTexturePixelInsetOffset[i] = childTextures[i].pixelInset;
@@ -167,10 +167,15 @@ public class UIButtonNew : MonoBehaviour {
 		
 		// Text offsets are re-read on every call, so Show picks up texts added or moved since
 		// Start.
+		// After the first call the texts already include the button position, so it is removed.
+		bool textsPlaced = childTextPixelOffset != null;
 		childTexts = gameObject.GetComponentsInChildren<GUIText>();
 		childTextPixelOffset = new Vector2[childTexts.Length];
 		for(int i = 0; i < childTexts.Length; i++) {
 			childTextPixelOffset[i] = childTexts[i].pixelOffset;
+			if(textsPlaced) {
+				childTextPixelOffset[i] -= new Vector2(gui.pixelInset.x, gui.pixelInset.y);
+			}
 		}
 		
 		childTransforms = gameObject.GetComponentsInChildren<Transform>();
