@@ -117,8 +117,9 @@ public class UIBuyEquipment : MonoBehaviour {
 	/// </summary>
 	int LoadCrewHelper(int _newIndexFrom, Vector2 _displacement, Queue resultQueue) {
 		int k = 0;
+		int made = 0;
 		foreach(int c in StarPortDataManager.Instance.crews) {
-			// k advances only when a button is made, so crews that already have an entry in
+			// k counts only crews without an entry in SavedDataManager, so crews that already have an entry in
 			// SavedDataManager do not move the window. Example: with _newIndexFrom 8, nothing is
 			// made until eight unowned crews have been counted.
 			if(k >= _newIndexFrom && k < (_newIndexFrom + 8) && SavedDataManager.Instance.crew[c] == null) {
@@ -148,10 +149,11 @@ public class UIBuyEquipment : MonoBehaviour {
 				btnGo.transform.parent = scroll.transform;
 
 				resultQueue.Enqueue(btn);
-				k++;
+				made++;
 			}
+			if(SavedDataManager.Instance.crew[c] == null) k++;
 		}
-		return k;
+		return made;
 	}
 	/// <summary>
 	/// Paged crew loader; the scroll calls it back by name when scrolled past its end. Asking again
