@@ -98,9 +98,7 @@ public class UIEquipmentDesc
 				{
 					title.text = Language.Get("DEFENSE MATRIX");
 				}
-				// This case returns instead of breaking, so the equipped and owned counts at the
-				// end are not refreshed for defense matrices.
-				return;
+				break;
 			}
 			case 4:
 			{
