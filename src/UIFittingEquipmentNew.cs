@@ -920,9 +920,9 @@ public class UIFittingEquipmentNew : SceneController
 		}
 		
 		SetButtonsActive(count, false);
-		// The division here is integer division before the ceiling. weaponSlot 20 gives 20/16 = 1,
-		// plus 1, so 2 pages.
-		dotBar.SetBar(Mathf.CeilToInt((SavedDataManager.Instance.myData.weaponSlot / slotCount))+1, Mathf.CeilToInt((float)_newIndexFrom / (float)slotCount));
+		// The division here is done in floats before the ceiling. weaponSlot 20 gives ceil(1.25) = 2,
+		// plus 1, so 3 pages.
+		dotBar.SetBar(Mathf.CeilToInt(((float)SavedDataManager.Instance.myData.weaponSlot / (float)slotCount))+1, Mathf.CeilToInt((float)_newIndexFrom / (float)slotCount));
 		
 		UpdateButtonStatus();
 	}
