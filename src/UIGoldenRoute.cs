@@ -84,7 +84,7 @@ public class UIGoldenRoute : MonoBehaviour
         current -= 3;
         if (current < 0)
         {
-            current += SavedDataManager.Instance.goldenTradeRoutes.Count;
+            current = Mathf.Max(0, current + SavedDataManager.Instance.goldenTradeRoutes.Count);
         }
         ChangeEntry(current);
     }
