@@ -16,11 +16,10 @@ public class UIHitPoint : MonoBehaviour {
 	void Start () {
         // The rise is 100 units scaled by guiFactor.
         heightToRaise = heightToRaise * Constant.guiFactor;
-        // Camera.current is often null outside rendering. In that case the number starts at the
-        // screen centre.
-        if (Camera.current != null && target != null)
+        // With no camera or target the number starts at the screen centre.
+        if (Camera.main != null && target != null)
         {
-            screenPos = Camera.current.WorldToScreenPoint(target.position);
+            screenPos = Camera.main.WorldToScreenPoint(target.position);
         }
         else
         {
@@ -38,7 +37,7 @@ public class UIHitPoint : MonoBehaviour {
         {
             Destroy(gameObject);
         }
-        else if (Camera.current != null)
+        else
         {
             // Rises linearly with time. Half of a 1-second display with a guiFactor of 1 puts it
             // 50 units above its start.
