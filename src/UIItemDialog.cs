@@ -68,7 +68,7 @@ public class UIItemDialog : MonoBehaviour {
       guiAmount.text = string.Format("{0:N0}", amount);
       guiTotal.text = string.Format("{0:N0}", amount * price);
     }
-    if (GUI.Button(new Rect(Screen.width/2 + okButtonOffset.x, Screen.height/2 + okButtonOffset.y, buttonSize.x, buttonSize.y) , "OK")) {
+    if (GUI.Button(new Rect(Screen.width/2 + okButtonOffset.x, Screen.height/2 + okButtonOffset.y, buttonSize.x, buttonSize.y) , "OK") && (amount > 0 || !isBuy)) {
       if (isBuy) {
         int expense = amount * price;
         SavedDataManager.Instance.myData.money -= expense;

@@ -113,6 +113,10 @@ namespace Game.Tests
 			Trade("OnBuyItem", 4, 1000);
 			Assert.Equal(2, Amount(4));
 			Assert.Equal(50, SavedDataManager.Instance.myData.money);
+
+			// Short of one unit's price, OK buys nothing and leaves no empty entry.
+			Trade("OnBuyItem", 3, 1000);
+			Assert.False(SavedDataManager.Instance.items.ContainsKey(3));
 		}
 
 		[Fact]
