@@ -26,6 +26,7 @@ public class UIMenu : MonoBehaviour {
 	Vector2[] buttonPositonOri, buttonPositonExpanded;
 	bool waitingToDestroy;
 	float timeToDestroy;
+	float destroyTimer;
 	bool halfSized;
 
 	/// <summary>
@@ -78,11 +79,10 @@ public class UIMenu : MonoBehaviour {
 			break;
 		}
 		
-		// Shares accumulatedTime with the active helper, which also adds deltaTime, so the count
-		// runs about twice as fast while a helper runs.
+		// Uses its own timer, separate from the accumulatedTime that the active helper advances.
 		if (waitingToDestroy) {
-			accumulatedTime += Time.deltaTime;
-			if (accumulatedTime > timeToDestroy) {
+			destroyTimer += Time.deltaTime;
+			if (destroyTimer > timeToDestroy) {
 				waitingToDestroy = false;
 				Destroy(this.gameObject);
 			}
@@ -327,6 +327,7 @@ public class UIMenu : MonoBehaviour {
 		waitingToDestroy = true;
 		timeToDestroy = _animationTime;
 		accumulatedTime = 0;
+		destroyTimer = 0;
 	}
 	
 	public void HideRight(float _animationDelay, float _animationTime) {
@@ -347,8 +348,7 @@ public class UIMenu : MonoBehaviour {
 
 	public void StoreCurrentPixelInset() {
 		for (int i = 0; i < buttons.Length; i++) {
-			// Needs currentSubMenu to be a valid index; at -1 this throws.
-			buttonPositonOri[i] = new Vector2(buttons[currentSubMenu].pixelInset.x, buttons[currentSubMenu].pixelInset.y);
+			buttonPositonOri[i] = new Vector2(buttons[i].pixelInset.x, buttons[i].pixelInset.y);
 		}
 	}
 	
@@ -357,7 +357,7 @@ public class UIMenu : MonoBehaviour {
 		animationTime = _animationTime;
 		accumulatedTime = 0;
 		for (int i = 0; i < horizontalButtons.Length; i++)
-			horizontalButtons[i].Show(_animationDelay, _animationTime);
+			horizontalButtons[i].Hide(_animationDelay, _animationTime);
 		FreezeButton(true);
 		mode = MenuMode.Hiding;
 	}
