@@ -139,7 +139,7 @@ public class UIMenuButton : MonoBehaviour {
 					}
 					else
 					{
-						if(widget.sizeAdjusted)
+						if(!widget.sizeAdjusted)
 						{
 							widget.AdjustSize();
 						}
@@ -157,8 +157,8 @@ public class UIMenuButton : MonoBehaviour {
 	/// </summary>
 	private void FindChilds()
 	{
-		// Texture offsets are captured only once, because after positioning they already include
-		// the button position; texts are re-read on every call.
+		// Texture and text offsets are captured only once, because after positioning they already
+		// include the button position.
 		if(childTextures == null)
 		{
 			childTextures = gameObject.GetComponentsInChildren<GUITexture>();
@@ -169,11 +169,14 @@ public class UIMenuButton : MonoBehaviour {
 			}
 		}
  
-		childTexts = gameObject.GetComponentsInChildren<GUIText>();
-		childTextPixelOffset = new Vector2[childTexts.Length];
-		for(int i = 0; i < childTexts.Length;i++)
+		if(childTextPixelOffset == null)
 		{
-			childTextPixelOffset[i] = childTexts[i].pixelOffset;
+			childTexts = gameObject.GetComponentsInChildren<GUIText>();
+			childTextPixelOffset = new Vector2[childTexts.Length];
+			for(int i = 0; i < childTexts.Length;i++)
+			{
+				childTextPixelOffset[i] = childTexts[i].pixelOffset;
+			}
 		}
 	}
  
@@ -615,7 +618,7 @@ public class UIMenuButton : MonoBehaviour {
 		animationTime = _animationTime;
 		accumulatedTime = 0;
 		mode = ButtonMode.Showing;
-		// Child offsets are re-read so children added or changed since Start follow the button.
+		// Child offsets are recorded here if they have not been captured yet.
 		FindChilds();
 	}
  
