@@ -94,7 +94,10 @@ public class UIMessageBox : MonoBehaviour {
 	/// </summary>
 	public void Destroy(float _animationTime)
 	{
-		Constant.inputDisabled = false;
+		if(isBlockingDialog)
+		{
+			Constant.inputDisabled = false;
+		}
 		if(_animatedWidget != null)
 		{
 			_animatedWidget.Hide(0f, _animationTime);
