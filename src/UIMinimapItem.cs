@@ -38,9 +38,9 @@ public class UIMinimapItem : MonoBehaviour {
 			                          gui.pixelInset.width, 
 			                          gui.pixelInset.height);
 		}
-		// World-to-map scale from the unscaled sizes: 199 / 3980 = 0.05 map pixels per world unit;
-		// it must be computed before mapSize is scaled.
-		mapFactor = mapSize.x/mapSizeReal.x;
+		// World-to-map scale from the unscaled sizes: 199 / 3980 = 0.05 map pixels per world unit,
+		// times guiFactor; it must be computed before mapSize is scaled.
+		mapFactor = mapSize.x/mapSizeReal.x*Constant.guiFactor;
 		mapSize = new Vector2(mapSize.x*Constant.guiFactor, mapSize.y*Constant.guiFactor);
 		mapOffset = mapOffset*Constant.guiFactor;
 		
