@@ -105,7 +105,7 @@ public class UIMyCrew : MonoBehaviour
         scroll.commandToSendWhenOver = "LoadCrews";
         scroll.itemPosition = new Vector3(0, 0.5f, 60);
         Vector2 displacement = Vector2.zero;
-        if (scroll.buttons != null)
+        if (scroll.buttons != null && scroll.buttons.Count > 0)
         {
             UIMenuButton btn = (UIMenuButton)scroll.buttons[0];
             displacement = new Vector2(btn.guiTexture.pixelInset.x - btn.targetPosition.x, btn.guiTexture.pixelInset.y - btn.targetPosition.y);
