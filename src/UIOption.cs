@@ -127,7 +127,7 @@ public class UIOption : SceneController
 		sensitivityControl.sliderValue = sensitivity/10.0f; 
 		labelSensitivity.text = string.Format (Language.Get ("Sensitivity (0.0)"), sensitivity); 
 		
-		StoryController storyController = gameController.GetComponent<StoryController>();
+		StoryController storyController = gameController != null ? gameController.GetComponent<StoryController>() : null;
 		// The main menu button is hidden during the tutorial.
 		if(storyController != null && storyController.isTutorial && btnMainMenu != null)
 		{
