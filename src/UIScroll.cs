@@ -122,8 +122,8 @@ public class UIScroll : MonoBehaviour
             }
             
             
-            // Here the upper clamp is the crew count, not _indexMax.
-            commandParamNext = Mathf.Clamp(((UIMenuButton)buttons[buttons.Count - 1]).scrollIndex + 1, 0, StarPortDataManager.Instance.crews.Count);
+            // Next is clamped to _indexMax as when appending.
+            commandParamNext = Mathf.Clamp(((UIMenuButton)buttons[buttons.Count - 1]).scrollIndex + 1, 0, _indexMax);
             commandParamPrev = Mathf.Max(((UIMenuButton)buttons[0]).scrollIndex - scrollCount, 0);
             Debug.Log(string.Format("prev scroll prev:{0} next:{1} deleted:{2}", commandParamPrev, commandParamNext, toDelete));
 		}
@@ -251,7 +251,7 @@ public class UIScroll : MonoBehaviour
 		}
 		else if(fullsize.height >= Screen.height - upperBound - lowerBound)
 		{
-	        touchVector.y = Mathf.Clamp(touchVector.y, 0, fullsize.height - fullsize.y - Screen.height);
+	        touchVector.y = Mathf.Clamp(touchVector.y, 0, fullsize.height - Screen.height + upperBound + lowerBound);
 		}
 		
         // Eases the offset towards the target at 3 × deltaTime per frame, and buttons move by the
