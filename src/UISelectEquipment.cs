@@ -108,6 +108,7 @@ public class UISelectEquipment : MonoBehaviour
 						// type - 21, so a type below 21 here would index out of range.
 						if(StarPortDataManager.Instance.equipmentOnSale[t - 21].Count > 0)
 						{
+							currentTypeI = i;
 							AddBuyEquipments(0, t);
 							break;
 						}
@@ -137,6 +138,7 @@ public class UISelectEquipment : MonoBehaviour
 						int t = laserType[i];
 						if(StarPortDataManager.Instance.equipmentOnSale[t - 21].Count > 0)
 						{
+							currentTypeI = i;
 							AddBuyEquipments(0, t);
 							break;
 						}
@@ -163,13 +165,14 @@ public class UISelectEquipment : MonoBehaviour
 				}
 				else
 				{
-					// When neither missiles nor lasers are on sale, only the remaining laser types
-					// are tried here, not TORPEDO or SEEKER.
-					for(int i = 1; i < laserType.Length; i++)
+					// When neither missiles nor lasers are on sale, the remaining weapon types
+					// are tried in order.
+					for(int i = 2; i < weaponType.Length; i++)
 					{
-						int t = laserType[i];
+						int t = weaponType[i];
 						if(StarPortDataManager.Instance.equipmentOnSale[t - 21].Count > 0)
 						{
+							currentTypeI = i;
 							AddBuyEquipments(0, t);
 							break;
 						}
@@ -197,7 +200,7 @@ public class UISelectEquipment : MonoBehaviour
 				{
 					AddSellEquipments(0, (int)EquipmentType.BEAM);
 				}
-				else if(SavedDataManager.Instance.equipments[weaponType[currentTypeI] - 21].Count > 0)
+				else if(currentTypeI > 1 && SavedDataManager.Instance.equipments[weaponType[currentTypeI] - 21].Count > 0)
 				{
 					AddSellEquipments(0, weaponType[currentTypeI]);
 				}
@@ -208,13 +211,12 @@ public class UISelectEquipment : MonoBehaviour
 					AddSellEquipments(0, (int)EquipmentType.BEAM);
 				}
 				else {
-					for(int i = 1; i < laserType.Length; i++)
+					for(int i = 2; i < weaponType.Length; i++)
 					{
-						int t = laserType[i];
+						int t = weaponType[i];
 						if(SavedDataManager.Instance.equipments[t - 21].Count > 0)
 						{
-							// currentTypeI is an index into laserType here but is read later as an
-							// index into weaponType, so the two can point at different types.
+							// currentTypeI is an index into weaponType here, as it is read later.
 							currentTypeI = i;
 							currentType = t;
 							AddSellEquipments(0, t);
@@ -229,6 +231,7 @@ public class UISelectEquipment : MonoBehaviour
 					int t = specialType[i];
 					if(StarPortDataManager.Instance.equipmentOnSale[t - 21].Count > 0)
 					{
+						currentTypeI = i;
 						AddBuyEquipments(0, t);
 						break;
 					}
@@ -268,30 +271,37 @@ public class UISelectEquipment : MonoBehaviour
 				// Show first part that has some item on sale.
 				if(StarPortDataManager.Instance.defendMatrices.Count > 0)
 				{
+					currentTypeI = 0;
 					AddBuyEquipments(0, (int)EquipmentType.DEFENCE_MATRIX);
 				}
 				else if(StarPortDataManager.Instance.extraArmors.Count > 0)
 				{
+					currentTypeI = 1;
 					AddBuyEquipments(0, (int)EquipmentType.EXTRA_ARMOR);
 				}
 				else if(StarPortDataManager.Instance.extendedCapacitors.Count > 0)
 				{
+					currentTypeI = 2;
 					AddBuyEquipments(0, (int)EquipmentType.EXTENDED_CAPACITOR);
 				}
 				else if(StarPortDataManager.Instance.extendedCargos.Count > 0)
 				{
+					currentTypeI = 3;
 					AddBuyEquipments(0, (int)EquipmentType.EXTENDED_CARGO);
 				}
 				else if(StarPortDataManager.Instance.scanners.Count > 0)
 				{
+					currentTypeI = 4;
 					AddBuyEquipments(0, (int)EquipmentType.SCANNER);
 				}
 				else if(StarPortDataManager.Instance.afterBurners.Count > 0)
 				{
+					currentTypeI = 5;
 					AddBuyEquipments(0, (int)EquipmentType.AFTERBURNER);
 				}
 				else if(StarPortDataManager.Instance.amplifiers.Count > 0)
 				{
+					currentTypeI = 6;
 					AddBuyEquipments(0, (int)EquipmentType.AMPLIFIER);
 				}
 				
@@ -1134,15 +1144,15 @@ public class UISelectEquipment : MonoBehaviour
 						i += missileType.Length;
 					}
 					Debug.Log(i);
-					// Index 0 of missileType is checked through missileOnSale; when that list is
-					// empty the else branch still reads equipmentOnSale at index DUMBFIRE - 21.
+					// Index 0 of missileType is checked through missileOnSale; the other indices
+					// are checked through equipmentOnSale.
 					if(i == 0 && StarPortDataManager.Instance.missileOnSale.Count > 0)
 					{
 						currentTypeI = i;
 						AddBuyEquipments(0, missileType[currentTypeI]);
 						break;
 					}
-					else if(StarPortDataManager.Instance.equipmentOnSale[missileType[i] - 21].Count > 0)
+					else if(i > 0 && StarPortDataManager.Instance.equipmentOnSale[missileType[i] - 21].Count > 0)
 					{
 						currentTypeI = i;
 						AddBuyEquipments(0, missileType[currentTypeI]);
@@ -1165,7 +1175,7 @@ public class UISelectEquipment : MonoBehaviour
 						AddBuyEquipments(0, laserType[currentTypeI]);
 						break;
 					}
-					else if(StarPortDataManager.Instance.equipmentOnSale[laserType[i] - 21].Count > 0)
+					else if(i > 0 && StarPortDataManager.Instance.equipmentOnSale[laserType[i] - 21].Count > 0)
 					{
 						currentTypeI = i;
 						AddBuyEquipments(0, laserType[currentTypeI]);
@@ -1194,7 +1204,7 @@ public class UISelectEquipment : MonoBehaviour
 						AddBuyEquipments(0, weaponType[currentTypeI]);
 						break;
 					}
-					else if(StarPortDataManager.Instance.equipmentOnSale[weaponType[i] - 21].Count > 0)
+					else if(i > 1 && StarPortDataManager.Instance.equipmentOnSale[weaponType[i] - 21].Count > 0)
 					{
 						currentTypeI = i;
 						AddBuyEquipments(0, weaponType[currentTypeI]);
@@ -1222,7 +1232,7 @@ public class UISelectEquipment : MonoBehaviour
 						AddSellEquipments(0, weaponType[currentTypeI]);
 						break;
 					}
-					else if(SavedDataManager.Instance.equipments[weaponType[i] - 21].Count > 0)
+					else if(i > 1 && SavedDataManager.Instance.equipments[weaponType[i] - 21].Count > 0)
 					{
 						currentTypeI = i;
 						AddSellEquipments(0, weaponType[currentTypeI]);
@@ -1396,7 +1406,7 @@ public class UISelectEquipment : MonoBehaviour
 						AddBuyEquipments(0, missileType[currentTypeI]);
 						break;
 					}
-					else if(StarPortDataManager.Instance.equipmentOnSale[missileType[i] - 21].Count > 0)
+					else if(i > 0 && StarPortDataManager.Instance.equipmentOnSale[missileType[i] - 21].Count > 0)
 					{
 						currentTypeI = i;
 						AddBuyEquipments(0, missileType[currentTypeI]);
@@ -1414,7 +1424,7 @@ public class UISelectEquipment : MonoBehaviour
 						AddBuyEquipments(0, laserType[currentTypeI]);
 						break;
 					}
-					else if(StarPortDataManager.Instance.equipmentOnSale[laserType[i] - 21].Count > 0)
+					else if(i > 0 && StarPortDataManager.Instance.equipmentOnSale[laserType[i] - 21].Count > 0)
 					{
 						currentTypeI = i;
 						AddBuyEquipments(0, laserType[currentTypeI]);
@@ -1439,7 +1449,7 @@ public class UISelectEquipment : MonoBehaviour
 						AddBuyEquipments(0, weaponType[currentTypeI]);
 						break;
 					}
-					else if(StarPortDataManager.Instance.equipmentOnSale[weaponType[i] - 21].Count > 0)
+					else if(i > 1 && StarPortDataManager.Instance.equipmentOnSale[weaponType[i] - 21].Count > 0)
 					{
 						currentTypeI = i;
 						AddBuyEquipments(0, weaponType[currentTypeI]);
@@ -1659,13 +1669,13 @@ public class UISelectEquipment : MonoBehaviour
 			case SelectFunction.BuyMissile:
 				currentIndex = Mathf.Min(
 					currentIndex + columnCount, 
-					StarPortDataManager.Instance.missileOnSale.Count);
+					(currentType == (int)EquipmentType.DUMBFIRE ? StarPortDataManager.Instance.missileOnSale.Count : StarPortDataManager.Instance.equipmentOnSale[currentType - 21].Count));
 				AddBuyEquipments(currentIndex, missileType[currentTypeI]);
 				break;
 			case SelectFunction.BuyLaser:
 				currentIndex = Mathf.Min(
 					currentIndex + columnCount, 
-					StarPortDataManager.Instance.laserOnSale.Count);
+					(currentType == (int)EquipmentType.BEAM ? StarPortDataManager.Instance.laserOnSale.Count : StarPortDataManager.Instance.equipmentOnSale[currentType - 21].Count));
 				AddBuyEquipments(currentIndex, laserType[currentTypeI]);
 				break;
 			case SelectFunction.BuyWeapon:

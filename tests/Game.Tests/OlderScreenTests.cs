@@ -31,6 +31,12 @@ namespace Game.Tests
 			Assert.Single(saved.missiles);
 			Assert.Equal(1, ((ItemBought)saved.missiles[0]).id);
 			Assert.Equal(money + 450, saved.myData.money);
+
+			// Owning no missiles, the page opens on the lasers.
+			saved.missiles.Clear();
+			SceneController.currentControl.GetComponent<UISelectEquipment>().Load(SelectFunction.SellWeapon);
+			Engine.Run(0.5f);
+			Assert.Equal("Pulse Laser", GameObject.Find(Center + "Panel SelectEquipment(Clone)/Items/Item0/Name").GetComponent<UILabel>().text);
 		}
 	}
 }
