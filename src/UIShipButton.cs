@@ -53,6 +53,7 @@ public class UIShipButton : MonoBehaviour {
 	private bool childAppeared;
 	private int type;
 	private Vector2 positionOnTouch;
+	private Texture2D shipTexture;
 	public bool isConfirming;
 	
 	void Awake()
@@ -69,6 +70,7 @@ public class UIShipButton : MonoBehaviour {
 		id = instanceCount++;
 		
         gui = GetComponent<GUITexture>();
+		shipTexture = normalTexture;
 		
         childTextures = gameObject.GetComponentsInChildren<GUITexture>();
         childTexts = gameObject.GetComponentsInChildren<GUIText>();
@@ -268,9 +270,9 @@ public class UIShipButton : MonoBehaviour {
        		gui.texture = emptyTexture;
 		}
 	
-		// The component stays enabled only while active, so Update runs for the hide animation
-		// only if something enables it again.
-		enabled = _status;
+		// The component stays enabled in both states, so Update runs the show and the hide
+		// animation.
+		enabled = true;
     }
 	
 	/// <summary>
@@ -279,6 +281,8 @@ public class UIShipButton : MonoBehaviour {
 	/// </summary>
 	public void updateOffset(Vector2 _diff)
 	{
+		buttonPixelInset = new Rect(buttonPixelInset.x + _diff.x, buttonPixelInset.y + _diff.y,
+		                            buttonPixelInset.width, buttonPixelInset.height);
 		foreach (GUITexture child in childTextures)
         {
             child.pixelInset = new Rect(child.pixelInset.x + _diff.x, 
@@ -327,6 +331,13 @@ public class UIShipButton : MonoBehaviour {
 					ShipProperty property = DataManager.Instance.GetShipProperty(_shipId);
 					ShipModel model = DataManager.Instance.GetShipModel(_shipId);
 					shipIcon.texture = (Texture2D)Resources.Load(string.Format("StarportUI/{0}", model.icon));
+					normalTexture = shipTexture;
+					topTextBg.texture = normalNameBGTexture;
+					icon.enabled = true;
+					foreach(GUITexture textBg in textBackgrounds)
+					{
+						textBg.enabled = true;
+					}
 					
 					topText.text = property.name;
 					// Labels fill texts 0 to 2 and their values fill 3 to 5, so texts needs at
