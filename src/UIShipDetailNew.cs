@@ -71,9 +71,8 @@ public class UIShipDetailNew : MonoBehaviour {
 			assignText(1, ship.mpMax, ship.mpMax, "{0}", false);			
 			assignText(2, ship.mpRechargeRate, ship.mpRechargeRate, "{0:0.0}", false);
 			assignText(3, ship.targetAngle, ship.targetAngle, "{0:0.0}", false);
-			// Here the first value adds the penalty back, unlike the crewed path, which shows
-			// powerFree itself.
-			assignText(4, ship.powerFree + powerPenalty, ship.powerFree + powerPenalty - powerConsumption, "{0}", false);
+			// Here the first value is powerFree itself, as in the crewed path.
+			assignText(4, ship.powerFree, ship.powerFree + powerPenalty - powerConsumption, "{0}", false);
 			assignText(5, ship.currentArmor, ship.currentArmor, "{0:N0}", false);
 			Debug.Log(ship.currentArmor + " " + ship.currentArmor);
 			assignText(6, ship.dmRegenRate, ship.dmRegenRate, "{0:0.0}/s", false);
