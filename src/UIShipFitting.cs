@@ -235,8 +235,8 @@ public class UIShipFitting : MonoBehaviour {
 			
 			go.transform.parent = transform;
 			go.transform.localPosition = new Vector3(0,1,70);
-			go.guiTexture.pixelInset = new Rect(_map.offsets[i].x, 
-				_map.offsets[i].y, 
+			go.guiTexture.pixelInset = new Rect(_map.offsets[i].x * Constant.guiFactor, 
+				_map.offsets[i].y * Constant.guiFactor, 
 				go.guiTexture.pixelInset.width, 
 				go.guiTexture.pixelInset.height);
 			
