@@ -27,9 +27,10 @@ public class UIShipProperty : MonoBehaviour {
 		length.text = string.Format("{0:N0}", _shipProperty.length);
 		battleSpeed.text = string.Format("{0:N0}", _ship.battleSpeed);
 		warpSpeed.text = string.Format("{0:N0}", _ship.warpSpeed);
+		capacity.text = string.Format("{0}", _ship.mpMax);
 		// Shows the time for a full recharge, e.g. mpMax 100 and rate 8 gives "12.5". A zero rate
 		// yields infinity or NaN if these are floats.
-		capacity.text = string.Format("{0:0.0}", _ship.mpMax/_ship.mpRechargeRate);
+		capacityRechargeTime.text = string.Format("{0:0.0}", _ship.mpMax/_ship.mpRechargeRate);
 		// The cpu field shows power, as free/max.
 		cpu.text = string.Format("{0}/{1}", _ship.powerFree, _ship.powerMax);
 		hp.text = string.Format("{0}/{1}", _ship.currentHp, _ship.hpMax);
