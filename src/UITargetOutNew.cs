@@ -44,10 +44,10 @@ public class UITargetOutNew : MonoBehaviour {
 				pos.y = Mathf.Clamp(point.y - 0.5f, -0.5f, 0.5f);
 			}
 			else {
-				// Behind the camera the viewport point is mirrored, so it is negated before
-				// centring.
-				pos.x = Mathf.Clamp(-point.x - 0.5f, -0.5f, 0.5f);
-				pos.y = Mathf.Clamp(-point.y - 0.5f, -0.5f, 0.5f);
+				// Behind the camera the viewport point is mirrored, so the centred offset
+				// is negated.
+				pos.x = Mathf.Clamp(0.5f - point.x, -0.5f, 0.5f);
+				pos.y = Mathf.Clamp(0.5f - point.y, -0.5f, 0.5f);
 			}
             pos = pos.normalized * radius;
 			// Anchor position scales the unit offset to screen size and moves it from the
