@@ -7,12 +7,13 @@ using System.Collections;
 public class UITextQueue : MonoBehaviour {
 	
 	public UILabel label;
-	ArrayList texts;
+	ArrayList texts=new ArrayList();
 	
 	bool displaying=false;
 	// Use this for initialization
 	void Start () {
-		texts=new ArrayList();
+		if(texts==null)
+			texts=new ArrayList();
 		
 	}
 	
