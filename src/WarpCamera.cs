@@ -227,6 +227,9 @@ public class WarpCamera : MonoBehaviour {
 	/// Only MoveToTarget and AutoPilot are positioned here. The other modes are placed every frame.
 	/// </summary>
 	public void SetMode(WarpCameraMode _mode, bool _shake) {
+		playerForward = player.forward;
+		playerRight = player.right;
+		playerUp = player.up;
 		switch(_mode) {
 		case WarpCameraMode.MoveToTarget: {
 			transform.position = player.position 
