@@ -17,11 +17,10 @@ public class MissileTrailerOld : MonoBehaviour {
 		if(_accumulatedTime > _timeToDestroy)
 			Destroy(this.gameObject);
 		
-		if(Camera.current != null)
+		if(Camera.main != null)
 		{
-			// Camera.current can be null outside rendering, so the facing is only updated when a
-			// camera is active.
-			transform.LookAt(transform.position + Camera.current.transform.rotation * Vector3.back, Camera.current.transform.rotation * Vector3.up);
+			// The facing is only updated when a camera is active.
+			transform.LookAt(transform.position + Camera.main.transform.rotation * Vector3.back, Camera.main.transform.rotation * Vector3.up);
 		}
 	}
 }

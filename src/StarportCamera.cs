@@ -63,7 +63,7 @@ public class StarportCamera : MonoBehaviour {
     }
 
 	void LateUpdate () {
-        if (Camera.current == null || !enabled)
+        if (Camera.main == null || !enabled)
             return;
 
         if (Input.touchCount == 2)

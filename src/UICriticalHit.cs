@@ -17,10 +17,10 @@ public class UICriticalHit : MonoBehaviour {
 	void Start () {
 		guiPixelInset = guiTexture.pixelInset;
 		heightToRaise *= Constant.guiFactor;
-		if(Camera.current != null && target != null){
+		if(Camera.main != null && target != null){
 			// The screen position is fixed at Start, so the marker does not follow the target
 			// afterwards.
-			screenPos = Camera.current.WorldToScreenPoint(target.position);			
+			screenPos = Camera.main.WorldToScreenPoint(target.position);			
 		}else{
 			// With no camera or target it appears at screen centre.
 			screenPos = new Vector3(Screen.width / 2, Screen.height / 2, 0);
@@ -33,7 +33,7 @@ public class UICriticalHit : MonoBehaviour {
 		if(accumulatedTime >= displayTime){
 			Destroy(gameObject);
 		}else{
-			if(Camera.current != null){
+			if(Camera.main != null){
 				float raiseOffset = accumulatedTime / displayTime * heightToRaise;
 				guiTexture.pixelInset = new Rect(guiPixelInset.x + screenPos.x, 
 				                                 guiPixelInset.y + screenPos.y + raiseOffset, 

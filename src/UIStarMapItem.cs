@@ -48,8 +48,8 @@ public class UIStarMapItem : MonoBehaviour {
 
     // Update is called once per frame
     void Update() {
-        // Camera.current can be null outside rendering, so the marker then stays as it was.
-        Camera c = Camera.current;
+        // With no camera the marker stays as it was.
+        Camera c = Camera.main;
         if (c != null)
         {
             Vector3 onScreen = c.WorldToScreenPoint(mapItem.position);

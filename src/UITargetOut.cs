@@ -53,8 +53,8 @@ public class UITargetOut : MonoBehaviour {
 	
 	void Update () {
 
-		if(Camera.current!=null && target!=null){
-			Vector3 pos=Camera.current.WorldToScreenPoint(target.position);
+		if(Camera.main!=null && target!=null){
+			Vector3 pos=Camera.main.WorldToScreenPoint(target.position);
 			
 			Rect rect=new Rect(0,0,gui.pixelInset.width,gui.pixelInset.height);
 			
