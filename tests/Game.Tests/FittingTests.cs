@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Fleet and fitting (J11), buying equipment and slots (J12), warehouse and recycling (J13).</summary>
+	/// <summary>Fleet and fitting, buying equipment and slots, warehouse and recycling.</summary>
 	public class FittingTests : EngineTest
 	{
 		const string Center = "UI Root StarportOut/Camera/AnchorCenter/UI AdjustPosition/";

@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>The market (jobs J7, J8): buying and selling goods, prices, golden trade routes.</summary>
+	/// <summary>The market: buying and selling goods, prices, golden trade routes.</summary>
 	public class MarketTests : EngineTest
 	{
 		const string MarketPath = "UI Root/Panel Market(Clone)";

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>The information center (Panel IA, UIMissionNew): investing (J9) and contract missions (J10).</summary>
+	/// <summary>The information center (Panel IA, UIMissionNew): investing and contract missions.</summary>
 	public class MissionTests : EngineTest
 	{
 		const string Center = "UI Root StarportOut/Camera/AnchorCenter/UI AdjustPosition/";

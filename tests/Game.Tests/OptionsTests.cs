@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Options, pause, main menu, sign-in and cloud save (jobs J3, J4), from the title screen.</summary>
+	/// <summary>Options, pause, main menu, sign-in and cloud save, from the title screen.</summary>
 	public class OptionsTests : EngineTest
 	{
 		const string Panel = "UI Root Title/Camera/AnchorCenter/UI AdjustPosition/Panel Option(Clone)";

@@ -8,7 +8,7 @@ using Code = PurchaseFlowController.FlowErrorCode;
 namespace Game.Tests
 {
 	/// <summary>
-	/// The store and its purchase flow (J19), the Facebook unlock of the fleet's third slot (J20).
+	/// The store and its purchase flow, the Facebook unlock of the fleet's third slot.
 	/// Billing answers unpaid and the purchase server can't be reached; the flow's other branches
 	/// are driven by the test's own calls.
 	/// </summary>

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>The title screen (jobs J1, J2): a new campaign, continuing it, and the Continue button's rule.</summary>
+	/// <summary>The title screen: a new campaign, continuing it, and the Continue button's rule.</summary>
 	public class TitleTests : EngineTest
 	{
 		const string Continue = "UI Root Title/Camera/AnchorBottom/UI AdjustPosition/Panel Bottom/Button Continue:OnClick";

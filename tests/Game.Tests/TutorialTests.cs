@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Tutorials, help arrows and hints in the starport (J21); the expansion-file check before the title (J23).</summary>
+	/// <summary>Tutorials, help arrows and hints in the starport; the expansion-file check before the title.</summary>
 	public class TutorialTests : EngineTest
 	{
 		const string Center = "UI Root StarportOut/Camera/AnchorCenter/UI AdjustPosition/";
