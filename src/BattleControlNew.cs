@@ -1922,7 +1922,7 @@ public class BattleControlNew : MonoBehaviour {
 		if(!weaponComingForTheFirstTime) {
 			weaponComingForTheFirstTime = true;
 			
-			sceneManager.BroadcastMessage("OnEvent", (object)"OnWeaponComingForTheFirstTime");
+			sceneManager.BroadcastMessage("OnEvent", "OnWeaponComingForTheFirstTime");
 		}
 		
 		comingWeapons.Add(_weapon);

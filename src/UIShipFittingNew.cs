@@ -59,7 +59,7 @@ public class UIShipFittingNew : SceneController {
 				case FacilityType.Missile:
 				case FacilityType.MissileSlot:
 					Weapon _weapon = DataManager.Instance.GetWeapon(_ship.facilityId[i]);
-					texture.material = Resources.Load("UI/Icons/Fitting WeaponMat" + string.Format("{0:00}", (object)(i))) as Material;
+					texture.material = Resources.Load("UI/Icons/Fitting WeaponMat" + string.Format("{0:00}", i)) as Material;
 					texture.material.SetTexture ("_MainTex", Resources.Load("Main Game UI/Icon/" + _weapon.icon) as Texture2D);
 					// A crew value of -1 marks an unmanned slot, which is tinted with alertColor
 					// instead of white.
@@ -68,12 +68,12 @@ public class UIShipFittingNew : SceneController {
 				case FacilityType.ItemMissile:
 				case FacilityType.ItemMissileSlot:
 					Equipment _equipment1 = DataManager.Instance.GetEquipment((int)_ship.facilityType[i], _ship.facilityId[i]);
-					texture.material = Resources.Load("UI/Icons/Fitting WeaponMat" + string.Format("{0:00}", (object)(i))) as Material;
+					texture.material = Resources.Load("UI/Icons/Fitting WeaponMat" + string.Format("{0:00}", i)) as Material;
 					texture.material.SetTexture ("_MainTex", Resources.Load("Main Game UI/Icon/" + _equipment1.icon) as Texture2D);
 					texture.color = (_ship.crew[i] == -1) ? alertColor : Color.white;
 					break;
 				default:
-					texture.material = Resources.Load("UI/Icons/Fitting WeaponMat" + string.Format("{0:00}", (object)(i))) as Material;
+					texture.material = Resources.Load("UI/Icons/Fitting WeaponMat" + string.Format("{0:00}", i)) as Material;
 					// An unrecognised facility type keeps the slot clickable but hides its icon by
 					// making it fully transparent.
 					texture.color = Color.clear;
@@ -112,19 +112,19 @@ public class UIShipFittingNew : SceneController {
 				case FacilityType.Missile:
 				case FacilityType.MissileSlot:
 					Weapon _weapon = DataManager.Instance.GetWeapon(_ship.facilityId[i]);
-					texture.material = Resources.Load("UI/Icons/Fitting WeaponMat" + string.Format("{0:00}", (object)(i))) as Material;
+					texture.material = Resources.Load("UI/Icons/Fitting WeaponMat" + string.Format("{0:00}", i)) as Material;
 					texture.material.SetTexture ("_MainTex", Resources.Load("Main Game UI/Icon/" + _weapon.icon) as Texture2D);
 					texture.color = (_ship.crew[i] == -1) ? alertColor : Color.white;	
 					break;
 				case FacilityType.ItemHybrid:
 				case FacilityType.ItemHybridSlot:
 					Equipment _equipment = DataManager.Instance.GetEquipment((int)_ship.facilityType[i], _ship.facilityId[i]);
-					texture.material = Resources.Load("UI/Icons/Fitting WeaponMat" + string.Format("{0:00}", (object)(i))) as Material;
+					texture.material = Resources.Load("UI/Icons/Fitting WeaponMat" + string.Format("{0:00}", i)) as Material;
 					texture.material.SetTexture ("_MainTex", Resources.Load("Main Game UI/Icon/" + _equipment.icon) as Texture2D);
 					texture.color = (_ship.crew[i] == -1) ? alertColor : Color.white;
 					break;
 				default:
-					texture.material = Resources.Load("UI/Icons/Fitting WeaponMat" + string.Format("{0:00}", (object)(i))) as Material;
+					texture.material = Resources.Load("UI/Icons/Fitting WeaponMat" + string.Format("{0:00}", i)) as Material;
 					texture.color = Color.clear;
 					break;				
 				}
@@ -168,12 +168,12 @@ public class UIShipFittingNew : SceneController {
 				case FacilityType.ItemPull:
 				case FacilityType.ItemPush:
 					Equipment _equipment1 = DataManager.Instance.GetEquipment((int)_ship.facilityType[i], _ship.facilityId[i]);
-					texture.material = Resources.Load("UI/Icons/Fitting WeaponMat" + string.Format("{0:00}", (object)(i))) as Material;
+					texture.material = Resources.Load("UI/Icons/Fitting WeaponMat" + string.Format("{0:00}", i)) as Material;
 					texture.material.SetTexture ("_MainTex", Resources.Load("Main Game UI/Icon/" + _equipment1.icon) as Texture2D);
 					texture.color = (_ship.crew[i] == -1) ? alertColor : Color.white;
 					break;
 				default:
-					texture.material = Resources.Load("UI/Icons/Fitting WeaponMat" + string.Format("{0:00}", (object)(i))) as Material;
+					texture.material = Resources.Load("UI/Icons/Fitting WeaponMat" + string.Format("{0:00}", i)) as Material;
 					texture.color = Color.clear;
 					break;				
 				}
@@ -209,48 +209,48 @@ public class UIShipFittingNew : SceneController {
 				switch((FacilityType)_ship.facilityType[i]) {
 				case FacilityType.DefendMatrix:
 					DefendMatrix _matrix = DataManager.Instance.GetDefendMatrix(_ship.facilityId[i]);
-					texture.material = Resources.Load("UI/Icons/Fitting WeaponMat" + string.Format("{0:00}", (object)(i))) as Material;
+					texture.material = Resources.Load("UI/Icons/Fitting WeaponMat" + string.Format("{0:00}", i)) as Material;
 					texture.material.SetTexture ("_MainTex", Resources.Load("Main Game UI/Icon/" + _matrix.icon) as Texture2D);
 					texture.color = (_ship.crew[i] == -1) ? alertColor : Color.white;
 					break;
 				case FacilityType.ExtraArmor:
 					ExtraArmor _armor = DataManager.Instance.GetExtraArmor(_ship.facilityId[i]);
-					texture.material = Resources.Load("UI/Icons/Fitting WeaponMat" + string.Format("{0:00}", (object)(i))) as Material;
+					texture.material = Resources.Load("UI/Icons/Fitting WeaponMat" + string.Format("{0:00}", i)) as Material;
 					texture.material.SetTexture ("_MainTex", Resources.Load("Main Game UI/Icon/" + _armor.icon) as Texture2D);
 					texture.color = (_ship.crew[i] == -1) ? alertColor : Color.white;
 					break;
 				case FacilityType.ExtendedCapacitor:
 					ExtendedCapacitor _capacitor = DataManager.Instance.GetExtendedCapacitor(_ship.facilityId[i]);
-					texture.material = Resources.Load("UI/Icons/Fitting WeaponMat" + string.Format("{0:00}", (object)(i))) as Material;
+					texture.material = Resources.Load("UI/Icons/Fitting WeaponMat" + string.Format("{0:00}", i)) as Material;
 					texture.material.SetTexture ("_MainTex", Resources.Load("Main Game UI/Icon/" + _capacitor.icon) as Texture2D);
 					texture.color = (_ship.crew[i] == -1) ? alertColor : Color.white;
 					break;
 				case FacilityType.ExtendedCargo:
 					ExtendedCargo _cargo = DataManager.Instance.GetExtendedCargo(_ship.facilityId[i]);
-					texture.material = Resources.Load("UI/Icons/Fitting WeaponMat" + string.Format("{0:00}", (object)(i))) as Material;
+					texture.material = Resources.Load("UI/Icons/Fitting WeaponMat" + string.Format("{0:00}", i)) as Material;
 					texture.material.SetTexture ("_MainTex", Resources.Load("Main Game UI/Icon/" + _cargo.icon) as Texture2D);
 					texture.color = (_ship.crew[i] == -1) ? alertColor : Color.white;
 					break;
 				case FacilityType.Scanner:
 					Scanner _scanner = DataManager.Instance.GetScanner(_ship.facilityId[i]);
-					texture.material = Resources.Load("UI/Icons/Fitting WeaponMat" + string.Format("{0:00}", (object)(i))) as Material;
+					texture.material = Resources.Load("UI/Icons/Fitting WeaponMat" + string.Format("{0:00}", i)) as Material;
 					texture.material.SetTexture ("_MainTex", Resources.Load("Main Game UI/Icon/" + _scanner.icon) as Texture2D);
 					texture.color = (_ship.crew[i] == -1) ? alertColor : Color.white;
 					break;
 				case FacilityType.AfterBurner:
 					AfterBurner _ab = DataManager.Instance.GetAfterBurner(_ship.facilityId[i]);
-					texture.material = Resources.Load("UI/Icons/Fitting WeaponMat" + string.Format("{0:00}", (object)(i))) as Material;
+					texture.material = Resources.Load("UI/Icons/Fitting WeaponMat" + string.Format("{0:00}", i)) as Material;
 					texture.material.SetTexture ("_MainTex", Resources.Load("Main Game UI/Icon/" + _ab.icon) as Texture2D);
 					texture.color = (_ship.crew[i] == -1) ? alertColor : Color.white;
 					break;
 				case FacilityType.Amplifier:
 					Amplifier _amp = DataManager.Instance.GetAmplifier(_ship.facilityId[i]);
-					texture.material = Resources.Load("UI/Icons/Fitting WeaponMat" + string.Format("{0:00}", (object)(i))) as Material;
+					texture.material = Resources.Load("UI/Icons/Fitting WeaponMat" + string.Format("{0:00}", i)) as Material;
 					texture.material.SetTexture ("_MainTex", Resources.Load("Main Game UI/Icon/" + _amp.icon) as Texture2D);
 					texture.color = (_ship.crew[i] == -1) ? alertColor : Color.white;
 					break;
 				default:
-					texture.material = Resources.Load("UI/Icons/Fitting WeaponMat" + string.Format("{0:00}", (object)(i))) as Material;
+					texture.material = Resources.Load("UI/Icons/Fitting WeaponMat" + string.Format("{0:00}", i)) as Material;
 					texture.color = Color.clear;
 					break;				
 				}
