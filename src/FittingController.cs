@@ -2233,7 +2233,7 @@ public class FittingController : SceneController
     /// Strips every facility and crew from the given ship. It sets currentShipInstanceId as a side
     /// effect.
     /// </summary>
-    void UnequiAllpHelper(int _currentShipInstanceId)
+    void UnequipAllHelper(int _currentShipInstanceId)
     {
         currentShipInstanceId = _currentShipInstanceId;
         Ship s = (Ship)SavedDataManager.Instance.ships[currentShipInstanceId];
