@@ -999,8 +999,8 @@ public class BattleControlNew : MonoBehaviour {
 		}
 		
 		if(rangeAttackInProgress) {
-			// The count starts at 3 and drops for each slot that is finished. The effect object is
-			// removed when none remain.
+			// The count starts at 3 and drops for each slot that is finished. The attack is
+			// cancelled, and its effect object removed, when none remain.
 			int rangeAttackCount = 3;
 			
 			for(int i=0; i < rangeAttackDamagePerSec.Length; i++) {
@@ -1016,11 +1016,8 @@ public class BattleControlNew : MonoBehaviour {
 					rangeAttackCount--;
 				}
 				
-				if(rangeAttackCount <= 0) CancelRangeAttack();
-				if(rangeAttackCount <= 0 && rangeAttackObject != null) {
-					rangeAttackInProgress = false;
-					Destroy(rangeAttackObject);
-					rangeAttackObject = null;
+				if(rangeAttackCount <= 0) {
+					CancelRangeAttack();
 				}
 			}
 		}

@@ -1157,7 +1157,7 @@ public class ComputerControlNew : MonoBehaviour {
 			if(rangeAttackInProgress) {
 				// Each of the three range-attack slots takes one off this count when its time runs
 				// out or when it is empty. When the count reaches 0, no slot is active any more
-				// and the shared effect is removed.
+				// and the attack is cancelled, which removes the shared effect.
 				int _attackCount = 3;
 				for(int j = 0; j < rangeAttackDamagePerSec.Length; j++) {
 					if(rangeAttackDuration[j] > 0) {
@@ -1171,11 +1171,6 @@ public class ComputerControlNew : MonoBehaviour {
 					}
 					if(_attackCount <= 0) {
 						CancelRangeAttack();
-						if(rangeAttackObject != null) {
-							rangeAttackInProgress = false;
-							Destroy(rangeAttackObject);
-							rangeAttackObject = null;
-						}
 					}
 				}
 			}
