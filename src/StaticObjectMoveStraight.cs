@@ -47,6 +47,7 @@ public class StaticObjectMoveStraight : MonoBehaviour {
 		{
 			speed = _ship.battleSpeed * speedUpOutsidePort;
 			duration = _distance / speed;
+			timeToDecelerate = duration;
 		}
 		
 		if(objectToFadeOut.Length > 0)
@@ -93,9 +94,9 @@ public class StaticObjectMoveStraight : MonoBehaviour {
 		}
 		accumulatedTime += Time.deltaTime;
 		// The slowdown phase runs for twice (duration - timeToDecelerate), so the move ends at
-		// timeToDecelerate + 2*(duration - timeToDecelerate); without warping there is no
-		// slowdown phase and the move ends at duration.
-		if (accumulatedTime <= (beginWithWarping ? duration + (duration-timeToDecelerate) : duration))
+		// timeToDecelerate + 2*(duration - timeToDecelerate); without warping timeToDecelerate
+		// equals duration and the move ends at duration.
+		if (accumulatedTime <= duration + (duration-timeToDecelerate))
 		{
 			if (beginWithWarping && accumulatedTime > timeToDecelerate)
 			{
