@@ -12,8 +12,6 @@ public class UITextQueue : MonoBehaviour {
 	bool displaying=false;
 	// Use this for initialization
 	void Start () {
-		if(texts==null)
-			texts=new ArrayList();
 		
 	}
 	
