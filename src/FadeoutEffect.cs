@@ -34,7 +34,7 @@ public class FadeoutEffect : MonoBehaviour {
 		else{
 			// With no camera, nothing turns or fades, but the timer still runs toward
 			// destruction.
-			Camera cam = Camera.current != null ? Camera.current : Camera.main;
+			Camera cam = Camera.main;
 			if (cam != null){
 				transform.forward = (cam.transform.position - transform.position).normalized;
 				// Applied after facing the camera, so this rotation is relative to that facing.
