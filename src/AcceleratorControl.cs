@@ -40,10 +40,10 @@ public class AcceleratorControl : MonoBehaviour
 			// Offsets are relative to the calibrated rest tilt. X is doubled, and y combines the y
 			// and z offsets.
 			position = new Vector2((Input.acceleration.x - positionOri.x) * 2.0f,  Input.acceleration.y - positionOri.y - (Input.acceleration.z - positionOri.z));
+			
+			// Example: sensitivity 4 gives factor 2, so (0.1, 0.05) becomes (0.2, 0.1).
+			position = position * sensitivity / 2.0f;
 		}
-		
-		// Example: sensitivity 4 gives factor 2, so (0.1, 0.05) becomes (0.2, 0.1).
-		position = position * sensitivity / 2.0f;
 		
 		// Dead zone below 0.02. Above 1 the magnitude is clamped to 1.
 		if (position.magnitude < 0.02f)

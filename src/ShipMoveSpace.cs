@@ -42,6 +42,7 @@ public class ShipMoveSpace : MonoBehaviour {
     public float minTurningTimeWhenWarp = 3;
     public float shakePeriod = 1.5f;
     public float   turningRateWhenWarp = 0.5f;
+    private float  currentTurningRateWhenWarp;
 
     public  bool        isActive = true;
 
@@ -217,7 +218,7 @@ public class ShipMoveSpace : MonoBehaviour {
 			// Smaller initial angles give a faster turn rate, capped at one full turn per
 			// minTurningTimeWhenWarp seconds; an angle of 0 divides to infinity and the cap
 			// applies.
-			turningRateWhenWarp = Mathf.Min(turningRateWhenWarp * 90 / angleToTarget, 1/minTurningTimeWhenWarp);
+			currentTurningRateWhenWarp = Mathf.Min(turningRateWhenWarp * 90 / angleToTarget, 1/minTurningTimeWhenWarp);
 
 			// Curve magnitude scales with angle, e.g. 180 degrees gives 50, but never below
 			// minTurningCurveMagnitude.
@@ -240,7 +241,7 @@ public class ShipMoveSpace : MonoBehaviour {
 			else if (turnEulerAngle.y < -180){
 				turnEulerAngle.y = 360 + turnEulerAngle.y;
 			}
-			if (Mathf.Abs(turnEulerAngle.z) > 180){
+			if (turnEulerAngle.z > 180){
 				turnEulerAngle.z = turnEulerAngle.z - 360;
 			}
 			else if (turnEulerAngle.z < -180){
@@ -281,8 +282,9 @@ public class ShipMoveSpace : MonoBehaviour {
         {
             onCollision();
         }
-        else if(isNpc){
-            // NPC ships reverse heading on contact instead of raising the player collision event.
+        else if(isNpc && Vector3.Dot(transform.forward, collision.transform.position - transform.position) > 0){
+            // NPC ships heading into what they touch reverse once, instead of raising the player
+            // collision event.
             transform.forward = -transform.forward;
         }
 
@@ -290,11 +292,10 @@ public class ShipMoveSpace : MonoBehaviour {
 
     void OnEnableAfterBurner()
     {
-        // loadScene may be null if no GameController exists, and PlaySfx would then throw.
         if (!isNoFuel && afterBurnerEffect != null)
         {
-            
-            loadScene.PlaySfx((int)SFX.fastMove);
+            // loadScene is null in a scene without a GameController.
+            if (loadScene != null) { loadScene.PlaySfx((int)SFX.fastMove); }
             SendMessage("SetEngineFireToMax");
             afterBurnerEffect.SetActiveRecursively(true);
             // Doubles thrust in FixedUpdate while on; reset to 1 when turned off.

@@ -584,6 +584,7 @@ public class StarPortDataManager
         missionSmuggle.Clear();
         missionRobbery.Clear();
         missionMercenary.Clear();
+        facilityLevels.Clear();
 
         defendMatrices.Clear();
 		extraArmors.Clear();

@@ -474,6 +474,11 @@ public class UIMissionNew : MonoBehaviour
             {
                 UIDialogController.MessageDialog(Language.Get("Notice"), Language.Get("NOT_ENOUGH_CARGO_FOR_MISSION"), sceneManager, transform, "OnOK");
             }
+            else if (SavedDataManager.Instance.items.ContainsKey((int)missionStep.parameter1))
+            {
+                // The mission item takes the goods' own entry, so goods of its kind in the hold would be lost.
+                UIDialogController.MessageDialog(Language.Get("Notice"), Language.Get("SELL_GOODS_BEFORE_MISSION"), sceneManager, transform, "OnOK");
+            }
             else
             {
                 SavedDataManager.Instance.mission = mission;

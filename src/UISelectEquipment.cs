@@ -99,8 +99,6 @@ public class UISelectEquipment : MonoBehaviour
 				}
 				else
 				{
-					// If nothing of any missile type is on sale, no page is built and the buttons
-					// keep whatever they showed before.
 					for(int i = 1; i < missileType.Length; i++)
 					{
 						int t = missileType[i];
@@ -113,6 +111,10 @@ public class UISelectEquipment : MonoBehaviour
 							break;
 						}
 					}
+				}
+				// With nothing of the kind on sale, the first type's empty page is built.
+				if(currentType == 0) {
+					AddBuyEquipments(0, missileType[0]);
 				}
 				
 				if(sellBtn != null) {
@@ -143,6 +145,9 @@ public class UISelectEquipment : MonoBehaviour
 							break;
 						}
 					}
+				}
+				if(currentType == 0) {
+					AddBuyEquipments(0, laserType[0]);
 				}
 				if(sellBtn != null) {
 					if(showSellButton) {
@@ -177,6 +182,9 @@ public class UISelectEquipment : MonoBehaviour
 							break;
 						}
 					}
+				}
+				if(currentType == 0) {
+					AddBuyEquipments(0, weaponType[0]);
 				}
 				
 				if(sellBtn != null) {
@@ -235,6 +243,9 @@ public class UISelectEquipment : MonoBehaviour
 						AddBuyEquipments(0, t);
 						break;
 					}
+				}
+				if(currentType == 0) {
+					AddBuyEquipments(0, specialType[0]);
 				}
 				if(sellBtn != null) {
 					if(showSellButton) {
@@ -303,6 +314,9 @@ public class UISelectEquipment : MonoBehaviour
 				{
 					currentTypeI = 6;
 					AddBuyEquipments(0, (int)EquipmentType.AMPLIFIER);
+				}
+				if(currentType == 0) {
+					AddBuyEquipments(0, partType[0]);
 				}
 				
 				if(sellBtn != null) {
@@ -424,7 +438,7 @@ public class UISelectEquipment : MonoBehaviour
 				offerCount++;
 			}
 		}
-		// The empty panel is only shown or hidden on this screen; the equipment pages leave it
+		// The empty panel is shown or hidden here and on the buy pages; the sell pages leave it
 		// alone.
 		if(offerCount <= 0) {
 			emptyPanel.SetActiveRecursively(true);
@@ -886,6 +900,8 @@ public class UISelectEquipment : MonoBehaviour
 		}
 		
 		SetButtonsActive(displayCount, false);
+		emptyPanel.SetActiveRecursively(offerCount == 0);
+		emptyLabel.text = Language.Get("NOTHING_ON_SALE");
 		
 		if(dotBar.current == 0)
 		{
@@ -894,7 +910,7 @@ public class UISelectEquipment : MonoBehaviour
 		else {
 			leftBtn.gameObject.SetActiveRecursively(true);
 		}
-		if(dotBar.current == dotBar.count - 1)
+		if(dotBar.current == dotBar.count - 1 || offerCount == 0)
 		{
 			rightBtn.gameObject.SetActiveRecursively(false);
 		}

@@ -139,18 +139,19 @@ public class UISwapShip : MonoBehaviour {
 			AddShipButton(index,null,displacement,resQ);
 			index++;
 		}
+		else if(includeEmptyButton){
+			index++;
+		}
 		foreach(DictionaryEntry item in SavedDataManager.Instance.ships){
 			Ship ship=(Ship) item.Value;
 			ShipProperty sp=DataManager.Instance.GetShipProperty(ship.id);
 			if(ship!=null && !ship.inFleet){
 				if(currentType==sp.type || currentType==All){
-					// Index only advances for added rows, so it counts within the window, not
-					// across all matching ships.
+					// Index counts every matching ship; only those in the window are added.
 					if(index>=_newIndexFrom && index<(_newIndexFrom+11)){
 						AddShipButton(index,ship,displacement,resQ);
-						
-						index++;
 					}
+					index++;
 				}
 			}
 		}

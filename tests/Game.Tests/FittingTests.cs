@@ -148,6 +148,21 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AShopWithNothingOfTheKindOnSaleShowsItsEmptyNoticeAndNoTiles()
+		{
+			StartInPort(false);
+			PlayerPrefs.SetString("StarportScene", "StarPort_Newport");
+			LoadScene("StarportOutScene");
+			Tap("OnWarehouseParts");
+			Tap(Center + "Panel WarehouseEquipment(Clone)/Button Buy:OnClick");
+			UISelectEquipment shop = GameObject.Find(Center + "Panel SelectEquipment(Clone)").GetComponent<UISelectEquipment>();
+			Assert.True(shop.emptyPanel.activeSelf);
+			Assert.Equal(Language.Get("NOTHING_ON_SALE"), shop.emptyLabel.text);
+			Assert.All(shop.equipBtns, b => Assert.False(b.activeSelf));
+			Assert.False(shop.leftBtn.gameObject.activeSelf || shop.rightBtn.gameObject.activeSelf);
+		}
+
+		[Fact]
 		public void RecyclingReturnsTheRecyclePriceAndRemovesThePart()
 		{
 			StartInPort(false);

@@ -208,6 +208,21 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AContractIsRefusedWhileTheHoldCarriesItsGoodsAndTheGoodsStay()
+		{
+			UIMissionNew ia = DockAtIA();
+			SavedDataManager saved = SavedDataManager.Instance;
+			saved.items[2] = new ItemBought(2, 101, 5, false, false, 1, 120f);
+			saved.UpdateCargoHold();
+			ShowMission(ia, "Medical Run");
+			Press(GameObject.Find(IA + "/Mission/Dialog/Button OK"));
+			Assert.Equal(Language.Get("SELL_GOODS_BEFORE_MISSION"), Message());
+			Assert.Null(saved.mission);
+			ItemBought owned = (ItemBought)saved.items[2];
+			Assert.Equal(new object[] { 5, false, 45 }, new object[] { owned.amount, owned.isMissionItem, saved.myData.cargoHoldRemaining });
+		}
+
+		[Fact]
 		public void TheMissionTakenIsSavedWhenLeavingThePort()
 		{
 			UIMissionNew ia = DockAtIA(true);
